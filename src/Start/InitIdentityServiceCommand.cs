@@ -1,0 +1,19 @@
+using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Services;
+
+namespace Alsanor.Adv5.Start
+{
+	public class InitIdentityServiceCommand : ICommand
+	{
+		[Inject]
+		public IIdentityService IdentityService { private get; set; }
+
+		/// <summary>
+		/// Runs Init only, with no breadcrumb.
+		/// </summary>
+		public void Execute()
+		{
+			IdentityService.Init();
+		}
+	}
+}
