@@ -1,0 +1,345 @@
+// Stand-in for UnityEngine.GameObject: holds components and a Transform tree; activation drives the behaviours' life cycle.
+using System;
+using System.Collections.Generic;
+using System.Linq;
+
+namespace UnityEngine
+{
+    public sealed class GameObject : Object
+    {
+        internal static readonly List<GameObject> AllObjects = new List<GameObject>();
+        internal readonly List<Component> Components = new List<Component>();
+        internal bool dontDestroyOnLoad;
+        private bool _activeSelf = true;
+
+        public GameObject() : this("New Game Object")
+        {
+        }
+
+        public GameObject(string name, params Type[] components)
+        {
+            this.name = name;
+            scene = SceneManagement.SceneManager.ActiveSceneForNewObjects;
+            AllObjects.Add(this);
+            AddComponent(typeof(Transform) != null && components.Any(c => typeof(RectTransform).IsAssignableFrom(c)) ? typeof(RectTransform) : typeof(Transform));
+            foreach (var type in components.Where(c => !typeof(Transform).IsAssignableFrom(c)))
+            {
+                AddComponent(type);
+            }
+        }
+
+        internal GameObject(string name, bool rectTransform)
+        {
+            this.name = name;
+            scene = SceneManagement.SceneManager.ActiveSceneForNewObjects;
+            AllObjects.Add(this);
+            AddComponent(rectTransform ? typeof(RectTransform) : typeof(Transform));
+        }
+
+        public SceneManagement.Scene scene { get; internal set; }
+
+        public Transform transform
+        {
+            get { return (Transform) Components[0]; }
+        }
+
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
+        public string tag { get; set; } = "Untagged";
+
+        public int layer { get; set; }
+
+        public bool isStatic { get; set; }
+
+        public bool activeSelf
+        {
+            get { return _activeSelf; }
+        }
+
+        public bool activeInHierarchy
+        {
+            get
+            {
+                if (destroyed || !_activeSelf)
+                {
+                    return false;
+                }
+
+                var parent = transform.parent;
+                return parent == null || parent.gameObject.activeInHierarchy;
+            }
+        }
+
+        public bool CompareTag(string value)
+        {
+            return tag == value;
+        }
+
+        public void SetActive(bool value)
+        {
+            if (_activeSelf == value)
+            {
+                return;
+            }
+
+            bool wasActive = activeInHierarchy;
+            _activeSelf = value;
+            bool isActive = activeInHierarchy;
+            if (wasActive != isActive)
+            {
+                Activate(isActive);
+            }
+        }
+
+        internal void Activate(bool active)
+        {
+            if (active && !activeInHierarchy)
+            {
+                return;
+            }
+
+            foreach (var component in Components.ToList())
+            {
+                if (component is Behaviour behaviour)
+                {
+                    behaviour.OnActivation(active);
+                }
+            }
+
+            foreach (Transform child in transform.Children.ToList())
+            {
+                if (child.gameObject._activeSelf)
+                {
+                    child.gameObject.Activate(active);
+                }
+            }
+        }
+
+        public T AddComponent<T>() where T : Component
+        {
+            return (T) AddComponent(typeof(T));
+        }
+
+        public Component AddComponent(Type componentType)
+        {
+            var component = (Component) Activator.CreateInstance(componentType, true);
+            component.Attach(this);
+            Components.Add(component);
+            if (component is Behaviour behaviour && activeInHierarchy)
+            {
+                behaviour.OnActivation(true);
+            }
+
+            return component;
+        }
+
+        internal void RemoveComponent(Component component)
+        {
+            Components.Remove(component);
+        }
+
+        public T GetComponent<T>()
+        {
+            return (T) (object) GetComponent(typeof(T));
+        }
+
+        public Component GetComponent(Type type)
+        {
+            return Components.FirstOrDefault(type.IsInstanceOfType);
+        }
+
+        public Component GetComponent(string type)
+        {
+            return Components.FirstOrDefault(c => c.GetType().Name == type);
+        }
+
+        public T[] GetComponents<T>()
+        {
+            return Components.OfType<T>().ToArray();
+        }
+
+        public void GetComponents<T>(List<T> results)
+        {
+            results.Clear();
+            results.AddRange(Components.OfType<T>());
+        }
+
+        public T GetComponentInChildren<T>(bool includeInactive = false)
+        {
+            return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
+        }
+
+        public Component GetComponentInChildren(Type type, bool includeInactive = false)
+        {
+            return GetComponentsInChildren<Component>(includeInactive).FirstOrDefault(type.IsInstanceOfType);
+        }
+
+        public T[] GetComponentsInChildren<T>(bool includeInactive = false)
+        {
+            var result = new List<T>();
+            CollectInChildren(result, includeInactive);
+            return result.ToArray();
+        }
+
+        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
+        {
+            result.Clear();
+            CollectInChildren(result, includeInactive);
+        }
+
+        private void CollectInChildren<T>(List<T> result, bool includeInactive)
+        {
+            if (!includeInactive && !activeInHierarchy)
+            {
+                return;
+            }
+
+            result.AddRange(Components.OfType<T>());
+            foreach (Transform child in transform.Children)
+            {
+                child.gameObject.CollectInChildren(result, includeInactive);
+            }
+        }
+
+        public T GetComponentInParent<T>()
+        {
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                var found = t.gameObject.GetComponent<T>();
+                if (found != null)
+                {
+                    return found;
+                }
+            }
+
+            return default(T);
+        }
+
+        public T[] GetComponentsInParent<T>(bool includeInactive = false)
+        {
+            var result = new List<T>();
+            for (Transform t = transform; t != null; t = t.parent)
+            {
+                result.AddRange(t.gameObject.Components.OfType<T>());
+            }
+
+            return result.ToArray();
+        }
+
+        public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            foreach (var component in Components.ToList())
+            {
+                component.InvokeMessage(methodName, value);
+            }
+        }
+
+        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
+        {
+            SendMessage(methodName, parameter, options);
+            foreach (Transform child in transform.Children.ToList())
+            {
+                child.gameObject.BroadcastMessage(methodName, parameter, options);
+            }
+        }
+
+        public static GameObject Find(string name)
+        {
+            if (name.Contains("/"))
+            {
+                var parts = name.Trim('/').Split('/');
+                var root = AllObjects.FirstOrDefault(g => g.activeInHierarchy && g.transform.parent == null && g.name == parts[0]);
+                var found = root == null ? null : root.transform.Find(string.Join("/", parts.Skip(1)));
+                return parts.Length == 1 ? root : found == null ? null : found.gameObject;
+            }
+
+            return AllObjects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
+        }
+
+        public static GameObject FindWithTag(string tag)
+        {
+            return AllObjects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
+        }
+
+        public static GameObject FindGameObjectWithTag(string tag)
+        {
+            return FindWithTag(tag);
+        }
+
+        public static GameObject[] FindGameObjectsWithTag(string tag)
+        {
+            return AllObjects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
+        }
+
+        internal override void DestroyNow()
+        {
+            if (destroyed)
+            {
+                return;
+            }
+
+            foreach (Transform child in transform.Children.ToList())
+            {
+                child.gameObject.DestroyNow();
+            }
+
+            if (activeInHierarchy)
+            {
+                foreach (var behaviour in Components.OfType<Behaviour>().ToList())
+                {
+                    behaviour.OnActivation(false);
+                }
+            }
+
+            foreach (var component in Components.ToList())
+            {
+                component.DestroyComponent();
+            }
+
+            transform.DetachFromParent();
+            destroyed = true;
+            AllObjects.Remove(this);
+        }
+
+        internal static GameObject CloneTree(GameObject source, Dictionary<Object, Object> map, Transform parent)
+        {
+            var clone = new GameObject(source.name, source.transform is RectTransform);
+            clone._activeSelf = false;
+            clone.tag = source.tag;
+            clone.layer = source.layer;
+            map[source] = clone;
+            map[source.transform] = clone.transform;
+            clone.transform.CopyLocal(source.transform);
+            if (parent != null)
+            {
+                clone.transform.SetParent(parent, false);
+            }
+
+            foreach (var component in source.Components.Skip(1))
+            {
+                var copy = (Component) Activator.CreateInstance(component.GetType(), true);
+                copy.Attach(clone);
+                clone.Components.Add(copy);
+                map[component] = copy;
+            }
+
+            foreach (Transform child in source.transform.Children)
+            {
+                GameObject childClone = CloneTree(child.gameObject, map, clone.transform);
+                childClone._activeSelf = child.gameObject._activeSelf;
+            }
+
+            clone._activeSelf = source._activeSelf;
+            return clone;
+        }
+    }
+
+    public enum SendMessageOptions
+    {
+        RequireReceiver,
+        DontRequireReceiver
+    }
+}
