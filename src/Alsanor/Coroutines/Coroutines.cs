@@ -1,0 +1,184 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+
+namespace Alsanor.Coroutines
+{
+    /// <summary>
+    /// Builds and starts operations. Each builder is an extension too, so a chain reads in order:
+    /// <c>Coroutines.Empty().ContinueWith(...).Catch(...).Start()</c>.
+    /// </summary>
+    public static class Coroutines
+    {
+        public static IEnumerator Empty()
+        {
+            return EmptyEnumerator.Instance;
+        }
+
+        /// <summary>
+        /// Ends with the value; a yield instruction as the value is waited for first.
+        /// </summary>
+        public static IEnumerator<T> Yield<T>(T value)
+        {
+            return new ValueOperation<T>(value);
+        }
+
+        public static Future<object> Start(this IEnumerator enumerator)
+        {
+            return Start(ToTyped<object>(enumerator), null);
+        }
+
+        public static Future<T> Start<T>(this IEnumerator<T> enumerator)
+        {
+            return Start(enumerator, null);
+        }
+
+        internal static Future<T> Start<T>(IEnumerator<T> enumerator, Action<Exception> errorHandler)
+        {
+            return new CoroutineFuture<T>(enumerator, errorHandler).Start(CoroutineRunner.Instance);
+        }
+
+        public static IEnumerator StartAndAwait(this IEnumerator enumerator)
+        {
+            return Start(enumerator).Await();
+        }
+
+        public static IEnumerator<T> StartAndAwait<T>(this IEnumerator<T> enumerator)
+        {
+            return Start(enumerator).Await();
+        }
+
+        /// <summary>
+        /// Starts each enumerator as its own coroutine and waits for all of them.
+        /// </summary>
+        public static IEnumerator StartAllAndAwait(params IEnumerator[] enumerators)
+        {
+            return enumerators.Select(enumerator => Start(enumerator)).ToList().Await();
+        }
+
+        public static IEnumerator StartAllAndAwait(IEnumerable<IEnumerator> enumerators)
+        {
+            return StartAllAndAwait(enumerators.ToArray());
+        }
+
+        public static IEnumerator ContinueWith(this IEnumerator first, Func<IEnumerator> next)
+        {
+            return new SequenceOperation<object>(first, _ => next());
+        }
+
+        public static IEnumerator<U> ContinueWith<U>(this IEnumerator first, Func<IEnumerator<U>> next)
+        {
+            return new SequenceOperation<U>(first, _ => next());
+        }
+
+        public static IEnumerator<U> ContinueWith<U>(this IEnumerator first, Func<U> next)
+        {
+            return new SequenceOperation<U>(first, _ => Yield(next()));
+        }
+
+        public static IEnumerator ContinueWith(this IEnumerator first, Action next)
+        {
+            return new SequenceOperation<object>(first, _ =>
+            {
+                next();
+                return null;
+            });
+        }
+
+        public static IEnumerator ContinueWith<T>(this IEnumerator<T> first, Func<T, IEnumerator> next)
+        {
+            return new SequenceOperation<object>(first, done => next(ResultOf<T>(done)));
+        }
+
+        public static IEnumerator<U> ContinueWith<T, U>(this IEnumerator<T> first, Func<T, IEnumerator<U>> next)
+        {
+            return new SequenceOperation<U>(first, done => next(ResultOf<T>(done)));
+        }
+
+        public static IEnumerator<U> ContinueWith<T, U>(this IEnumerator<T> first, Func<T, U> next)
+        {
+            return new SequenceOperation<U>(first, done => Yield(next(ResultOf<T>(done))));
+        }
+
+        public static IEnumerator<T> ContinueWith<T>(this IEnumerator<T> first, Action<T> next)
+        {
+            return OnComplete(first, next);
+        }
+
+        /// <summary>
+        /// Runs the action after the enumerator has ended; the result passes through.
+        /// </summary>
+        public static IEnumerator OnComplete(this IEnumerator enumerator, Action action)
+        {
+            return ContinueWith(enumerator, action);
+        }
+
+        public static IEnumerator<T> OnComplete<T>(this IEnumerator<T> enumerator, Action<T> action)
+        {
+            return new SequenceOperation<T>(enumerator, done =>
+            {
+                action(ResultOf<T>(done));
+                return null;
+            });
+        }
+
+        /// <summary>
+        /// An exception of the enumerator goes to the handler and ends the operation.
+        /// </summary>
+        public static IEnumerator Catch(this IEnumerator enumerator, Action<Exception> handler)
+        {
+            return new CatchOperation<object>(enumerator, exception =>
+            {
+                handler(exception);
+                return null;
+            });
+        }
+
+        public static IEnumerator<T> Catch<T>(this IEnumerator<T> enumerator, Action<Exception> handler)
+        {
+            return new CatchOperation<T>(enumerator, exception =>
+            {
+                handler(exception);
+                return null;
+            });
+        }
+
+        /// <summary>
+        /// An exception of the enumerator goes to the handler, whose enumerator runs in its place.
+        /// </summary>
+        public static IEnumerator Catch(this IEnumerator enumerator, Func<Exception, IEnumerator> handler)
+        {
+            return new CatchOperation<object>(enumerator, handler);
+        }
+
+        public static IEnumerator<T> Catch<T>(this IEnumerator<T> enumerator, Func<Exception, IEnumerator<T>> handler)
+        {
+            return new CatchOperation<T>(enumerator, handler);
+        }
+
+        /// <summary>
+        /// An exception of the enumerator goes to the handler and is thrown on.
+        /// </summary>
+        public static IEnumerator CatchAndThrow(this IEnumerator enumerator, Action<Exception> handler)
+        {
+            return new CatchOperation<object>(enumerator, exception =>
+            {
+                handler(exception);
+                throw exception;
+            });
+        }
+
+        private static T ResultOf<T>(IEnumerator enumerator)
+        {
+            var typed = enumerator as IEnumerator<T>;
+            return typed != null ? typed.Current : default(T);
+        }
+
+        private static IEnumerator<T> ToTyped<T>(IEnumerator enumerator)
+        {
+            return enumerator as IEnumerator<T> ?? new SequenceOperation<T>(enumerator, null);
+        }
+    }
+}
