@@ -1,4 +1,3 @@
-using Assets.Scripts.Library.Platform;
 using UnityEngine;
 using UnityEngine.UI;
 using Alsanor.Adv5.Services;

@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Assets.Scripts.Library.Platform;
 using NLog;
 using UnityEngine;
 using Alsanor.Adv5.Core;

@@ -7,7 +7,6 @@ using UnityEngine.EventSystems;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
-using TextureBlurRuntime;
 using Debug = UnityEngine.Debug;
 
 namespace Alsanor.Adv5.Puzzle

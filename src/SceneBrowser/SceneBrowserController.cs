@@ -6,7 +6,6 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Alsanor.Signals;
 using Alsanor.Coroutines;
-using Alsanor.Coroutines.Zenject;
 using Alsanor.UnityFramework;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;

@@ -1,4 +1,3 @@
-using Stores;
 using System.Collections.Generic;
 using UnityEngine;
 using Alsanor.Adv5.Bootstrap;

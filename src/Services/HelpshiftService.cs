@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
-using FBWShared;
 using Helpshift;
-using Helpshift.Android;
 using Helpshift.Campaigns;
 using UnityEngine;
 using Alsanor.Adv5.Core;

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using Substance.Collections.Generic;
 
 namespace Alsanor.Adv5.Services
 {

@@ -5,8 +5,6 @@ using Alsanor.Coroutines;
 using System.Collections.Generic;
 using UnityEngine;
 using Alsanor.Adv5.UI;
-using Substance.Game;
-using Substance.IsoSocial;
 using Alsanor.Signals;
 
 namespace Alsanor.Adv5.Services

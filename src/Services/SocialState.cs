@@ -1,5 +1,4 @@
 using System;
-using Substance.Collections;
 using Newtonsoft.Json;
 using Alsanor.Adv5.Core;
 

@@ -1,4 +1,3 @@
-using Substance.Collections;
 using Newtonsoft.Json;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;

@@ -1,7 +1,6 @@
 using System;
 using Newtonsoft.Json;
 using System.Linq;
-using Substance.Collections;
 
 namespace Alsanor.Adv5.Services
 {

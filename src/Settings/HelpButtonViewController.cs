@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.EventSystems;
-using Alsanor.Coroutines.Zenject;
 using Alsanor.UnityFramework;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;

@@ -136,6 +136,22 @@ namespace UnityEngine
             return component;
         }
 
+        /// <summary>Swaps a plain Transform for a RectTransform, as Unity does when a UI component is added.</summary>
+        internal void UseRectTransform()
+        {
+            Transform old = transform;
+            if (old is RectTransform)
+            {
+                return;
+            }
+
+            var rect = new RectTransform();
+            rect.Attach(this);
+            rect.CopyLocal(old);
+            rect.TakePlaceOf(old);
+            Components[0] = rect;
+        }
+
         internal void RemoveComponent(Component component)
         {
             Components.Remove(component);

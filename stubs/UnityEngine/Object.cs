@@ -184,6 +184,11 @@ namespace UnityEngine
                     {
                         value = mapped;
                     }
+                    else if (value is Events.UnityEventBase)
+                    {
+                        // Listeners added at run time stay with the original, as in Unity.
+                        value = Activator.CreateInstance(value.GetType(), true);
+                    }
                     else if (value is IList list && !(value is Array) && list.GetType().IsGenericType)
                     {
                         var newList = (IList) Activator.CreateInstance(list.GetType());

@@ -172,6 +172,26 @@ namespace UnityEngine
             }
         }
 
+        /// <summary>Puts this transform where the old one was in the tree (a UI component turns a Transform into a RectTransform).</summary>
+        internal void TakePlaceOf(Transform old)
+        {
+            _parent = old._parent;
+            if (_parent != null)
+            {
+                _parent.Children[_parent.Children.IndexOf(old)] = this;
+            }
+
+            foreach (var child in old.Children)
+            {
+                child._parent = this;
+                Children.Add(child);
+            }
+
+            old.Children.Clear();
+            old._parent = null;
+            old.destroyed = true;
+        }
+
         internal void CopyLocal(Transform source)
         {
             localPosition = source.localPosition;

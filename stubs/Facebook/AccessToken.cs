@@ -1,0 +1,27 @@
+// Stand-in for Facebook.Unity.AccessToken: the logged-in user's token; CurrentAccessToken is null while logged out.
+using System;
+using System.Collections.Generic;
+
+namespace Facebook.Unity
+{
+    public class AccessToken
+    {
+        public AccessToken(string tokenString, string userId, DateTime expirationTime, IEnumerable<string> permissions)
+        {
+            TokenString = tokenString;
+            UserId = userId;
+            ExpirationTime = expirationTime;
+            Permissions = permissions;
+        }
+
+        public static AccessToken CurrentAccessToken { get; internal set; }
+
+        public string TokenString { get; private set; }
+
+        public string UserId { get; private set; }
+
+        public DateTime ExpirationTime { get; private set; }
+
+        public IEnumerable<string> Permissions { get; private set; }
+    }
+}

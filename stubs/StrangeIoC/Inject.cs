@@ -1,0 +1,17 @@
+// Stand-in for StrangeIoC's [Inject] attribute (global namespace, as in Strange): marks a property the injector sets, optionally by name.
+using System;
+
+[AttributeUsage(AttributeTargets.Property, AllowMultiple = false, Inherited = true)]
+public class Inject : Attribute
+{
+    public Inject()
+    {
+    }
+
+    public Inject(object n)
+    {
+        name = n;
+    }
+
+    public object name { get; set; }
+}

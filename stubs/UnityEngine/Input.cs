@@ -1,0 +1,44 @@
+// Stand-in for UnityEngine.Input: nothing is pressed unless a test or the start sets the state here.
+using System.Collections.Generic;
+
+namespace UnityEngine
+{
+    public static class Input
+    {
+        private static readonly HashSet<int> PressedMouseButtons = new HashSet<int>();
+        private static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
+
+        public static int touchCount { get; set; }
+
+        public static bool mousePresent { get; set; } = true;
+
+        public static bool GetMouseButton(int button)
+        {
+            return PressedMouseButtons.Contains(button);
+        }
+
+        public static float GetAxis(string axisName)
+        {
+            return Axes.TryGetValue(axisName, out float value) ? value : 0f;
+        }
+
+        /// <summary>Holds a mouse button down or lets it go.</summary>
+        public static void SetMouseButton(int button, bool pressed)
+        {
+            if (pressed)
+            {
+                PressedMouseButtons.Add(button);
+            }
+            else
+            {
+                PressedMouseButtons.Remove(button);
+            }
+        }
+
+        /// <summary>Sets the value GetAxis gives for the axis (e.g. "Mouse ScrollWheel").</summary>
+        public static void SetAxis(string axisName, float value)
+        {
+            Axes[axisName] = value;
+        }
+    }
+}

@@ -1,0 +1,39 @@
+// Stand-in for UnityEngine.TextAsset: a text or binary file's content.
+using System.Text;
+
+namespace UnityEngine
+{
+    public class TextAsset : Object
+    {
+        private readonly byte[] _bytes;
+
+        public TextAsset() : this("")
+        {
+        }
+
+        public TextAsset(string text)
+        {
+            _bytes = Encoding.UTF8.GetBytes(text ?? "");
+        }
+
+        internal TextAsset(byte[] bytes)
+        {
+            _bytes = bytes;
+        }
+
+        public string text
+        {
+            get { return Encoding.UTF8.GetString(_bytes); }
+        }
+
+        public byte[] bytes
+        {
+            get { return _bytes; }
+        }
+
+        public override string ToString()
+        {
+            return text;
+        }
+    }
+}

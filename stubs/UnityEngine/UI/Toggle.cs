@@ -1,0 +1,80 @@
+// Stand-in for UnityEngine.UI.Toggle and ToggleGroup: a toggle keeps isOn and tells onValueChanged when it changes; a group keeps one toggle on.
+using System;
+using System.Collections.Generic;
+using UnityEngine.Events;
+
+namespace UnityEngine.UI
+{
+    public class Toggle : Selectable
+    {
+        private bool _isOn;
+        private ToggleGroup _group;
+
+        [Serializable]
+        public class ToggleEvent : UnityEvent<bool>
+        {
+        }
+
+        public ToggleEvent onValueChanged { get; set; } = new ToggleEvent();
+
+        public bool isOn
+        {
+            get { return _isOn; }
+            set
+            {
+                if (_isOn == value)
+                {
+                    return;
+                }
+
+                _isOn = value;
+                if (value && _group != null)
+                {
+                    _group.NotifyToggleOn(this);
+                }
+
+                onValueChanged.Invoke(value);
+            }
+        }
+
+        public ToggleGroup group
+        {
+            get { return _group; }
+            set
+            {
+                if (_group != null)
+                {
+                    _group.Toggles.Remove(this);
+                }
+
+                _group = value;
+                if (value != null)
+                {
+                    value.Toggles.Add(this);
+                    if (_isOn)
+                    {
+                        value.NotifyToggleOn(this);
+                    }
+                }
+            }
+        }
+    }
+
+    public class ToggleGroup : EventSystems.UIBehaviour
+    {
+        internal readonly List<Toggle> Toggles = new List<Toggle>();
+
+        public bool allowSwitchOff { get; set; }
+
+        internal void NotifyToggleOn(Toggle toggle)
+        {
+            foreach (var other in Toggles.ToArray())
+            {
+                if (other != toggle)
+                {
+                    other.isOn = false;
+                }
+            }
+        }
+    }
+}
