@@ -1,9 +1,21 @@
 // Stand-in for UnityEngine.EventSystems.EventSystem: the current input event system, which keeps its settings and the selected object.
+using System.Collections.Generic;
+
 namespace UnityEngine.EventSystems
 {
     public class EventSystem : UIBehaviour
     {
-        public static EventSystem current { get; set; }
+        private static readonly List<EventSystem> Enabled = new List<EventSystem>();
+
+        /// <summary>The first enabled event system.</summary>
+        public static EventSystem current
+        {
+            get
+            {
+                Enabled.RemoveAll(e => e == null);
+                return Enabled.Count > 0 ? Enabled[0] : null;
+            }
+        }
 
         public int pixelDragThreshold { get; set; } = 10;
 
@@ -22,18 +34,12 @@ namespace UnityEngine.EventSystems
 
         protected override void OnEnable()
         {
-            if (current == null)
-            {
-                current = this;
-            }
+            Enabled.Add(this);
         }
 
         protected override void OnDisable()
         {
-            if (current == this)
-            {
-                current = null;
-            }
+            Enabled.Remove(this);
         }
     }
 }
