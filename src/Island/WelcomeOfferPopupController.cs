@@ -7,7 +7,6 @@ using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
-using Alsanor.Services.Analytics;
 using Alsanor.UnityFramework;
 
 namespace Alsanor.Adv5.Island

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Coroutines;
-using Alsanor.Services.Persistence;
 using Alsanor.Services.SBS;
 
 namespace Alsanor.Adv5.Services

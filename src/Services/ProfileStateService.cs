@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Coroutines;
-using Alsanor.Services.Persistence;
 using Alsanor.Services.SBS;
 
 namespace Alsanor.Adv5.Services

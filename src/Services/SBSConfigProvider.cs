@@ -65,7 +65,7 @@ namespace Alsanor.Adv5.Services
         {
             var gameId = AppEnvironment.GetCurrent().SBSGameId;
             var configVersion = ClientConfigService.GetConfigVersion();
-            return new SbsConfigService(Alsanor.Services.SBS.Networking, gameId, Tracking.Tracking.Id, configVersion,
+            return new SbsConfigService(Alsanor.Services.SBS.SBS.Networking, gameId, Tracking.Tracking.Id, configVersion,
                 AppEnvironment.GetCurrent().SBSPublicKey);
         }
 

@@ -22,7 +22,7 @@ namespace Alsanor.Adv5.Services
             // Patch builds share config because the version is normalized to major.minor.0.
             string versionNumber = this.ClientConfigService.GetConfigVersion();
             return new SbsConfigService(
-                networking: Alsanor.Services.SBS.Networking,
+                networking: Alsanor.Services.SBS.SBS.Networking,
                 gameID: gameID,
                 playerID: this.FacebookService.FacebookId(),
                 versionNumber: versionNumber,

@@ -23,7 +23,6 @@ using Alsanor.Core;
 using Alsanor.Coroutines;
 using Alsanor.QualityAssurance;
 using Alsanor.Services.Extensions;
-using Alsanor.Services.Localisation;
 using Alsanor.Utils;
 
 namespace Alsanor.Adv5.Settings

@@ -5,7 +5,6 @@ using NLog;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.FacebookConnect;
 using Alsanor.Adv5.Services;
-using Alsanor.Adv5.Services.Tracking;
 using Alsanor.Coroutines;
 using Alsanor.Services.Identity;
 
