@@ -5,7 +5,6 @@ using strange.extensions.injector.api;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Alsanor.Adv5.Services;
-using Alsanor.Adv5.Util;
 
 namespace Alsanor.Adv5.Core {
     /// <summary>

@@ -8,7 +8,6 @@ using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Puzzle;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
-using Alsanor.Extensions.Logging;
 using Object = UnityEngine.Object;
 
 namespace Alsanor.Adv5.Island

@@ -5,7 +5,6 @@ using UnityEngine.UI;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
-using Alsanor.Extensions.Logging;
 
 namespace Alsanor.Adv5.Island
 {

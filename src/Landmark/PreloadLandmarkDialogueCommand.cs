@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Alsanor.Adv5.Dialogues;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
-using Alsanor.SoftBaked;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Alsanor.Adv5.Core;

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.SceneManagement;
-using Alsanor.Signals;
 using Alsanor.Coroutines;
 using Alsanor.UnityFramework;
 using Alsanor.Adv5.Core;

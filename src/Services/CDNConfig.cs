@@ -1,7 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Alsanor.Adv5.Bootstrap;
-using Alsanor.Adv5.Bundles;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Loading;
 using Alsanor.Foundation.Json;

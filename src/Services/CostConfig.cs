@@ -2,7 +2,6 @@ using Alsanor.Adv5.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using System;
-using Alsanor.Adv5.Core.Serialization;
 
 namespace Alsanor.Adv5.Services
 {

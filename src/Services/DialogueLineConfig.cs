@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Newtonsoft.Json;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Assets;
 using Alsanor.Coroutines;
 using Alsanor.Json.Models;
 using Alsanor.Foundation.Json;

@@ -4,7 +4,6 @@ using Helpshift;
 using Helpshift.Campaigns;
 using UnityEngine;
 using Alsanor.Adv5.Core;
-using Alsanor.Core;
 using Alsanor.Coroutines;
 using Alsanor.Services.SBS;
 using Log = NLog.Log;

@@ -1,5 +1,4 @@
 using Newtonsoft.Json;
-using Alsanor.Adv5.Core.Serialization;
 using Alsanor.Adv5.Core;
 
 namespace Alsanor.Adv5.Services

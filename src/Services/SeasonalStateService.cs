@@ -4,8 +4,6 @@ using Alsanor.Adv5.Core;
 using Alsanor.Coroutines;
 using System.Collections.Generic;
 using UnityEngine;
-using Alsanor.Adv5.UI;
-using Alsanor.Signals;
 
 namespace Alsanor.Adv5.Services
 {

@@ -1,5 +1,4 @@
 using System;
-using Alsanor.Adv5.Analytics;
 using Alsanor.Coroutines;
 
 namespace Alsanor.Adv5.Services

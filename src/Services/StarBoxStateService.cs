@@ -1,7 +1,6 @@
 using System;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.UI;
 
 namespace Alsanor.Adv5.Services
 {

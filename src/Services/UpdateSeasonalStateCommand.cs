@@ -1,4 +1,3 @@
-using Alsanor.Adv5.Analytics;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Tutorial;
 

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Island;
-using Alsanor.Adv5.Island.Extensions;
-using Alsanor.Adv5.Island.Rest.ResponseTypes;
 using Alsanor.Coroutines;
 
 namespace Alsanor.Adv5.Services

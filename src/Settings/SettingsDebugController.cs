@@ -18,10 +18,7 @@ using Alsanor.Adv5.Sounds;
 using Alsanor.Adv5.State;
 using Alsanor.Adv5.Testing;
 using Alsanor.Adv5.Visuals;
-using Alsanor.AssetManagement;
-using Alsanor.Core;
 using Alsanor.Coroutines;
-using Alsanor.QualityAssurance;
 using Alsanor.Services.Extensions;
 using Alsanor.Utils;
 

@@ -2,7 +2,6 @@ using UnityEngine.SceneManagement;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.HardReload;
 using Alsanor.Adv5.Services;
-using Alsanor.AssetManagement;
 using Alsanor.Coroutines;
 
 namespace Alsanor.Adv5.Settings

@@ -9,6 +9,8 @@ namespace UnityEngine
 
         public string sortingLayerName { get; set; } = "Default";
 
+        public Material sharedMaterial { get; set; }
+
         /// <summary>A box of no size at the transform's position (there is nothing drawn to measure).</summary>
         public Bounds bounds
         {
