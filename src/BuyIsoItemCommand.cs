@@ -1,6 +1,7 @@
 using JetBrains.Annotations;
 using UnityEngine;
 using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Services;
 
 /// <summary>

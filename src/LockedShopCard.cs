@@ -2,6 +2,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Services;
 
 public class LockedShopCard : ShopCard

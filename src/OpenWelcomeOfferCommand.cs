@@ -19,6 +19,6 @@ public class OpenWelcomeOfferCommand : ICommand
     public void Execute()
     {
         PopupLoader.Load<WelcomeOfferPopupRoot, WelcomeOfferPopupController>(
-            controller => controller.InitAndAwaitClose(openedFromButton: openedFromButton));
+            controller => controller.InitAndAwaitClose(null, openedFromButton));
     }
 }

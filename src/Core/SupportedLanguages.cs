@@ -1,5 +1,4 @@
 using System;
-using Alsanor.Adv5.Core.AdBalancing;
 using Alsanor.Adv5.Services;
 
 namespace Alsanor.Adv5.Core

@@ -40,7 +40,7 @@ namespace Alsanor.Adv5.HiddenObject {
         }
 
         IEnumerator WaitForPhysicsUpdate() {
-            return Coroutines.Yield(new WaitForFixedUpdate());
+            return Coroutines.Coroutines.Yield(new WaitForFixedUpdate());
         }
 
         private List<HiddenObjectSceneItem> FilterByDifficulty(List<HiddenObjectSceneItem> items) {

@@ -5,8 +5,6 @@ using DG.Tweening;
 using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Hud;
-using Alsanor.Adv5.Laboratory;
-using Alsanor.Adv5.Laboratory.Attributes;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
 using Random = UnityEngine.Random;

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
+using Alsanor.Coroutines;
 using UnityEngine.SceneManagement;
 
 namespace Alsanor.Adv5.HiddenObject

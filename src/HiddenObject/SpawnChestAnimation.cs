@@ -1,5 +1,6 @@
 using DG.Tweening;
 using UnityEngine;
+using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
 
 namespace Alsanor.Adv5.HiddenObject 

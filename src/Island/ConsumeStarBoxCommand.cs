@@ -100,7 +100,7 @@ namespace Alsanor.Adv5.Island
 			ConsumeBoxes(boxType, starBoxCards);
 			Track(outcome);
 
-			return Coroutines.Yield(starBoxCards);
+			return Coroutines.Coroutines.Yield(starBoxCards);
 		}
 
 		/// <summary>

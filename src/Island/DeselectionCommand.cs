@@ -24,7 +24,7 @@ namespace Alsanor.Adv5.Island
 			{
 				//reset z depth
 				IsoItemState isoItemState = SelectedIsoItemProvider.SelectedIsoItem;
-				int originalZDepth = isoItemState.SortingOrder();
+				int originalZDepth = Grid.SortingOrder(isoItemState);
 				IsoItemViewController isoItemViewController = IsoItemViewControllerService.GetViewController(isoItemState);
 				isoItemViewController.Deselect();
 				isoItemViewController.SetSortingOrder(originalZDepth);

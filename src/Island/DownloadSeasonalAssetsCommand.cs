@@ -2,7 +2,7 @@ using System.Collections;
 using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
-using Alsanor.Adv5.Services.SeasonalConfig;
+using static Alsanor.Adv5.Services.SeasonalConfig;
 using Alsanor.Coroutines;
 using Alsanor.Services.AssetBundleManager;
 
@@ -43,7 +43,7 @@ namespace Alsanor.Adv5.Island
 				Coroutines.Coroutines.StartAllAndAwait(
 					SeasonalStateService.SeasonalState.Config.CollectionItems
 						.Select(item => item.IsoItemId),
-					itemId => IsoItemDownloader.DownloadAssetBundle(itemId)),
+					itemId => IsoItemDownloader.DownloadAssetBundle(itemId, 1, null)),
 				() => SeasonalDownloader.DownloadAssetBundlesForActiveSeason(monitor));
 		}
 	}

@@ -1,4 +1,3 @@
-using Alsanor.Adv5.CharacterPhotobook;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Landmark;
 using System;

@@ -1,8 +1,7 @@
-using Alsanor.Adv5.Core.AudioService;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Services.SeasonalConfig;
+using static Alsanor.Adv5.Services.SeasonalConfig;
 using UnityEngine;
 using UnityEngine.Events;
 

@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Services.SeasonalConfig;
+using static Alsanor.Adv5.Services.SeasonalConfig;
 using UnityEngine;
 using UnityEngine.UI;
 

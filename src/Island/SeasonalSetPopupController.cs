@@ -5,7 +5,7 @@ using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Services;
-using Alsanor.Adv5.Services.SeasonalConfig;
+using static Alsanor.Adv5.Services.SeasonalConfig;
 using Alsanor.Adv5.Tutorial;
 using UnityEngine;
 using UnityEngine.EventSystems;

@@ -10,6 +10,7 @@ namespace Alsanor.Adv5.Island
     using Alsanor.Adv5.Services;
     using Alsanor.Adv5.Store;
     using Alsanor.Coroutines;
+    using Coroutines = Alsanor.Coroutines;
     using UnityEngine;
     using UnityEngine.EventSystems;
     using UnityEngine.SceneManagement;

@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using Alsanor.Adv5.Core;
+using Alsanor.Coroutines;
 
 namespace Alsanor.Adv5.Island
 {

@@ -75,7 +75,7 @@ namespace Alsanor.Adv5.Services
 			{
 				// Clears the future once it finishes so the next call starts a fresh request.
 				requestingVideoAdFuture = null;
-				return null;
+				return (Future<object>) null;
 			});
 		}
 

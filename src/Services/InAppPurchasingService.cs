@@ -79,7 +79,7 @@ namespace Alsanor.Adv5.Services
       // An inactive product fails with false at once, without touching hard-reload state.
       if (!storeProduct.IsActive)
       {
-        return Coroutines.Yield(false);
+        return Coroutines.Coroutines.Yield(false);
       }
 
       // Hard reload stays disabled until the purchase coroutine finishes, so a reload cannot

@@ -14,7 +14,7 @@ namespace Alsanor.Adv5.Services
     public IEnumerator<IdentityResult> AssociateWithFacebook(Func<string, string, IEnumerator<string>> mergeHandler)
     {
       // Reports success at once, without any account linking or a call to the merge handler.
-      return Coroutines.Yield(IdentityResult.AssociationSuccess);
+      return Coroutines.Coroutines.Yield(IdentityResult.AssociationSuccess);
     }
   }
 }

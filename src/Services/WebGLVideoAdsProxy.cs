@@ -1,6 +1,7 @@
 using System;
 using UnityEngine;
 using Alsanor.Adv5.Core;
+using Alsanor.Coroutines;
 using Alsanor.Foundation.Json;
 using NLog;
 

@@ -2,6 +2,7 @@ using System;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Services.Commands;
+using Alsanor.Coroutines;
 
 namespace Alsanor.Adv5.Settings {
 	/// <summary>

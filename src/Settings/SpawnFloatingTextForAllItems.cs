@@ -4,7 +4,6 @@ using Alsanor.Adv5;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Services;
-using Alsanor.Adv5.Sounds;
 using Alsanor.Coroutines;
 
 namespace Alsanor.Adv5.Settings

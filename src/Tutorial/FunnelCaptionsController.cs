@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using Alsanor.Adv5.Core;
-using Alsanor.Adv5.Core.Exceptions;
 using Alsanor.Adv5.Dialogues;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;

@@ -14,6 +14,8 @@ using Alsanor.Coroutines;
 
 namespace Alsanor.Adv5.Tutorial
 {
+	using Coroutines = Alsanor.Coroutines.Coroutines;
+
 	public class FunnelTutorialCommand : ICommandAsync
 	{
 		/// <summary>
@@ -400,7 +402,7 @@ namespace Alsanor.Adv5.Tutorial
 				.ContinueWith(() => {
 					TrackingService.TrackFunnel(FunnelTrackingStep.WaitChairs, false);
 				})
-				.ContinueWith(() => new WaitForSeconds(FunnelConstants.GardenChairsEndTimer))
+				.ContinueWith(() => new WaitForSeconds((float)FunnelConstants.GardenChairsEndTimer))
 				.ContinueWith(() => InjectionFactory.Create<ShowFunnelSpeechBubbleCommand>("tutorial.funnel_island3", FunnelSpeechBubbleController.Position.TopCenter).Execute())
 				.ContinueWith(() => {
 					InjectionFactory.Create<HighlightChairConstructionCommand>(true).Execute();
@@ -424,7 +426,7 @@ namespace Alsanor.Adv5.Tutorial
 				.ContinueWith(() => {
 					InjectionFactory.Create<PrepareSceneUnlockPopupCommand>().Execute();
 				})
-				.ContinueWith(() => new WaitForSeconds(FunnelConstants.UnlockScenePopupDuration))
+				.ContinueWith(() => new WaitForSeconds((float)FunnelConstants.UnlockScenePopupDuration))
 				.ContinueWith(() => {
 					TrackingService.TrackFunnel(FunnelTrackingStep.JuneLevelUp, false);
 				})

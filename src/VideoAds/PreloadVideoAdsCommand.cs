@@ -2,6 +2,7 @@ using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Landmark;
 using Alsanor.Adv5.Services;
+using Alsanor.Coroutines;
 using NLog;
 
 namespace Alsanor.Adv5.VideoAds

@@ -145,15 +145,15 @@ namespace NLog
             MinimumLevel = LogLevel.Trace;
         }
     }
+}
 
-    /// <summary>The logger's configuration component; its level applies while it lives.</summary>
-    public class NLogConfig : MonoBehaviour
+/// <summary>The logger's configuration component (global namespace, as the game uses it); its level applies while it lives.</summary>
+public class NLogConfig : MonoBehaviour
+{
+    public NLog.LogLevel logLevel = NLog.LogLevel.Trace;
+
+    private void Awake()
     {
-        public LogLevel logLevel = LogLevel.Trace;
-
-        private void Awake()
-        {
-            LoggerFactory.MinimumLevel = logLevel;
-        }
+        NLog.LoggerFactory.MinimumLevel = logLevel;
     }
 }

@@ -46,6 +46,11 @@ namespace PathologicalGames
             return Spawn(prefab, prefab.position, prefab.rotation);
         }
 
+        public Transform Spawn(GameObject prefab, Vector3 position, Quaternion rotation)
+        {
+            return Spawn(prefab.transform, position, rotation);
+        }
+
         public Transform Spawn(Transform prefab, Vector3 position, Quaternion rotation)
         {
             _despawned.RemoveAll(pair => pair.Value == null);
@@ -67,6 +72,41 @@ namespace PathologicalGames
             instance.gameObject.SetActive(true);
             _spawned.Add(new KeyValuePair<Transform, Transform>(prefab, instance));
             return instance;
+        }
+
+        /// <summary>
+        /// By the prefab's name: a prefab the pool has spawned before, or a child of the pool of that name (the
+        /// pool's preloaded prefabs). An unknown name is logged and gives null.
+        /// </summary>
+        public Transform Spawn(string prefabName)
+        {
+            Transform prefab = _spawned.Concat(_despawned).Select(pair => pair.Key).FirstOrDefault(p => p != null && p.name == prefabName);
+            if (prefab == null)
+            {
+                for (int i = 0; i < transform.childCount && prefab == null; i++)
+                {
+                    Transform child = transform.GetChild(i);
+                    if (child.name == prefabName && _spawned.All(pair => pair.Value != child) && _despawned.All(pair => pair.Value != child))
+                    {
+                        prefab = child;
+                    }
+                }
+            }
+
+            if (prefab == null)
+            {
+                Debug.LogError("SpawnPool " + poolName + ": no prefab named " + prefabName);
+                return null;
+            }
+
+            return Spawn(prefab);
+        }
+
+        /// <summary>Deactivates the instance and keeps it under the given parent for reuse.</summary>
+        public void Despawn(Transform instance, Transform parent)
+        {
+            Despawn(instance);
+            instance.SetParent(parent, false);
         }
 
         /// <summary>Deactivates the instance and keeps it under the pool for reuse.</summary>

@@ -11,6 +11,7 @@ namespace UnityEngine
     {
         private bool _playing;
         private float _startTime;
+        private float _pausedAt = -1f;
 
         public AudioClip clip { get; set; }
 
@@ -42,6 +43,27 @@ namespace UnityEngine
         public void Stop()
         {
             _playing = false;
+            _pausedAt = -1f;
+        }
+
+        /// <summary>Stops where the clip is; UnPause goes on from there.</summary>
+        public void Pause()
+        {
+            if (_playing)
+            {
+                _playing = false;
+                _pausedAt = Time.time - _startTime;
+            }
+        }
+
+        public void UnPause()
+        {
+            if (_pausedAt >= 0f)
+            {
+                _playing = true;
+                _startTime = Time.time - _pausedAt;
+                _pausedAt = -1f;
+            }
         }
     }
 }

@@ -125,6 +125,18 @@ namespace UnityEngine
 
         public Component AddComponent(Type componentType)
         {
+            // As in Unity, the components a [RequireComponent] names are added first when missing.
+            foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            {
+                foreach (Type required in new[] { require.m_Type0, require.m_Type1 })
+                {
+                    if (required != null && GetComponent(required) == null)
+                    {
+                        AddComponent(required);
+                    }
+                }
+            }
+
             var component = (Component) Activator.CreateInstance(componentType, true);
             component.Attach(this);
             Components.Add(component);

@@ -7,6 +7,7 @@ namespace UnityEngine
     {
         private static readonly HashSet<int> PressedMouseButtons = new HashSet<int>();
         private static readonly Dictionary<string, float> Axes = new Dictionary<string, float>();
+        private static readonly HashSet<KeyCode> KeysDown = new HashSet<KeyCode>();
 
         public static int touchCount { get; set; }
 
@@ -20,6 +21,24 @@ namespace UnityEngine
         public static float GetAxis(string axisName)
         {
             return Axes.TryGetValue(axisName, out float value) ? value : 0f;
+        }
+
+        public static bool GetKeyDown(KeyCode key)
+        {
+            return KeysDown.Contains(key);
+        }
+
+        /// <summary>Makes GetKeyDown report the key as pressed (until set back to false).</summary>
+        public static void SetKeyDown(KeyCode key, bool down)
+        {
+            if (down)
+            {
+                KeysDown.Add(key);
+            }
+            else
+            {
+                KeysDown.Remove(key);
+            }
         }
 
         /// <summary>Holds a mouse button down or lets it go.</summary>

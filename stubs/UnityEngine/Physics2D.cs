@@ -1,4 +1,6 @@
 // Stand-in for UnityEngine.Physics2D: two colliders touch when both are active and enabled and their bounds overlap in x and y.
+using System.Linq;
+
 namespace UnityEngine
 {
     public static class Physics2D
@@ -13,6 +15,19 @@ namespace UnityEngine
             Bounds a = collider1.bounds;
             Bounds b = collider2.bounds;
             return a.min.x <= b.max.x && a.max.x >= b.min.x && a.min.y <= b.max.y && a.max.y >= b.min.y;
+        }
+
+        /// <summary>The active, enabled colliders whose bounds hold the point in x and y.</summary>
+        public static Collider2D[] OverlapPointAll(Vector2 point)
+        {
+            return Object.FindObjectsOfType<Collider2D>()
+                .Where(c => c.isActiveAndEnabled)
+                .Where(c =>
+                {
+                    Bounds b = c.bounds;
+                    return b.min.x <= point.x && b.max.x >= point.x && b.min.y <= point.y && b.max.y >= point.y;
+                })
+                .ToArray();
         }
     }
 }

@@ -21,6 +21,8 @@ namespace UnityEngine
     public class SpriteRenderer : Renderer
     {
         public Color color { get; set; } = Color.white;
+
+        public Sprite sprite { get; set; }
     }
 
     public class MeshRenderer : Renderer

@@ -20,7 +20,7 @@ namespace Alsanor.Coroutines
         /// <summary>
         /// Ends with the value; a yield instruction as the value is waited for first.
         /// </summary>
-        public static IEnumerator<T> Yield<T>(T value)
+        public static IEnumerator<T> Yield<T>(this T value)
         {
             return new ValueOperation<T>(value);
         }
@@ -51,6 +51,17 @@ namespace Alsanor.Coroutines
         }
 
         /// <summary>
+        /// Starts the enumerator as its own coroutine and waits for it; once the token is
+        /// cancelled the coroutine stops and the wait ends.
+        /// </summary>
+        public static IEnumerator StartAndAwait(this IEnumerator enumerator, ICancellationToken cancellationToken)
+        {
+            return new CoroutineFuture<object>(ToTyped<object>(enumerator), null, cancellationToken)
+                .Start(CoroutineRunner.Instance)
+                .Await();
+        }
+
+        /// <summary>
         /// Starts each enumerator as its own coroutine and waits for all of them.
         /// </summary>
         public static IEnumerator StartAllAndAwait(params IEnumerator[] enumerators)
@@ -61,6 +72,15 @@ namespace Alsanor.Coroutines
         public static IEnumerator StartAllAndAwait(IEnumerable<IEnumerator> enumerators)
         {
             return StartAllAndAwait(enumerators.ToArray());
+        }
+
+        /// <summary>
+        /// Starts the enumerator made from each item as its own coroutine and waits for all of them;
+        /// the items are read before the first one starts.
+        /// </summary>
+        public static IEnumerator StartAllAndAwait<T>(this IEnumerable<T> items, Func<T, IEnumerator> start)
+        {
+            return StartAllAndAwait(items.ToList().Select(start).ToArray());
         }
 
         public static IEnumerator ContinueWith(this IEnumerator first, Func<IEnumerator> next)
@@ -156,6 +176,15 @@ namespace Alsanor.Coroutines
         public static IEnumerator<T> Catch<T>(this IEnumerator<T> enumerator, Func<Exception, IEnumerator<T>> handler)
         {
             return new CatchOperation<T>(enumerator, handler);
+        }
+
+        /// <summary>
+        /// An exception of the enumerator goes to the handler, whose value becomes the result. It
+        /// takes value results only, so a handler giving null keeps to the form above.
+        /// </summary>
+        public static IEnumerator<T> Catch<T>(this IEnumerator<T> enumerator, Func<Exception, T> handler) where T : struct
+        {
+            return new CatchOperation<T>(enumerator, exception => Yield(handler(exception)));
         }
 
         /// <summary>

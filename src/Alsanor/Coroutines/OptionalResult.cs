@@ -61,6 +61,19 @@ namespace Alsanor.Coroutines
             }
         }
 
+        /// <summary>
+        /// The value, or the type's default on an empty option.
+        /// </summary>
+        public T ValueOrDefault
+        {
+            get { return HasValue ? _value : default(T); }
+        }
+
+        public static OptionalResult<T> None
+        {
+            get { return new OptionalResult<T>(default(T), false); }
+        }
+
         public static implicit operator OptionalResult<T>(OptionalResult none)
         {
             return new OptionalResult<T>(default(T), false);

@@ -9,21 +9,21 @@ namespace Alsanor.Coroutines
     /// </summary>
     public class WaitForCompletion
     {
-        public bool IsCompleted { get; private set; }
+        public bool IsComplete { get; private set; }
 
         public void Complete()
         {
-            IsCompleted = true;
+            IsComplete = true;
         }
 
         public void Reset()
         {
-            IsCompleted = false;
+            IsComplete = false;
         }
 
         public IEnumerator Await()
         {
-            while (!IsCompleted)
+            while (!IsComplete)
             {
                 yield return null;
             }
@@ -32,19 +32,19 @@ namespace Alsanor.Coroutines
 
     public class WaitForCompletion<T>
     {
-        public bool IsCompleted { get; private set; }
+        public bool IsComplete { get; private set; }
 
         public T Result { get; private set; }
 
         public void Complete(T result)
         {
             Result = result;
-            IsCompleted = true;
+            IsComplete = true;
         }
 
         public void Reset()
         {
-            IsCompleted = false;
+            IsComplete = false;
             Result = default(T);
         }
 
@@ -55,7 +55,7 @@ namespace Alsanor.Coroutines
 
         private IEnumerator AwaitCompletion()
         {
-            while (!IsCompleted)
+            while (!IsComplete)
             {
                 yield return null;
             }

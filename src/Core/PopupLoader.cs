@@ -1,0 +1,102 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine.SceneManagement;
+using Alsanor.Coroutines;
+
+namespace Alsanor.Adv5.Core
+{
+    /// <summary>
+    /// Shows popups one after another: each Load joins a queue, and an entry's popup is loaded only
+    /// once the popup before it has closed (its root is inactive or gone).
+    /// </summary>
+    public class PopupLoader
+    {
+        private readonly Queue<Func<IEnumerator>> entries = new Queue<Func<IEnumerator>>();
+        private Future running;
+
+        [Inject]
+        public SceneLoader SceneLoader { private get; set; }
+
+        /// <summary>
+        /// Queues the popup of TRoot. controllerAction gets the controller once the scene is loaded
+        /// (and initialised, unless customInit is set); with awaitClose the next popup waits until
+        /// this one has closed, otherwise only until controllerAction has ended.
+        /// </summary>
+        public void Load<TRoot, TCtrl>(LoadSceneMode loadMode = LoadSceneMode.Additive, bool customInit = false,
+            Func<TCtrl, IEnumerator> controllerAction = null, bool awaitClose = true)
+            where TRoot : SceneRoot
+            where TCtrl : ISceneController
+        {
+            Enqueue(() => Show<TRoot, TCtrl>(loadMode, customInit, controllerAction, awaitClose));
+        }
+
+        /// <summary>
+        /// Queues an additive popup that the action initialises itself.
+        /// </summary>
+        public void Load<TRoot, TCtrl>(Func<TCtrl, IEnumerator> controllerAction)
+            where TRoot : SceneRoot
+            where TCtrl : ISceneController
+        {
+            Load<TRoot, TCtrl>(LoadSceneMode.Additive, true, controllerAction);
+        }
+
+        /// <summary>
+        /// Like Load, with an action that runs at once on the controller.
+        /// </summary>
+        public void LoadAction<TRoot, TCtrl>(LoadSceneMode loadMode, bool customInit, Action<TCtrl> controllerAction)
+            where TRoot : SceneRoot
+            where TCtrl : ISceneController
+        {
+            Load<TRoot, TCtrl>(loadMode, customInit, controller =>
+            {
+                controllerAction(controller);
+                return Coroutines.Coroutines.Empty();
+            });
+        }
+
+        /// <summary>
+        /// Whether a popup is showing or waiting to be shown.
+        /// </summary>
+        public bool HasEntries()
+        {
+            return entries.Count > 0 || (running != null && !running.IsCompleted);
+        }
+
+        private void Enqueue(Func<IEnumerator> entry)
+        {
+            entries.Enqueue(entry);
+            if (running == null || running.IsCompleted)
+            {
+                running = ShowAll().StartAndCatch();
+            }
+        }
+
+        private IEnumerator ShowAll()
+        {
+            while (entries.Count > 0)
+            {
+                yield return entries.Peek()().Catch(e => UnityEngine.Debug.LogException(e));
+                entries.Dequeue();
+            }
+        }
+
+        private IEnumerator Show<TRoot, TCtrl>(LoadSceneMode loadMode, bool customInit, Func<TCtrl, IEnumerator> controllerAction, bool awaitClose)
+            where TRoot : SceneRoot
+            where TCtrl : ISceneController
+        {
+            return SceneLoader.Load<TCtrl>(typeof(TRoot), loadMode, customInit)
+                .ContinueWith(controller => (controllerAction != null ? controllerAction(controller) : Coroutines.Coroutines.Empty())
+                    .ContinueWith(() => awaitClose ? AwaitClose(controller) : Coroutines.Coroutines.Empty()));
+        }
+
+        private static IEnumerator AwaitClose(ISceneController controller)
+        {
+            var root = controller.GetSceneRoot();
+            while (root != null && root.gameObject.activeInHierarchy)
+            {
+                yield return null;
+            }
+        }
+    }
+}

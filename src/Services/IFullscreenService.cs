@@ -1,0 +1,11 @@
+namespace Alsanor.Adv5.Services
+{
+	public interface IFullscreenService
+	{
+		bool IsFullscreen();
+
+		void EnterFullscreen();
+
+		void ExitFullscreen();
+	}
+}

@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+using Newtonsoft.Json;
+using Alsanor.Adv5.Core;
+using Alsanor.Foundation.Json;
+
+namespace Alsanor.Adv5.Services
+{
+    /// <summary>
+    /// The rewards for clearing each obstacle, read from the obstacle_rewards config: an object
+    /// from obstacle id to its list of rewards.
+    /// </summary>
+    public class ObstacleRewardConfigService
+    {
+        private Dictionary<string, List<RewardConfig>> rewards = new Dictionary<string, List<RewardConfig>>();
+
+        public void Init(JSONNode json)
+        {
+            rewards = JsonConvert.DeserializeObject<Dictionary<string, List<RewardConfig>>>(json.Unwrap()["rewards"].ToString());
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Alsanor.Adv5.Services
+{
+	public enum StoreListenerState
+	{
+		Uninitialized,
+		Initializing,
+		Initialized,
+		Disposed
+	}
+}
