@@ -12,6 +12,11 @@ namespace Alsanor.Adv5.Core
         public Canvas Canvas;
 
         /// <summary>
+        /// Run every frame while the root is active; a controller that needs updates sets it.
+        /// </summary>
+        public Action UpdateAction = () => { };
+
+        /// <summary>
         /// The type of the controller SceneLoader creates for this root.
         /// </summary>
         public abstract Type ControllerType { get; }
@@ -30,6 +35,11 @@ namespace Alsanor.Adv5.Core
         public virtual Type[] GetDeferredSubScenes()
         {
             return new Type[0];
+        }
+
+        private void Update()
+        {
+            UpdateAction();
         }
     }
 

@@ -3,6 +3,7 @@ using TMPro;
 using UnityEngine;
 using UnityEngine.UI;
 using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
 
 namespace Alsanor.Adv5.Island

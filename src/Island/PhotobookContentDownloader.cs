@@ -7,6 +7,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
+using Alsanor.Services.AssetBundleManager;
 
 namespace Alsanor.Adv5.Island
 {

@@ -1,6 +1,7 @@
 using System.Collections;
 using UnityEngine;
 using Alsanor.Coroutines;
+using Alsanor.Adv5.Services;
 using Alsanor.Services.AssetBundleManager;
 
 namespace Alsanor.Adv5.Island

@@ -5,6 +5,7 @@ using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Alsanor.Adv5.Core;
+using Alsanor.Coroutines;
 using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Shared;

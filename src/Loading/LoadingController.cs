@@ -6,6 +6,7 @@ using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
+using Alsanor.Services.AssetBundleManager;
 
 namespace Alsanor.Adv5.Loading
 {

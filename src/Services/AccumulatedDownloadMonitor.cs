@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using Alsanor.Services.AssetBundleManager;
 
 namespace Alsanor.Adv5.Services
 {

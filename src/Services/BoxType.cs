@@ -1,14 +1,11 @@
 namespace Alsanor.Adv5.Services
 {
     /// <summary>
-    /// The two star boxes: the star box (Regular) from playing scenes, the mastery box (Advanced)
-    /// from mastered ones.
+    /// The two star boxes: the star box from playing scenes, the mastery box from mastered ones.
     /// </summary>
     public enum BoxType
     {
         StarBox = 0,
-        MasteryBox = 1,
-        Regular = StarBox,
-        Advanced = MasteryBox
+        MasteryBox = 1
     }
 }

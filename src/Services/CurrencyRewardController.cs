@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Alsanor.Adv5.Core;
+using Alsanor.Services.AssetBundleManager;
 
 namespace Alsanor.Adv5.Services
 {

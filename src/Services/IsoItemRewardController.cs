@@ -4,6 +4,7 @@ using UnityEngine;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Island;
 using Alsanor.Coroutines;
+using Alsanor.Services.AssetBundleManager;
 
 namespace Alsanor.Adv5.Services
 {

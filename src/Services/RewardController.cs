@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Alsanor.Services.AssetBundleManager;
 
 namespace Alsanor.Adv5.Services
 {

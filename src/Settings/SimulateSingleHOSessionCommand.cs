@@ -97,8 +97,8 @@ namespace Alsanor.Adv5.Settings {
 
 		private void RewardBox(SceneState scene) {
 			// The box type is decided after finishing, so a play that masters the scene gives an
-			// Advanced box.
-			var boxType = scene.IsMastered() ? BoxType.Advanced : BoxType.Regular;
+			// mastery box.
+			var boxType = scene.IsMastered() ? BoxType.MasteryBox : BoxType.StarBox;
 			StarBoxStateService.Add(boxType, 1);
 			Log.Info($"[Box]Claimed Starbox: {boxType}");
 		}

@@ -1,13 +1,11 @@
 namespace Alsanor.Adv5.Start
 {
     /// <summary>
-    /// What a start-up step tells the bootstrap: go on, or stop for a hard reload. Continue and
-    /// ContinueExecution are the same value under the two names the start-up code uses.
+    /// What a start-up step tells the bootstrap: go on, or stop for a hard reload.
     /// </summary>
     public enum BootstrapState
     {
         Continue,
-        ContinueExecution = Continue,
         PendingHardReload
     }
 }

@@ -60,11 +60,11 @@ namespace Alsanor.Adv5.Start
 						}
 
 						// Any other result continues bootstrap with the current state.
-						return Alsanor.Coroutines.Coroutines.Yield(BootstrapState.ContinueExecution);
+						return Alsanor.Coroutines.Coroutines.Yield(BootstrapState.Continue);
 					});
 			}
 
-			return Alsanor.Coroutines.Coroutines.Yield(BootstrapState.ContinueExecution);
+			return Alsanor.Coroutines.Coroutines.Yield(BootstrapState.Continue);
 		}
 
 		/// <summary>

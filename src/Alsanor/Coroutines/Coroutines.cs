@@ -7,8 +7,8 @@ using UnityEngine;
 namespace Alsanor.Coroutines
 {
     /// <summary>
-    /// Builds and starts operations. Each builder is an extension too, so a chain reads in order:
-    /// <c>Coroutines.Empty().ContinueWith(...).Catch(...).Start()</c>.
+    /// Builds and starts operations. CoroutinesExtension gives the builders as extensions, so a
+    /// chain reads in order: <c>Coroutines.Empty().ContinueWith(...).Catch(...).Start()</c>.
     /// </summary>
     public static class Coroutines
     {
@@ -20,17 +20,17 @@ namespace Alsanor.Coroutines
         /// <summary>
         /// Ends with the value; a yield instruction as the value is waited for first.
         /// </summary>
-        public static IEnumerator<T> Yield<T>(this T value)
+        public static IEnumerator<T> Yield<T>(T value)
         {
             return new ValueOperation<T>(value);
         }
 
-        public static Future<object> Start(this IEnumerator enumerator)
+        public static Future<object> Start(IEnumerator enumerator)
         {
             return Start(ToTyped<object>(enumerator), null);
         }
 
-        public static Future<T> Start<T>(this IEnumerator<T> enumerator)
+        public static Future<T> Start<T>(IEnumerator<T> enumerator)
         {
             return Start(enumerator, null);
         }
@@ -40,12 +40,12 @@ namespace Alsanor.Coroutines
             return new CoroutineFuture<T>(enumerator, errorHandler).Start(CoroutineRunner.Instance);
         }
 
-        public static IEnumerator StartAndAwait(this IEnumerator enumerator)
+        public static IEnumerator StartAndAwait(IEnumerator enumerator)
         {
             return Start(enumerator).Await();
         }
 
-        public static IEnumerator<T> StartAndAwait<T>(this IEnumerator<T> enumerator)
+        public static IEnumerator<T> StartAndAwait<T>(IEnumerator<T> enumerator)
         {
             return Start(enumerator).Await();
         }
@@ -54,7 +54,7 @@ namespace Alsanor.Coroutines
         /// Starts the enumerator as its own coroutine and waits for it; once the token is
         /// cancelled the coroutine stops and the wait ends.
         /// </summary>
-        public static IEnumerator StartAndAwait(this IEnumerator enumerator, ICancellationToken cancellationToken)
+        public static IEnumerator StartAndAwait(IEnumerator enumerator, ICancellationToken cancellationToken)
         {
             return new CoroutineFuture<object>(ToTyped<object>(enumerator), null, cancellationToken)
                 .Start(CoroutineRunner.Instance)
@@ -78,27 +78,27 @@ namespace Alsanor.Coroutines
         /// Starts the enumerator made from each item as its own coroutine and waits for all of them;
         /// the items are read before the first one starts.
         /// </summary>
-        public static IEnumerator StartAllAndAwait<T>(this IEnumerable<T> items, Func<T, IEnumerator> start)
+        public static IEnumerator StartAllAndAwait<T>(IEnumerable<T> items, Func<T, IEnumerator> start)
         {
             return StartAllAndAwait(items.ToList().Select(start).ToArray());
         }
 
-        public static IEnumerator ContinueWith(this IEnumerator first, Func<IEnumerator> next)
+        public static IEnumerator ContinueWith(IEnumerator first, Func<IEnumerator> next)
         {
             return new SequenceOperation<object>(first, _ => next());
         }
 
-        public static IEnumerator<U> ContinueWith<U>(this IEnumerator first, Func<IEnumerator<U>> next)
+        public static IEnumerator<U> ContinueWith<U>(IEnumerator first, Func<IEnumerator<U>> next)
         {
             return new SequenceOperation<U>(first, _ => next());
         }
 
-        public static IEnumerator<U> ContinueWith<U>(this IEnumerator first, Func<U> next)
+        public static IEnumerator<U> ContinueWith<U>(IEnumerator first, Func<U> next)
         {
             return new SequenceOperation<U>(first, _ => Yield(next()));
         }
 
-        public static IEnumerator ContinueWith(this IEnumerator first, Action next)
+        public static IEnumerator ContinueWith(IEnumerator first, Action next)
         {
             return new SequenceOperation<object>(first, _ =>
             {
@@ -107,35 +107,43 @@ namespace Alsanor.Coroutines
             });
         }
 
-        public static IEnumerator ContinueWith<T>(this IEnumerator<T> first, Func<T, IEnumerator> next)
+        public static IEnumerator ContinueWith<T>(IEnumerator<T> first, Func<T, IEnumerator> next)
         {
             return new SequenceOperation<object>(first, done => next(ResultOf<T>(done)));
         }
 
-        public static IEnumerator<U> ContinueWith<T, U>(this IEnumerator<T> first, Func<T, IEnumerator<U>> next)
+        public static IEnumerator<U> ContinueWith<T, U>(IEnumerator<T> first, Func<T, IEnumerator<U>> next)
         {
             return new SequenceOperation<U>(first, done => next(ResultOf<T>(done)));
         }
 
-        public static IEnumerator<U> ContinueWith<T, U>(this IEnumerator<T> first, Func<T, U> next)
+        public static IEnumerator<U> ContinueWith<T, U>(IEnumerator<T> first, Func<T, U> next)
         {
             return new SequenceOperation<U>(first, done => Yield(next(ResultOf<T>(done))));
         }
 
-        public static IEnumerator<T> ContinueWith<T>(this IEnumerator<T> first, Action<T> next)
+        public static IEnumerator ContinueWith<T>(IEnumerator<T> first, Action<T> next)
         {
-            return OnComplete(first, next);
+            return ThenRun(first, next);
         }
 
         /// <summary>
         /// Runs the action after the enumerator has ended; the result passes through.
         /// </summary>
-        public static IEnumerator OnComplete(this IEnumerator enumerator, Action action)
+        public static IEnumerator OnComplete(IEnumerator enumerator, Action action)
         {
             return ContinueWith(enumerator, action);
         }
 
-        public static IEnumerator<T> OnComplete<T>(this IEnumerator<T> enumerator, Action<T> action)
+        public static IEnumerator OnComplete<T>(IEnumerator<T> enumerator, Action<T> action)
+        {
+            return ThenRun(enumerator, action);
+        }
+
+        /// <summary>
+        /// Runs the action with the result after the enumerator has ended; the result passes through.
+        /// </summary>
+        internal static IEnumerator<T> ThenRun<T>(IEnumerator<T> enumerator, Action<T> action)
         {
             return new SequenceOperation<T>(enumerator, done =>
             {
@@ -147,7 +155,7 @@ namespace Alsanor.Coroutines
         /// <summary>
         /// An exception of the enumerator goes to the handler and ends the operation.
         /// </summary>
-        public static IEnumerator Catch(this IEnumerator enumerator, Action<Exception> handler)
+        public static IEnumerator Catch(IEnumerator enumerator, Action<Exception> handler)
         {
             return new CatchOperation<object>(enumerator, exception =>
             {
@@ -156,7 +164,7 @@ namespace Alsanor.Coroutines
             });
         }
 
-        public static IEnumerator<T> Catch<T>(this IEnumerator<T> enumerator, Action<Exception> handler)
+        public static IEnumerator<T> Catch<T>(IEnumerator<T> enumerator, Action<Exception> handler)
         {
             return new CatchOperation<T>(enumerator, exception =>
             {
@@ -168,12 +176,12 @@ namespace Alsanor.Coroutines
         /// <summary>
         /// An exception of the enumerator goes to the handler, whose enumerator runs in its place.
         /// </summary>
-        public static IEnumerator Catch(this IEnumerator enumerator, Func<Exception, IEnumerator> handler)
+        public static IEnumerator Catch(IEnumerator enumerator, Func<Exception, IEnumerator> handler)
         {
             return new CatchOperation<object>(enumerator, handler);
         }
 
-        public static IEnumerator<T> Catch<T>(this IEnumerator<T> enumerator, Func<Exception, IEnumerator<T>> handler)
+        public static IEnumerator<T> Catch<T>(IEnumerator<T> enumerator, Func<Exception, IEnumerator<T>> handler)
         {
             return new CatchOperation<T>(enumerator, handler);
         }
@@ -182,7 +190,7 @@ namespace Alsanor.Coroutines
         /// An exception of the enumerator goes to the handler, whose value becomes the result. It
         /// takes value results only, so a handler giving null keeps to the form above.
         /// </summary>
-        public static IEnumerator<T> Catch<T>(this IEnumerator<T> enumerator, Func<Exception, T> handler) where T : struct
+        public static IEnumerator<T> Catch<T>(IEnumerator<T> enumerator, Func<Exception, T> handler) where T : struct
         {
             return new CatchOperation<T>(enumerator, exception => Yield(handler(exception)));
         }
@@ -190,7 +198,7 @@ namespace Alsanor.Coroutines
         /// <summary>
         /// An exception of the enumerator goes to the handler and is thrown on.
         /// </summary>
-        public static IEnumerator CatchAndThrow(this IEnumerator enumerator, Action<Exception> handler)
+        public static IEnumerator CatchAndThrow(IEnumerator enumerator, Action<Exception> handler)
         {
             return new CatchOperation<object>(enumerator, exception =>
             {

@@ -19,7 +19,7 @@ namespace Alsanor.Coroutines
 
         public static Future<T> StartAndCatch<T>(this IEnumerator<T> enumerator)
         {
-            return Coroutines.Start(enumerator, Debug.LogException);
+            return Coroutines.Start<T>(enumerator, Debug.LogException);
         }
 
         /// <summary>
@@ -40,6 +40,121 @@ namespace Alsanor.Coroutines
             {
                 future.Cancel();
             }
+        }
+
+        public static IEnumerator<T> Yield<T>(this T value)
+        {
+            return Coroutines.Yield<T>(value);
+        }
+
+        public static Future<object> Start(this IEnumerator enumerator)
+        {
+            return Coroutines.Start(enumerator);
+        }
+
+        public static Future<T> Start<T>(this IEnumerator<T> enumerator)
+        {
+            return Coroutines.Start<T>(enumerator);
+        }
+
+        public static IEnumerator StartAndAwait(this IEnumerator enumerator)
+        {
+            return Coroutines.StartAndAwait(enumerator);
+        }
+
+        public static IEnumerator<T> StartAndAwait<T>(this IEnumerator<T> enumerator)
+        {
+            return Coroutines.StartAndAwait<T>(enumerator);
+        }
+
+        public static IEnumerator StartAndAwait(this IEnumerator enumerator, ICancellationToken cancellationToken)
+        {
+            return Coroutines.StartAndAwait(enumerator, cancellationToken);
+        }
+
+        public static IEnumerator StartAllAndAwait<T>(this IEnumerable<T> items, Func<T, IEnumerator> start)
+        {
+            return Coroutines.StartAllAndAwait<T>(items, start);
+        }
+
+        public static IEnumerator ContinueWith(this IEnumerator first, Func<IEnumerator> next)
+        {
+            return Coroutines.ContinueWith(first, next);
+        }
+
+        public static IEnumerator<U> ContinueWith<U>(this IEnumerator first, Func<IEnumerator<U>> next)
+        {
+            return Coroutines.ContinueWith<U>(first, next);
+        }
+
+        public static IEnumerator<U> ContinueWith<U>(this IEnumerator first, Func<U> next)
+        {
+            return Coroutines.ContinueWith<U>(first, next);
+        }
+
+        public static IEnumerator ContinueWith(this IEnumerator first, Action next)
+        {
+            return Coroutines.ContinueWith(first, next);
+        }
+
+        public static IEnumerator ContinueWith<T>(this IEnumerator<T> first, Func<T, IEnumerator> next)
+        {
+            return Coroutines.ContinueWith<T>(first, next);
+        }
+
+        public static IEnumerator<U> ContinueWith<T, U>(this IEnumerator<T> first, Func<T, IEnumerator<U>> next)
+        {
+            return Coroutines.ContinueWith<T, U>(first, next);
+        }
+
+        public static IEnumerator<U> ContinueWith<T, U>(this IEnumerator<T> first, Func<T, U> next)
+        {
+            return Coroutines.ContinueWith<T, U>(first, next);
+        }
+
+        public static IEnumerator ContinueWith<T>(this IEnumerator<T> first, Action<T> next)
+        {
+            return Coroutines.ContinueWith<T>(first, next);
+        }
+
+        public static IEnumerator OnComplete(this IEnumerator enumerator, Action action)
+        {
+            return Coroutines.OnComplete(enumerator, action);
+        }
+
+        public static IEnumerator<T> OnComplete<T>(this IEnumerator<T> enumerator, Action<T> action)
+        {
+            return Coroutines.ThenRun<T>(enumerator, action);
+        }
+
+        public static IEnumerator Catch(this IEnumerator enumerator, Action<Exception> handler)
+        {
+            return Coroutines.Catch(enumerator, handler);
+        }
+
+        public static IEnumerator<T> Catch<T>(this IEnumerator<T> enumerator, Action<Exception> handler)
+        {
+            return Coroutines.Catch<T>(enumerator, handler);
+        }
+
+        public static IEnumerator Catch(this IEnumerator enumerator, Func<Exception, IEnumerator> handler)
+        {
+            return Coroutines.Catch(enumerator, handler);
+        }
+
+        public static IEnumerator<T> Catch<T>(this IEnumerator<T> enumerator, Func<Exception, IEnumerator<T>> handler)
+        {
+            return Coroutines.Catch<T>(enumerator, handler);
+        }
+
+        public static IEnumerator<T> Catch<T>(this IEnumerator<T> enumerator, Func<Exception, T> handler) where T : struct
+        {
+            return Coroutines.Catch<T>(enumerator, handler);
+        }
+
+        public static IEnumerator CatchAndThrow(this IEnumerator enumerator, Action<Exception> handler)
+        {
+            return Coroutines.CatchAndThrow(enumerator, handler);
         }
     }
 }

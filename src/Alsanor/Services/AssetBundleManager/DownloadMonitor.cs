@@ -1,6 +1,6 @@
 using System;
 
-namespace Alsanor.Adv5.Services
+namespace Alsanor.Services.AssetBundleManager
 {
     /// <summary>
     /// Hears how far asset bundle downloads are: each report names the bundle and its progress
