@@ -37,13 +37,19 @@ namespace Alsanor.Coroutines
                 return typed.Current;
             }
 
+            var future = enumerator as Future<T>;
+            if (future != null)
+            {
+                return future.Result;
+            }
+
             return enumerator is T ? (T) (object) enumerator : default(T);
         }
     }
 
     /// <summary>
     /// Runs an enumerator and the enumerators it yields, depth first, and hands out the rest of
-    /// what they yield. A yielded future is awaited, not stepped.
+    /// what they yield. A future, given or yielded, is awaited, not stepped: its runner steps it.
     /// </summary>
     public sealed class NestedEnumerator : IEnumerator
     {
@@ -54,7 +60,7 @@ namespace Alsanor.Coroutines
             Root = root;
             if (root != null)
             {
-                _stack.Push(root);
+                _stack.Push(root is Future ? ((Future) root).AwaitCompletion() : root);
             }
         }
 

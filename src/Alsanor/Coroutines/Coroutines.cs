@@ -210,7 +210,8 @@ namespace Alsanor.Coroutines
         private static T ResultOf<T>(IEnumerator enumerator)
         {
             var typed = enumerator as IEnumerator<T>;
-            return typed != null ? typed.Current : default(T);
+            var future = enumerator as Future<T>;
+            return typed != null ? typed.Current : future != null ? future.Result : default(T);
         }
 
         private static IEnumerator<T> ToTyped<T>(IEnumerator enumerator)

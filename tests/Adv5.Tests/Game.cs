@@ -1,0 +1,76 @@
+using System;
+using System.IO;
+using System.Linq;
+using Adv5.Start;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace Adv5.Tests
+{
+    /// <summary>
+    /// Starts the game the way the start program does, on a fresh machine (its own persistent data
+    /// folder), and drives the player loop.
+    /// </summary>
+    public static class Game
+    {
+        static Game()
+        {
+            // ADV5_TEST_LOG names a file that gets the game's log, to read when a test fails.
+            string logFile = Environment.GetEnvironmentVariable("ADV5_TEST_LOG");
+            if (logFile != null)
+            {
+                Application.logMessageReceived += (message, stackTrace, type) =>
+                    File.AppendAllText(logFile, "[" + type + "] " + message + (type == LogType.Exception ? "\n" + stackTrace : "") + "\n");
+            }
+        }
+
+        public static string NewPersistentDataPath()
+        {
+            string path = Path.Combine(Path.GetTempPath(), "adv5-tests", Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(path);
+            Application.persistentDataPath = path;
+            return path;
+        }
+
+        /// <summary>
+        /// A new player on a fresh machine, or, with keepData, the same player starting again.
+        /// </summary>
+        public static void Boot(bool keepData = false)
+        {
+            EngineLoop.Reset();
+            if (!keepData)
+            {
+                NewPersistentDataPath();
+            }
+
+            GameStart.Boot();
+        }
+
+        public static T Find<T>() where T : Object
+        {
+            return Object.FindObjectOfType<T>();
+        }
+
+        public static T Await<T>(float seconds = 60f) where T : Object
+        {
+            T found = null;
+            Until(() => (found = Find<T>()) != null, seconds, typeof(T).Name);
+            return found;
+        }
+
+        public static void Until(Func<bool> condition, float seconds = 60f, string what = "condition")
+        {
+            if (!EngineLoop.RunUntil(condition, seconds))
+            {
+                throw new TimeoutException(what + " not reached in " + seconds + " game seconds");
+            }
+        }
+
+        public static void Click(Button button)
+        {
+            button.onClick.Invoke();
+            EngineLoop.Step();
+        }
+    }
+}
