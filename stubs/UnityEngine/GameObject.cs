@@ -10,6 +10,9 @@ namespace UnityEngine
         internal static readonly List<GameObject> AllObjects = new List<GameObject>();
         internal readonly List<Component> Components = new List<Component>();
         internal bool dontDestroyOnLoad;
+
+        /// <summary>An object of a blank placeholder scene (see SceneManager).</summary>
+        internal bool IsPlaceholder;
         private bool _activeSelf = true;
 
         public GameObject() : this("New Game Object")
@@ -176,7 +179,14 @@ namespace UnityEngine
 
         public Component GetComponent(Type type)
         {
-            return Components.FirstOrDefault(type.IsInstanceOfType);
+            Component found = Components.FirstOrDefault(type.IsInstanceOfType);
+            if (found == null && IsPlaceholder && typeof(Component).IsAssignableFrom(type) && !type.IsAbstract)
+            {
+                // An object of a blank placeholder scene holds whatever component is asked of it.
+                found = AddComponent(type);
+            }
+
+            return found;
         }
 
         public Component GetComponent(string type)
@@ -236,8 +246,7 @@ namespace UnityEngine
         {
             for (Transform t = transform; t != null; t = t.parent)
             {
-                var found = t.gameObject.GetComponent<T>();
-                if (found != null)
+                foreach (var found in t.gameObject.Components.OfType<T>())
                 {
                     return found;
                 }
@@ -337,6 +346,7 @@ namespace UnityEngine
             var clone = new GameObject(source.name, source.transform is RectTransform);
             clone._activeSelf = false;
             clone.tag = source.tag;
+            clone.IsPlaceholder = source.IsPlaceholder;
             clone.layer = source.layer;
             map[source] = clone;
             map[source.transform] = clone.transform;

@@ -14,5 +14,11 @@ namespace Adv5.Tests
             Game.Click(login.PlayButton);
             Game.Await<FunnelCaptionsRoot>();
         }
+
+        [Fact]
+        public void ReturningPlayerReachesTheIsland()
+        {
+            Game.BootReturningPlayer();
+        }
     }
 }

@@ -2,6 +2,12 @@ using System;
 using System.IO;
 using System.Linq;
 using Adv5.Start;
+using Alsanor.Adv5;
+using Alsanor.Adv5.FacebookConnect;
+using Alsanor.Adv5.Island;
+using Alsanor.Adv5.Loading;
+using Alsanor.Adv5.Services;
+using Alsanor.Adv5.Tutorial;
 using UnityEngine;
 using UnityEngine.UI;
 using Object = UnityEngine.Object;
@@ -45,6 +51,36 @@ namespace Adv5.Tests
             }
 
             GameStart.Boot();
+        }
+
+        /// <summary>
+        /// A player who has played before: a new player's game, saved with the tutorial behind it,
+        /// started again; ends on the island with the loading screen hidden.
+        /// </summary>
+        public static void BootReturningPlayer()
+        {
+            Boot();
+            Click(Await<LoginRoot>().PlayButton);
+            Await<FunnelCaptionsRoot>();
+            var tutorial = Get<TutorialStateService>();
+            var gameState = Get<IGameStateService>();
+            // The funnel keeps saving off until it ends.
+            gameState.ResumeSerialising();
+            gameState.Save(() => tutorial.UpdateStep(null));
+            var saved = gameState.ForceSaveGameState();
+            Until(() => saved.IsCompleted, 30f, "save");
+            Boot(true);
+            Click(Await<LoginRoot>().PlayButton);
+            var loading = Find<LoadingRoot>();
+            Until(() => Find<IslandRoot>() != null && !loading.gameObject.activeInHierarchy, 120f, "island");
+        }
+
+        /// <summary>
+        /// What the game's injector gives for the type.
+        /// </summary>
+        public static T Get<T>()
+        {
+            return StartBehaviour.Binder.GetInstance<T>();
         }
 
         public static T Find<T>() where T : Object

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AssetBundle and AssetBundleRequest: a bundle file is a JSON object from asset name to text (or null); LoadAsset<TextAsset> gives the text, any other asset type a blank placeholder named after the asset.
+// Stand-in for UnityEngine.AssetBundle and AssetBundleRequest: a bundle file is a JSON object from asset name to text (or null); LoadAsset<TextAsset> gives the text, any other asset type a blank placeholder named after the asset. A serialized asset is a JSON object naming its class in "$type": its fields are read from the object, its sprites and other engine objects are blank placeholders.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -92,7 +92,9 @@ namespace UnityEngine
             // Text assets answer a request for text; the other assets (null in the file) answer a
             // request for any other type.
             bool wantsText = type == typeof(TextAsset);
-            return _assets.Where(asset => type == typeof(Object) || wantsText == (asset.Value != null))
+            return _assets.Where(asset => type == typeof(Object) || (SerializedType(asset.Value) != null
+                    ? type.IsAssignableFrom(SerializedType(asset.Value))
+                    : wantsText == (asset.Value != null)))
                 .Select(asset => Load(asset, type))
                 .Where(asset => asset != null)
                 .ToArray();
@@ -201,11 +203,63 @@ namespace UnityEngine
             }
 
             string assetName = Path.GetFileNameWithoutExtension(asset.Key);
-            loaded = wantsText && asset.Value != null
+            Type serialized = SerializedType(asset.Value);
+            loaded = serialized != null && type.IsAssignableFrom(serialized)
+                ? Deserialize(serialized, JObject.Parse(asset.Value), assetName)
+                : wantsText && asset.Value != null
                 ? new TextAsset(asset.Value) { name = assetName }
                 : Placeholder(type, assetName);
             _loaded[key] = loaded;
             return loaded;
+        }
+
+        /// <summary>The class a serialized asset names in "$type", or null for any other asset.</summary>
+        private static Type SerializedType(string value)
+        {
+            if (value == null || !value.StartsWith("{\"$type\""))
+            {
+                return null;
+            }
+
+            string typeName = (string) JObject.Parse(value)["$type"];
+            return AppDomain.CurrentDomain.GetAssemblies()
+                .Select(assembly => assembly.GetTypes().FirstOrDefault(t => t.Name == typeName && typeof(Object).IsAssignableFrom(t)))
+                .FirstOrDefault(t => t != null);
+        }
+
+        private static Object Deserialize(Type type, JObject json, string name)
+        {
+            Object asset = Placeholder(type, name);
+            foreach (var property in json.Properties().Where(p => p.Name != "$type"))
+            {
+                var field = type.GetField(property.Name);
+                if (field == null)
+                {
+                    continue;
+                }
+
+                Type elementType = field.FieldType.IsArray ? field.FieldType.GetElementType() : null;
+                if (typeof(Object).IsAssignableFrom(field.FieldType))
+                {
+                    field.SetValue(asset, Placeholder(field.FieldType, name + "." + property.Name));
+                }
+                else if (elementType != null && typeof(Object).IsAssignableFrom(elementType))
+                {
+                    var array = Array.CreateInstance(elementType, ((JArray) property.Value).Count);
+                    for (int i = 0; i < array.Length; i++)
+                    {
+                        array.SetValue(Placeholder(elementType, name + "." + property.Name + i), i);
+                    }
+
+                    field.SetValue(asset, array);
+                }
+                else
+                {
+                    field.SetValue(asset, property.Value.ToObject(field.FieldType));
+                }
+            }
+
+            return asset;
         }
 
         private static Object Placeholder(Type type, string name)

@@ -196,7 +196,7 @@ namespace UnityEngine.SceneManagement
             Type rootType = Registry[sceneName];
             if (rootType != null)
             {
-                var go = new GameObject(sceneName, true);
+                var go = new GameObject(sceneName, true) { IsPlaceholder = true };
                 go.SetActive(false);
                 var root = go.AddComponent(rootType);
                 FillFields(root, go.transform, new HashSet<Type> { rootType });
@@ -253,14 +253,14 @@ namespace UnityEngine.SceneManagement
             var inner = new HashSet<Type>(path) { type };
             if (type == typeof(GameObject))
             {
-                var go = new GameObject(name, true);
+                var go = new GameObject(name, true) { IsPlaceholder = true };
                 go.transform.SetParent(parent, false);
                 return go;
             }
 
             if (typeof(Component).IsAssignableFrom(type))
             {
-                var go = new GameObject(name, true);
+                var go = new GameObject(name, true) { IsPlaceholder = true };
                 go.transform.SetParent(parent, false);
                 if (typeof(Transform).IsAssignableFrom(type) && type.IsInstanceOfType(go.transform))
                 {
