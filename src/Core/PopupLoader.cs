@@ -14,6 +14,11 @@ namespace Alsanor.Adv5.Core
     {
         private readonly Queue<Func<IEnumerator>> entries = new Queue<Func<IEnumerator>>();
         private Future running;
+        /// <summary>
+        /// Popups open now; one asked for while another is open comes from that popup (the
+        /// language list from the settings, the store from the star box) and shows over it at once.
+        /// </summary>
+        private int openPopups;
 
         [Inject]
         public SceneLoader SceneLoader { private get; set; }
@@ -65,6 +70,12 @@ namespace Alsanor.Adv5.Core
 
         private void Enqueue(Func<IEnumerator> entry)
         {
+            if (openPopups > 0)
+            {
+                entry().Catch(e => UnityEngine.Debug.LogException(e)).StartAndCatch();
+                return;
+            }
+
             entries.Enqueue(entry);
             if (running == null || running.IsCompleted)
             {
@@ -90,13 +101,15 @@ namespace Alsanor.Adv5.Core
                     .ContinueWith(() => awaitClose ? AwaitClose(controller) : Coroutines.Coroutines.Empty()));
         }
 
-        private static IEnumerator AwaitClose(ISceneController controller)
+        private IEnumerator AwaitClose(ISceneController controller)
         {
             var root = controller.GetSceneRoot();
+            openPopups++;
             while (root != null && root.gameObject.activeInHierarchy)
             {
                 yield return null;
             }
+            openPopups--;
         }
     }
 }
