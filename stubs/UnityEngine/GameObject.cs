@@ -140,6 +140,13 @@ namespace UnityEngine
                 }
             }
 
+            if (componentType == typeof(RectTransform) && Components.Count > 0)
+            {
+                // As in Unity, a RectTransform takes the place of the object's Transform.
+                UseRectTransform();
+                return transform;
+            }
+
             var component = (Component) Activator.CreateInstance(componentType, true);
             component.Attach(this);
             Components.Add(component);

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using Adv5.Start;
 using Alsanor.Adv5;
+using Alsanor.Adv5.Core;
 using Alsanor.Adv5.FacebookConnect;
 using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Loading;
@@ -44,6 +45,8 @@ namespace Adv5.Tests
         /// </summary>
         public static void Boot(bool keepData = false)
         {
+            // The program ends before it starts again: its error handler stops listening to the log.
+            GlobalErrorHandler.Instance.Dispose();
             EngineLoop.Reset();
             if (!keepData)
             {
