@@ -26,6 +26,12 @@ namespace Alsanor.Adv5.Core
         public object Create(Type type, params object[] args)
         {
             args = args ?? new object[] { null };
+            // An array of another element type (Create<T>(sprites)) arrives as args itself by
+            // array covariance; it is the one argument.
+            if (args.GetType() != typeof(object[]))
+            {
+                args = new object[] { args };
+            }
             var instance = Construct(type, args);
             injector.Inject(instance);
             return instance;

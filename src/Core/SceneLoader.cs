@@ -142,6 +142,17 @@ namespace Alsanor.Adv5.Core
             try
             {
                 Log.Debug("load scene {0} ({1})", SceneName(root), loadSceneMode);
+                if (loadSceneMode == LoadSceneMode.Single)
+                {
+                    // The controllers of the scenes a single load destroys go while their views are
+                    // still there, as they would from the roots' OnDestroy.
+                    foreach (var entry in loaded.Where(entry => entry.Value.GetSceneRoot() != null
+                        && entry.Value.GetSceneRoot().GetComponents<DontDestroyOnLoad>().Length == 0).ToList())
+                    {
+                        Release(entry.Key, entry.Value);
+                    }
+                }
+
                 yield return SceneManager.LoadSceneAsync(SceneName(root), loadSceneMode);
 
                 // A single load destroyed the scenes before it, except those kept on load.

@@ -33,12 +33,12 @@ namespace Alsanor.Adv5.SceneBrowser
         [Inject] public SceneLoader SceneLoader { private get; set; }
 
         private readonly SceneConfig config;
-        private readonly Button button;
+        private readonly RectTransform button;
         private readonly Vector2 buttonScreenPosition;
         private readonly int sortingOrder;
         private readonly EnergyCostViewController energyCostController;
 
-        public TryLoadSceneCommand(SceneConfig config, Button button, Vector2 buttonScreenPosition, int sortingOrder, EnergyCostViewController energyCostController)
+        public TryLoadSceneCommand(SceneConfig config, RectTransform button, Vector2 buttonScreenPosition, int sortingOrder, EnergyCostViewController energyCostController)
         {
             this.config = config;
             this.button = button;
@@ -64,7 +64,7 @@ namespace Alsanor.Adv5.SceneBrowser
             // Read before spending: a running discount lowers the cost.
             var energyCost = EnergyStateService.GetEnergyToPlayScene;
             GameStateService.Save(EnergyStateService.ConsumeEnergyForScene);
-            button.interactable = false;
+            button.GetComponent<Button>().interactable = false;
 
             // The doobers fly above the browser's canvas; the energy bar counts down once they
             // have arrived.
