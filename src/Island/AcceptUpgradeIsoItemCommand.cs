@@ -3,6 +3,7 @@ using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
+using UnityEngine.SceneManagement;
 
 namespace Alsanor.Adv5.Island
 {
@@ -29,6 +30,8 @@ namespace Alsanor.Adv5.Island
         [Inject] public IslandTooltipsController IslandTooltipsController { private get; set; }
         [Inject] public IslandIsoItemDownloader IsoItemDownloader { private get; set; }
         [Inject] public HudViewControllerService HudViewControllerService { private get; set; }
+        [Inject] public SceneConfigService SceneConfigService { private get; set; }
+        [Inject] public PopupLoader PopupLoader { private get; set; }
 
         public void Execute()
         {
@@ -58,6 +61,18 @@ namespace Alsanor.Adv5.Island
             InjectionFactory.Create<ShowFloatingNumberCommand>(
                 new List<DooberResource> {isoItem.GetCurrentFlowers()}, isoItem).Execute();
             HudViewControllerService.GetController(ResourceType.Flower).UpdateResource(true);
+
+            // A scene that the new flowers reach is announced by the scene unlock popup. Its
+            // controller reads its children while it sets itself up, so the root is shown first.
+            var reachedScene = SceneConfigService.GetLastConfigInFlowersRange(FlowerStateService.PreviousMaxFlowers, FlowerStateService.MaxFlowers);
+            if (reachedScene != null)
+            {
+                PopupLoader.Load<SceneUnlockPopupRoot, SceneUnlockPopupController>(LoadSceneMode.Additive, true, controller =>
+                {
+                    controller.SceneRoot.gameObject.SetActive(true);
+                    return controller.Init(reachedScene);
+                });
+            }
 
             InjectionFactory.Create<ShowAddingSeasonalCommand>(isoItem, itemWasAddedToCollection, rewardWasAddedToCollection)
                 .Execute()

@@ -59,6 +59,8 @@ namespace Adv5.Tests
             PressOverlay();
             Game.Until(() => chairs.Level == 1, 10f, "chairs built");
             Assert.Null(Game.Find<ShopPopupRoot>());
+            // The chairs' flowers reach the next scene: its unlock popup follows.
+            Game.Await<SceneUnlockPopupRoot>(30f);
         }
 
         /// <summary>
