@@ -96,7 +96,7 @@ namespace Alsanor.Adv5.Settings {
 		}
 
 		private void RewardBox(SceneState scene) {
-			// The box type is decided after finishing, so a play that masters the scene gives an
+			// The box type is decided after finishing, so a play that masters the scene gives a
 			// mastery box.
 			var boxType = scene.IsMastered() ? BoxType.MasteryBox : BoxType.StarBox;
 			StarBoxStateService.Add(boxType, 1);
