@@ -48,6 +48,43 @@ namespace Adv5.Tests
                         construction.LandmarkConstructionPrefabs.Add(Prefab<IsoItemConstructionView>(root));
                     }
 
+                    var isometry = scene.name == "IslandIsometry" ? root.GetComponent<IslandIsometryRoot>() : null;
+                    if (isometry != null)
+                    {
+                        // Art shown until an item's bundle is in: one sprite per item size.
+                        isometry.FallbackSprites = Enumerable.Range(1, 3).Select(size => Sprite.Create(new Texture2D(100, 100), new Rect(0f, 0f, 100f, 100f), new Vector2(0.5f, 0.5f))).ToList();
+                    }
+
+                    var starbox = scene.name == "StarboxPopup" ? root.GetComponent<StarboxPopupRoot>() : null;
+                    if (starbox != null)
+                    {
+                        // The pool's card prefabs by rarity and the dissolve effect; a slot per card.
+                        foreach (string name in new[] { "card_common", "card_rare", "card_epic", "starbox_dissolve_particles" })
+                        {
+                            var prefab = name.StartsWith("card") ? Prefab<StarBoxCardView>(root) : Prefab<ParticlePlayground.PlaygroundParticlesC>(root);
+                            prefab.name = name;
+                            prefab.transform.SetParent(starbox.cardPool.transform, false);
+                        }
+
+                        starbox.CardSlots = Enumerable.Range(0, 3).Select(i => new GameObject("CardSlot").transform).ToArray();
+                        foreach (Transform slot in starbox.CardSlots)
+                        {
+                            slot.SetParent(root.transform, false);
+                        }
+                    }
+
+                    var offer = scene.name == "WelcomeOfferPopup" ? root.GetComponent<WelcomeOfferPopupRoot>() : null;
+                    if (offer != null)
+                    {
+                        // A card per reward of the offer.
+                        offer.StoreView.Cards = Enumerable.Range(0, 3).Select(i =>
+                        {
+                            var card = Prefab<WelcomeOfferCardView>(offer.StoreView.gameObject);
+                            card.SetActive(true);
+                            return card.GetComponent<WelcomeOfferCardView>();
+                        }).ToList();
+                    }
+
                     var shop = scene.name == "ShopPopup" ? root.GetComponent<ShopPopupRoot>() : null;
                     if (shop != null)
                     {
@@ -61,6 +98,48 @@ namespace Adv5.Tests
                         {
                             ((RectTransform) card.transform).sizeDelta = new Vector2(300f, 400f);
                         }
+                    }
+
+                    var photobook = scene.name == "Photobook" ? root.GetComponent<PhotobookRoot>() : null;
+                    if (photobook != null)
+                    {
+                        // The photo's loading bar in a frame of its own; the jigsaw: a camera to touch the
+                        // pieces with, a piece (mesh, renderer and collider on one object), a backdrop not
+                        // yet blurred, nine start spots in a row and a cut of 3x3 pieces.
+                        var loadingBar = new GameObject("LoadingBar").AddComponent<RectTransform>();
+                        loadingBar.SetParent(photobook.DetailPage.transform, false);
+                        photobook.DetailPage.LoadingProgress.transform.SetParent(loadingBar, false);
+                        var puzzle = photobook.DetailPage.PuzzleView;
+                        puzzle.Canvas.worldCamera = new GameObject("PuzzleCamera").AddComponent<Camera>();
+                        puzzle.Canvas.worldCamera.transform.SetParent(root.transform, false);
+                        var piece = new GameObject("PuzzlePieceView").AddComponent<Alsanor.Adv5.Puzzle.PuzzlePieceView>();
+                        piece.gameObject.SetActive(false);
+                        piece.transform.SetParent(puzzle.PuzzleBoard, false);
+                        piece.MeshFilter = piece.gameObject.AddComponent<MeshFilter>();
+                        piece.Renderer = piece.gameObject.AddComponent<MeshRenderer>();
+                        piece.Renderer.sharedMaterial = new Material((Shader) null);
+                        piece.gameObject.AddComponent<BoxCollider>().size = new Vector3(100f, 100f, 1f);
+                        puzzle.PuzzlePieceView = piece;
+                        puzzle.BlurredBackground = new GameObject("BlurredBackground").AddComponent<UnityEngine.UI.RawImage>();
+                        puzzle.BlurredBackground.transform.SetParent(puzzle.transform, false);
+                        puzzle.StartPositions = Enumerable.Range(0, 9).Select(i =>
+                        {
+                            var spot = new GameObject("Start" + i).transform;
+                            spot.SetParent(puzzle.transform, false);
+                            spot.localPosition = new Vector3(1000f * (i + 1), 0f, 0f);
+                            return spot;
+                        }).ToArray();
+                        var template = new Alsanor.Adv5.Puzzle.PuzzleTemplate();
+                        var pieces = (List<Alsanor.Adv5.Puzzle.PuzzlePiece>) typeof(Alsanor.Adv5.Puzzle.PuzzleTemplate)
+                            .GetField("pieces", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).GetValue(template);
+                        for (int id = 0; id < 9; id++)
+                        {
+                            int x = id % 3, y = id / 3;
+                            var neighbours = new[] { id - 3, id + 3, x > 0 ? id - 1 : -1, x < 2 ? id + 1 : -1 }.Where(n => n >= 0 && n < 9).ToArray();
+                            pieces.Add(new Alsanor.Adv5.Puzzle.PuzzlePiece(id, new Vector2(100f * x, -100f * y), new Vector3[0], new int[0], new Vector2[0], neighbours));
+                        }
+
+                        puzzle.TemplateLibrary.Templates.Add(template);
                     }
                 }
             };

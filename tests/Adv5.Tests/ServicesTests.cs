@@ -52,7 +52,7 @@ namespace Adv5.Tests
             Assert.NotEmpty(Private<IDictionary>(Game.Get<ObstacleRewardConfigService>(), "rewards").Keys.Cast<object>());
             Assert.NotEmpty(Game.Get<MaterialConfigService>().GetConfigsByRarity(Rarity.Common));
             Assert.Equal(3, Game.Get<CharacterConfigService>().Configs.Count());
-            Assert.Equal(2, Game.Get<RegionConfigService>().Configs.Count());
+            Assert.Equal(3, Game.Get<RegionConfigService>().Configs.Count());
             Assert.True(Game.Get<ChapterConfigService>().HasChapterConfig(1));
             Assert.Equal(8, Game.Get<SceneConfigService>().Configs.Count());
             Assert.Equal(6, Game.Get<SceneDifficultyConfigService>().Configs.Count());
