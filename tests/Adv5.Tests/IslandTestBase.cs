@@ -141,6 +141,40 @@ namespace Adv5.Tests
 
                         puzzle.TemplateLibrary.Templates.Add(template);
                     }
+
+                    var landmark = scene.name == "LandmarkPopup" ? root.GetComponent<Alsanor.Adv5.Landmark.LandmarkPopupRoot>() : null;
+                    if (landmark != null)
+                    {
+                        // The steps' list: its viewport and content, the step sizes, two bars a step.
+                        var list = landmark.SequenceListView;
+                        var viewport = (RectTransform) list.ScrollRect.transform;
+                        viewport.sizeDelta = new Vector2(1200f, 300f);
+                        list.ScrollRect.viewport = viewport;
+                        list.ScrollRect.content = new GameObject("Content").AddComponent<RectTransform>();
+                        list.ScrollRect.content.SetParent(viewport, false);
+                        foreach (Alsanor.Adv5.Landmark.SequenceView step in new Alsanor.Adv5.Landmark.SequenceView[] { list.DotSequenceView, list.LevelSequenceView })
+                        {
+                            ((RectTransform) step.transform).sizeDelta = new Vector2(200f, 300f);
+                            step.Bars = Enumerable.Range(0, 2).Select(i =>
+                            {
+                                var bar = new GameObject("Bar" + i).AddComponent<UnityEngine.UI.Image>();
+                                bar.transform.SetParent(step.transform, false);
+                                return bar;
+                            }).ToArray();
+                        }
+                    }
+
+                    var seasonal = scene.name == "SeasonalSetPopup" ? root.GetComponent<SeasonalSetPopupRoot>() : null;
+                    if (seasonal != null)
+                    {
+                        // The set's list: its viewport and content, the row size.
+                        var viewport = (RectTransform) seasonal.ScrollList.transform;
+                        viewport.sizeDelta = new Vector2(1200f, 300f);
+                        seasonal.ScrollList.viewport = viewport;
+                        seasonal.ScrollList.content = new GameObject("Content").AddComponent<RectTransform>();
+                        seasonal.ScrollList.content.SetParent(viewport, false);
+                        ((RectTransform) seasonal.ListContentTemplate.transform).sizeDelta = new Vector2(300f, 300f);
+                    }
                 }
             };
             SceneManager.sceneLoaded += fillScenes;
