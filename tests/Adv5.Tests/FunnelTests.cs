@@ -5,6 +5,8 @@ using Alsanor.Adv5.Dialogues;
 using Alsanor.Adv5.FacebookConnect;
 using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Core;
+using Alsanor.Adv5.HiddenObject;
+using Alsanor.Adv5.SceneBrowser;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Tutorial;
 using UnityEngine;
@@ -19,12 +21,66 @@ namespace Adv5.Tests
     {
         public FunnelTests()
         {
+            SceneManager.Register(FunnelConstants.FirstSceneId, null);
             SceneManager.sceneLoaded += FillSceneContent;
         }
 
         public void Dispose()
         {
             SceneManager.sceneLoaded -= FillSceneContent;
+        }
+
+        [Fact]
+        public void ANewPlayerIsGuidedThroughTheFirstSceneOntoTheIsland()
+        {
+            Game.Boot();
+            Game.Click(Game.Await<LoginRoot>().PlayButton);
+            Game.Await<FunnelCaptionsRoot>();
+            var dialogue = Game.Await<DialogueUIRoot>();
+            Game.Until(() => dialogue.gameObject.activeInHierarchy, 60f, "first caption");
+            while (Game.Find<HiddenObjectRoot>() == null)
+            {
+                Game.Click(dialogue.ContinueButton);
+            }
+
+            var session = Game.Get<HiddenObjectSession>();
+            var tapToStart = Game.Await<HiddenObjectTapToStartRoot>();
+            // The funnel strips the results screen down (no close button) once the scene is ready.
+            SceneHighscoreController highscore = null;
+            Game.Until(() => (highscore = Game.Get<SceneLoader>().GetLoadedController(typeof(SceneHighscoreController)) as SceneHighscoreController) != null
+                && tapToStart.gameObject.activeInHierarchy && !highscore.SceneRoot.CloseButton.gameObject.activeSelf, 60f, "tap to start");
+            var results = highscore.SceneRoot;
+            Assert.Equal(FunnelConstants.FirstSceneId, session.Scene.Id);
+            Game.Click(tapToStart.StartButton);
+            Assert.True(Game.Get<SceneScoring>().IsActive);
+
+            // A tap gesture shows on an item to find, and hides once it is found.
+            var gestures = Game.Await<FunnelSceneGesturesRoot>();
+            Game.Until(() => gestures.Tap.gameObject.activeSelf, 5f, "tap gesture");
+            Assert.Empty(session.ItemsWithChests);
+            Tap(session.ActiveItems[0].transform.position);
+            Game.Until(() => !gestures.Tap.gameObject.activeSelf, 5f, "gesture hidden");
+            while (!session.FoundAllItems())
+            {
+                Game.Until(() => session.ActiveItems.Count > 0, 20f, "next item");
+                Tap(session.ActiveItems[0].transform.position);
+            }
+
+            // The results play through; only the island button leads on.
+            Game.Until(() => results.gameObject.activeInHierarchy, 10f, "results");
+            for (int animationEvent = 5; animationEvent <= 40; animationEvent += 5)
+            {
+                results.HighscoreView.AnimationEventDispatcher.OnAnimationEvent(animationEvent);
+                EngineLoop.Run(0.5f);
+            }
+
+            // The first star's reward box.
+            Game.Click(Game.Await<RewardBoxPopupRoot>(10f).ClaimButton);
+            results.HighscoreView.AnimationEventDispatcher.OnAnimationEvent(100);
+
+            PressOverlay();
+            Game.Await<IslandRoot>(120f);
+            Assert.Equal(FunnelConstants.PlaceChairsOnIslandStep, Game.Get<TutorialStateService>().GetCurrentStep());
         }
 
         [Fact]
@@ -60,7 +116,29 @@ namespace Adv5.Tests
             Game.Until(() => chairs.Level == 1, 10f, "chairs built");
             Assert.Null(Game.Find<ShopPopupRoot>());
             // The chairs' flowers reach the next scene: its unlock popup follows.
-            Game.Await<SceneUnlockPopupRoot>(30f);
+            var unlock = Game.Await<SceneUnlockPopupRoot>(30f);
+
+            // Closed with a tap anywhere, the funnel points at the play button, which opens the
+            // scene browser, and the funnel ends at the season unlock.
+            PressOverlay();
+            Game.Until(() => !unlock.gameObject.activeInHierarchy, 10f, "unlock popup closed");
+            PressOverlay();
+            var browser = Game.Await<SceneBrowserRoot>(30f);
+            Game.Until(() => browser.gameObject.activeInHierarchy, 30f, "scene browser");
+            Game.Until(() => !Game.Get<IBackButtonService>().IsLocked, 10f, "funnel end");
+            Assert.Equal(FunnelConstants.UnlockSeasonStep, Game.Get<TutorialStateService>().GetCurrentStep());
+        }
+
+        [Fact]
+        public void APlayerSavedAtTheSeasonUnlockStepStartsOnTheIslandOutsideTheFunnel()
+        {
+            BootAtStep(FunnelConstants.UnlockSeasonStep);
+            var loading = Game.Find<Alsanor.Adv5.Loading.LoadingRoot>();
+            Game.Until(() => Game.Find<IslandRoot>() != null && !loading.gameObject.activeInHierarchy, 120f, "island");
+
+            Assert.False(Game.Get<IBackButtonService>().IsLocked);
+            Assert.Null(Game.Get<SceneLoader>().GetLoadedController(typeof(FunnelTouchOverlayController)));
+            Assert.Equal(FunnelConstants.UnlockSeasonStep, Game.Get<TutorialStateService>().GetCurrentStep());
         }
 
         /// <summary>
@@ -68,6 +146,26 @@ namespace Adv5.Tests
         /// </summary>
         private static void FillSceneContent(Scene scene, LoadSceneMode mode)
         {
+            if (scene.name == FunnelConstants.FirstSceneId)
+            {
+                // The level: ten items to find.
+                var level = new GameObject(AssetBundleConstants.SceneRootName);
+                for (int i = 0; i < 10; i++)
+                {
+                    var go = new GameObject("item_" + i);
+                    go.transform.SetParent(level.transform);
+                    go.transform.position = new Vector3(100f + i * 150f, 200f, 0f);
+                    var item = go.AddComponent<HiddenObjectSceneItem>();
+                    item.Difficulty = 1;
+                    item.Item = item.Origin = go;
+                    item.Cover = new GameObject("cover");
+                    item.Cast = new GameObject("cast");
+                    go.AddComponent<SpriteRenderer>();
+                    item.Collider = go.AddComponent<BoxCollider2D>();
+                    ((BoxCollider2D) item.Collider).size = new Vector2(50f, 50f);
+                }
+            }
+
             foreach (var root in scene.GetRootGameObjects())
             {
                 foreach (var scrollRect in root.GetComponentsInChildren<ScrollRect>(true).Where(scrollRect => scrollRect.content == null))
@@ -81,6 +179,18 @@ namespace Adv5.Tests
                     constructions.InitialConstructionPrefabs = Blanks<IsoItemConstructionView>(root, 3).Select(view => view.gameObject).ToList();
                     constructions.UpgradeConstructionPrefabs = Blanks<IsoItemConstructionView>(root, 3).Select(view => view.gameObject).ToList();
                     constructions.LandmarkConstructionPrefabs = Blanks<IsoItemConstructionView>(root, 1).Select(view => view.gameObject).ToList();
+                }
+
+                var ui = root.GetComponents<HiddenObjectUIRoot>().FirstOrDefault();
+                if (ui != null)
+                {
+                    ui.ItemNames = Blanks<ItemNameView>(root, SceneConstants.MaxActiveObjects);
+                    ui.CollectedItemTextPrototype.gameObject.AddComponent<TMPro.TextMeshProUGUI>();
+                }
+
+                foreach (var highscore in root.GetComponentsInChildren<HighscoreView>(true).Where(view => view.StarBar.Length == 0))
+                {
+                    highscore.StarBar = Blanks<StarView>(root, SceneConstants.MaxStarsPerScene);
                 }
 
                 // GetComponents: a placeholder's GetComponent would add what it is asked for.
@@ -112,6 +222,16 @@ namespace Adv5.Tests
         private static T[] Blanks<T>(GameObject root, int count) where T : Component
         {
             return Enumerable.Range(0, count).Select(i => Blank<T>(root.transform)).ToArray();
+        }
+
+        /// <summary>
+        /// A tap on the hidden-object scene at the screen position, through the scene's touch handling.
+        /// </summary>
+        private static void Tap(Vector3 screenPosition)
+        {
+            var receiver = Game.Find<HiddenObjectSceneRoot>().Collider.GetComponent<TouchInteractionReceiver>();
+            receiver.OnPointerClick(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { position = screenPosition });
+            EngineLoop.Step();
         }
 
         /// <summary>
