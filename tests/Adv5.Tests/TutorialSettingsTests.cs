@@ -8,6 +8,7 @@ using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Services;
 using Alsanor.Adv5.Settings;
 using Alsanor.Adv5.Tutorial;
+using Facebook.Unity;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -61,6 +62,29 @@ namespace Adv5.Tests
             Game.Await<LoginRoot>();
             Assert.Equal(0.25f, Game.Get<AudioService>().MusicVolume);
             Assert.Equal(0.75f, Game.Get<AudioService>().SFXVolume);
+        }
+
+        [Fact]
+        public void TheConnectButtonLogsALoggedInPlayerOutResetsTheUserAndReloads()
+        {
+            Game.Boot();
+            Game.Await<LoginRoot>();
+            FB.SetLoggedInForTest("fb-player", "token");
+            try
+            {
+                var settings = OpenSettings();
+                Assert.Equal(Game.Get<LocalisationService>().GetText("popup.social.logout"), settings.BasicPanel.ConnectButtonText.text);
+                var binder = StartBehaviour.Binder;
+                settings.BasicPanel.ConnectButton.onClick.Invoke();
+
+                Assert.False(FB.IsLoggedIn);
+                Game.Until(() => StartBehaviour.Binder != binder, 30f, "reload");
+                Game.Await<LoginRoot>();
+            }
+            finally
+            {
+                FB.SetLoggedInForTest(null, null);
+            }
         }
 
         [Fact]
