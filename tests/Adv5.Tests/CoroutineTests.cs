@@ -43,6 +43,51 @@ namespace Adv5.Tests
             Assert.Null(future.Error);
         }
 
+        [Fact]
+        public void CatchRunsTheHandlersEnumeratorInPlaceAndItsResultIsTheResult()
+        {
+            EngineLoop.Reset();
+            int attempts = 0;
+            Future<string> future = Coroutines.Catch(
+                    Coroutines.Empty().ContinueWith(() => Attempt(++attempts)),
+                    exception => Coroutines.Empty().ContinueWith(() => Attempt(++attempts)))
+                .StartAndCatch();
+
+            Assert.True(EngineLoop.RunUntil(() => future.IsCompleted, 5f));
+            Assert.Equal("attempt 2", future.Result);
+            Assert.Null(future.Error);
+        }
+
+        [Fact]
+        public void ADisposedFutureStopsItsChainAndItsAwaitEnds()
+        {
+            EngineLoop.Reset();
+            bool ranOn = false;
+            Future<object> future = Coroutines.Empty()
+                .ContinueWith(() => new WaitForSeconds(1f))
+                .ContinueWith(() => { ranOn = true; })
+                .StartAndCatch();
+            Future<object> awaiting = future.Await().StartAndCatch();
+
+            EngineLoop.Step();
+            future.SafeDispose();
+
+            Assert.True(EngineLoop.RunUntil(() => awaiting.IsCompleted, 5f));
+            EngineLoop.Run(2f);
+            Assert.True(future.IsCancelled);
+            Assert.False(ranOn);
+        }
+
+        private static string Attempt(int number)
+        {
+            if (number < 2)
+            {
+                throw new TimeoutException("attempt " + number);
+            }
+
+            return "attempt " + number;
+        }
+
         private static void Fail()
         {
             throw new InvalidOperationException("inside the chain");
