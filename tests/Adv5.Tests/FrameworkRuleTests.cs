@@ -1,0 +1,214 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using Alsanor.Adv5.Core;
+using Alsanor.Adv5.FacebookConnect;
+using Alsanor.Coroutines;
+using Alsanor.Foundation.Json;
+using Alsanor.Services.AssetBundleManager;
+using strange.extensions.injector.impl;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+using Assert = Xunit.Assert;
+
+namespace Adv5.Tests
+{
+    public class RuleFirstRoot : SceneRoot<RuleFirstRoot, RuleFirstController>
+    {
+    }
+
+    public class RuleFirstController : SceneController<RuleFirstController, RuleFirstRoot>
+    {
+        public int Inits;
+
+        public override IEnumerator Init()
+        {
+            Inits++;
+            return base.Init();
+        }
+    }
+
+    public class RuleSecondRoot : SceneRoot<RuleSecondRoot, RuleSecondController>
+    {
+    }
+
+    public class RuleSecondController : SceneController<RuleSecondController, RuleSecondRoot>
+    {
+    }
+
+    public class RuleMade
+    {
+        public readonly string Name;
+        public readonly float Scale;
+        public readonly string[] Parts;
+
+        public RuleMade(string name, float scale = 2f)
+        {
+            Name = name;
+            Scale = scale;
+        }
+
+        public RuleMade(string[] parts)
+        {
+            Parts = parts;
+        }
+
+        [Inject]
+        public SceneLoader SceneLoader { get; set; }
+    }
+
+    /// <summary>
+    /// Rules of the framework the game's jobs rest on: bundle errors, scene and popup loading,
+    /// the injection factory and JSON nodes.
+    /// </summary>
+    public class FrameworkRuleTests
+    {
+        private const string FunnelLocales = "locale/jj-funnel-locale";
+
+        static FrameworkRuleTests()
+        {
+            SceneManager.Register(SceneLoader.SceneName(typeof(RuleFirstRoot)), typeof(RuleFirstRoot));
+            SceneManager.Register(SceneLoader.SceneName(typeof(RuleSecondRoot)), typeof(RuleSecondRoot));
+        }
+
+        [Fact]
+        public void ABundleThatIsNotABundleIsCorruptAndAMissingAssetIsNotFound()
+        {
+            string dataRoot = Application.DataRoot;
+            string copy = Path.Combine(Path.GetTempPath(), "adv5-tests", "data-" + Guid.NewGuid().ToString("N"));
+            foreach (var file in Directory.GetFiles(dataRoot, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(copy, Path.GetRelativePath(dataRoot, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+
+            foreach (var bundle in Directory.GetFiles(Path.Combine(copy, "cdn", "1", "Android", "locale"), "jj-funnel-locale_*"))
+            {
+                File.WriteAllText(bundle, "<html>not a bundle</html>");
+            }
+
+            Application.DataRoot = copy;
+            try
+            {
+                IAssetBundleManager corrupt = SetupManager();
+                var error = Assert.Throws<CorruptAssetBundleException>(() => Run(corrupt.LoadAssetBundle(FunnelLocales)));
+                Assert.Contains("jj-funnel-locale", error.AssetBundle);
+                Assert.False(corrupt.IsAssetBundleLoaded(FunnelLocales));
+            }
+            finally
+            {
+                Application.DataRoot = dataRoot;
+                Directory.Delete(copy, true);
+            }
+
+            IAssetBundleManager manager = SetupManager();
+            var missing = Assert.Throws<AssetNotFoundException>(() =>
+                Run(manager.LoadAssetAsync<TextAsset>(FunnelLocales, "assets/no-such-asset.json")));
+            Assert.Equal(FunnelLocales, missing.AssetBundle);
+            Assert.Equal("assets/no-such-asset.json", missing.AssetPath);
+            Assert.True(manager.IsAssetBundleLoaded(FunnelLocales));
+        }
+
+        [Fact]
+        public void ALoadedSceneIsNotLoadedTwiceAndUnloadTakesItAway()
+        {
+            Game.Boot();
+            Game.Await<LoginRoot>();
+            var loader = Game.Get<SceneLoader>();
+
+            var first = Run(loader.Load<RuleFirstController>(typeof(RuleFirstRoot), LoadSceneMode.Additive));
+            var again = Run(loader.Load<RuleFirstController>(typeof(RuleFirstRoot), LoadSceneMode.Additive));
+            Assert.Same(first, again);
+            Assert.Equal(2, first.Inits);
+            Assert.Single(UnityEngine.Object.FindObjectsOfType<RuleFirstRoot>());
+            Assert.Same(first, loader.GetLoadedController(typeof(RuleFirstController)));
+            Assert.Same(first, Game.Get<RuleFirstController>());
+
+            loader.Unload(typeof(RuleFirstRoot));
+            EngineLoop.Run(0.5f);
+            Assert.False(loader.HasRootLoaded(typeof(RuleFirstRoot)));
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<RuleFirstRoot>());
+            Assert.NotSame(first, Run(loader.Load<RuleFirstController>(typeof(RuleFirstRoot), LoadSceneMode.Additive)));
+        }
+
+        [Fact]
+        public void ThePopupAfterAnOpenPopupShowsOnlyOnceItHasClosed()
+        {
+            Game.Boot();
+            Game.Await<LoginRoot>();
+            var popups = Game.Get<PopupLoader>();
+            var loader = Game.Get<SceneLoader>();
+
+            popups.Load<RuleFirstRoot, RuleFirstController>();
+            popups.Load<RuleSecondRoot, RuleSecondController>();
+            var first = Game.Await<RuleFirstRoot>();
+            EngineLoop.Run(1f);
+            Assert.Null(Game.Find<RuleSecondRoot>());
+            Assert.True(popups.HasEntries());
+
+            first.gameObject.SetActive(false);
+            Game.Await<RuleSecondRoot>();
+            Assert.True(loader.HasRootLoaded(typeof(RuleSecondRoot)));
+        }
+
+        [Fact]
+        public void TheFactoryPicksTheConstructorForTheArgumentsAndInjectsTheResult()
+        {
+            var binder = new InjectionBinder();
+            binder.Bind<strange.extensions.injector.api.IInjector>().ToValue(binder.injector);
+            var sceneLoader = new SceneLoader();
+            binder.Bind<SceneLoader>().ToValue(sceneLoader);
+            var factory = new InjectionFactory(binder.injector);
+
+            var defaulted = factory.Create<RuleMade>("name");
+            Assert.Equal("name", defaulted.Name);
+            Assert.Equal(2f, defaulted.Scale);
+            Assert.Same(sceneLoader, defaulted.SceneLoader);
+
+            Assert.Equal(3f, factory.Create<RuleMade>("name", 3).Scale);
+            Assert.Equal(new[] { "a", "b" }, factory.Create<RuleMade>(new[] { "a", "b" }).Parts);
+            Assert.Throws<ArgumentException>(() => factory.Create<RuleMade>(1, 2, 3));
+        }
+
+        [Fact]
+        public void AStringHoldingJsonUnwrapsAndAMissingKeyGivesANullNode()
+        {
+            var node = JSON.Deserialize("{\"config\": \"{\\\"steps\\\": [1, 2]}\", \"plain\": \"text\"}");
+
+            var unwrapped = node["config"].Unwrap();
+            Assert.Equal(2, unwrapped["steps"][1].AsInt());
+            Assert.Equal("text", node["plain"].Unwrap().AsString());
+            Assert.True(node["missing"]["deeper"][0].IsNull);
+            Assert.Null(node["missing"].AsString());
+            Assert.False(node.HasKey("missing"));
+        }
+
+        private static IAssetBundleManager SetupManager()
+        {
+            EngineLoop.Reset();
+            Caching.ClearCache();
+            AssetBundleCache.Clear();
+            BundleManagerConfig config = AssetBundleManagerFactory.GetBundleManagerConfig();
+            string manifestUrl = config.CdnUrl + Platform.GetPlatformName() + "/" + config.ManifestName;
+            return Run(DownloadHelper.DownloadText(manifestUrl).ContinueWith(manifest =>
+                AssetBundleManagerFactory.SetupManager(new GlobalManifestAssetBundleResolver(
+                    config.OriginUrl, config.CdnUrl, BundleManifest.Parse(manifest), config.Variants))));
+        }
+
+        private static T Run<T>(IEnumerator<T> operation)
+        {
+            Exception error = null;
+            Future<T> future = operation.Catch(exception => { error = exception; }).Start();
+            Assert.True(EngineLoop.RunUntil(() => future.IsCompleted, 10f));
+            if (error != null)
+            {
+                throw error;
+            }
+
+            return future.Result;
+        }
+    }
+}
