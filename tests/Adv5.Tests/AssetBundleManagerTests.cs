@@ -42,7 +42,7 @@ namespace Adv5.Tests
         /// <summary>
         /// The manager as the game sets it up: the config from Resources, the manifest from the CDN.
         /// </summary>
-        private static IAssetBundleManager SetupManager()
+        internal static IAssetBundleManager SetupManager()
         {
             EngineLoop.Reset();
             Caching.ClearCache();
@@ -57,7 +57,7 @@ namespace Adv5.Tests
         /// <summary>
         /// Runs the operation on the engine loop; ends with its result or throws its exception.
         /// </summary>
-        private static T Run<T>(IEnumerator<T> operation)
+        internal static T Run<T>(IEnumerator<T> operation)
         {
             Exception error = null;
             Future<T> future = operation.Catch(exception => { error = exception; }).Start();

@@ -93,8 +93,8 @@ namespace Adv5.Tests
             Application.DataRoot = copy;
             try
             {
-                IAssetBundleManager corrupt = SetupManager();
-                var error = Assert.Throws<CorruptAssetBundleException>(() => Run(corrupt.LoadAssetBundle(FunnelLocales)));
+                IAssetBundleManager corrupt = AssetBundleManagerTests.SetupManager();
+                var error = Assert.Throws<CorruptAssetBundleException>(() => AssetBundleManagerTests.Run(corrupt.LoadAssetBundle(FunnelLocales)));
                 Assert.Contains("jj-funnel-locale", error.AssetBundle);
                 Assert.False(corrupt.IsAssetBundleLoaded(FunnelLocales));
             }
@@ -104,9 +104,9 @@ namespace Adv5.Tests
                 Directory.Delete(copy, true);
             }
 
-            IAssetBundleManager manager = SetupManager();
+            IAssetBundleManager manager = AssetBundleManagerTests.SetupManager();
             var missing = Assert.Throws<AssetNotFoundException>(() =>
-                Run(manager.LoadAssetAsync<TextAsset>(FunnelLocales, "assets/no-such-asset.json")));
+                AssetBundleManagerTests.Run(manager.LoadAssetAsync<TextAsset>(FunnelLocales, "assets/no-such-asset.json")));
             Assert.Equal(FunnelLocales, missing.AssetBundle);
             Assert.Equal("assets/no-such-asset.json", missing.AssetPath);
             Assert.True(manager.IsAssetBundleLoaded(FunnelLocales));
@@ -119,8 +119,8 @@ namespace Adv5.Tests
             Game.Await<LoginRoot>();
             var loader = Game.Get<SceneLoader>();
 
-            var first = Run(loader.Load<RuleFirstController>(typeof(RuleFirstRoot), LoadSceneMode.Additive));
-            var again = Run(loader.Load<RuleFirstController>(typeof(RuleFirstRoot), LoadSceneMode.Additive));
+            var first = AssetBundleManagerTests.Run(loader.Load<RuleFirstController>(typeof(RuleFirstRoot), LoadSceneMode.Additive));
+            var again = AssetBundleManagerTests.Run(loader.Load<RuleFirstController>(typeof(RuleFirstRoot), LoadSceneMode.Additive));
             Assert.Same(first, again);
             Assert.Equal(2, first.Inits);
             Assert.Single(UnityEngine.Object.FindObjectsOfType<RuleFirstRoot>());
@@ -131,7 +131,7 @@ namespace Adv5.Tests
             EngineLoop.Run(0.5f);
             Assert.False(loader.HasRootLoaded(typeof(RuleFirstRoot)));
             Assert.Empty(UnityEngine.Object.FindObjectsOfType<RuleFirstRoot>());
-            Assert.NotSame(first, Run(loader.Load<RuleFirstController>(typeof(RuleFirstRoot), LoadSceneMode.Additive)));
+            Assert.NotSame(first, AssetBundleManagerTests.Run(loader.Load<RuleFirstController>(typeof(RuleFirstRoot), LoadSceneMode.Additive)));
         }
 
         [Fact]
@@ -184,31 +184,6 @@ namespace Adv5.Tests
             Assert.True(node["missing"]["deeper"][0].IsNull);
             Assert.Null(node["missing"].AsString());
             Assert.False(node.HasKey("missing"));
-        }
-
-        private static IAssetBundleManager SetupManager()
-        {
-            EngineLoop.Reset();
-            Caching.ClearCache();
-            AssetBundleCache.Clear();
-            BundleManagerConfig config = AssetBundleManagerFactory.GetBundleManagerConfig();
-            string manifestUrl = config.CdnUrl + Platform.GetPlatformName() + "/" + config.ManifestName;
-            return Run(DownloadHelper.DownloadText(manifestUrl).ContinueWith(manifest =>
-                AssetBundleManagerFactory.SetupManager(new GlobalManifestAssetBundleResolver(
-                    config.OriginUrl, config.CdnUrl, BundleManifest.Parse(manifest), config.Variants))));
-        }
-
-        private static T Run<T>(IEnumerator<T> operation)
-        {
-            Exception error = null;
-            Future<T> future = operation.Catch(exception => { error = exception; }).Start();
-            Assert.True(EngineLoop.RunUntil(() => future.IsCompleted, 10f));
-            if (error != null)
-            {
-                throw error;
-            }
-
-            return future.Result;
         }
     }
 }
