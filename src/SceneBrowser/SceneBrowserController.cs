@@ -232,7 +232,7 @@ namespace Alsanor.Adv5.SceneBrowser
 			// seen; otherwise a completed Failure future keeps the show chain's await from
 			// blocking.
 			if ( SceneStateService.HasUnlocked(ConstantsService.TutorialConstantConfig.SceneVideoAdLevelThreshold)
-			     && TutorialStateService.GetEnergyDiscountState() != FunnelEnergyDiscountState.HasSeenTutorial) {
+			     && TutorialStateService.GetEnergyDiscountState() != FunnelEnergyDiscountState.TutorialSeen) {
 				videoAdFuture = VideoAdsService.Request(VideoAdsConstants.EnergyDiscountAdUnitId).StartAndCatch();
 			} else {
 				videoAdFuture = Alsanor.Coroutines.Coroutines.Yield(VideoAdResult.Failure).StartAndCatch();
@@ -500,7 +500,7 @@ namespace Alsanor.Adv5.SceneBrowser
 			bool showDiscountButton = !travelController.IsActive
 			    && !EnergyStateService.AreScenesDiscounted()
 			    && SceneStateService.HasUnlocked(ConstantsService.TutorialConstantConfig.SceneVideoAdLevelThreshold)
-			    && TutorialStateService.GetEnergyDiscountState() != FunnelEnergyDiscountState.HasSeenTutorial
+			    && TutorialStateService.GetEnergyDiscountState() != FunnelEnergyDiscountState.TutorialSeen
 			    && !EnergyStateService.IsDiscountHidden()
 			    && EnergyStateService.IsDiscountAvailable()
 			    && VideoAdsService.IsAdAvailable(VideoAdsConstants.EnergyDiscountAdUnitId);

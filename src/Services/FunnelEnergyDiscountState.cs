@@ -7,6 +7,7 @@ namespace Alsanor.Adv5.Services
     {
         None,
         NewSession,
-        HasSeenTutorial
+        HasSeenTutorial,
+        TutorialSeen
     }
 }

@@ -220,6 +220,23 @@ namespace Adv5.Tests
                 Assert.True(energy.GetEnergyPerScene() < fullCost);
                 EngineLoop.Run(2f);
                 Assert.False(browser.EnergyDiscountButtonContainer.activeSelf);
+
+                // Once it has run out it is offered again while the day's cap (2) allows: the
+                // reopened browser requests the ad and shows the button, which opens the popup.
+                var clock = Game.Get<IScheduler>();
+                clock.Init(energy.EnergyState.SceneDiscount.AddMinutes(1));
+                browser = ReopenSceneBrowser(browser);
+                Game.Until(() => browser.EnergyDiscountButtonContainer.activeSelf, 10f, "discount offered again");
+                Game.Click(browser.EnergyDiscountButton);
+                Game.Until(() => popup.SceneRoot.gameObject.activeInHierarchy, 10f, "discount popup again");
+                Game.Click(popup.SceneRoot.WatchButton);
+                Game.Until(() => energy.AreScenesDiscounted(), 30f, "scenes discounted again");
+                Assert.Equal(2, energy.EnergyState.DiscountAmount);
+
+                clock.Init(energy.EnergyState.SceneDiscount.AddMinutes(1));
+                browser = ReopenSceneBrowser(browser);
+                EngineLoop.Run(5f);
+                Assert.False(browser.EnergyDiscountButtonContainer.activeSelf);
             }
         }
 
@@ -316,6 +333,13 @@ namespace Adv5.Tests
             Game.Until(() => !browser.ScrollRect.enabled, 10f, "scene browser opening");
             Game.Until(() => browser.ScrollRect.enabled, 30f, "scene browser shown");
             return browser;
+        }
+
+        private static SceneBrowserRoot ReopenSceneBrowser(SceneBrowserRoot browser)
+        {
+            Game.Click(browser.CloseButton);
+            Game.Until(() => !browser.gameObject.activeInHierarchy, 10f, "scene browser closed");
+            return OpenSceneBrowser();
         }
 
         private static void Tap(Vector2 screenPosition)
