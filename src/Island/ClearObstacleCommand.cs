@@ -7,8 +7,9 @@ using Alsanor.Adv5.Services;
 namespace Alsanor.Adv5.Island
 {
     /// <summary>
-    /// Clears an obstacle from the island for the price in its config. Without enough currency the
-    /// out-of-currency popup opens from the button and the obstacle stays.
+    /// Clears an obstacle from the island for the price in its config and claims its obstacle
+    /// rewards. Without enough currency the out-of-currency popup opens from the button and the
+    /// obstacle stays.
     /// </summary>
     public class ClearObstacleCommand : ICommand
     {
@@ -30,6 +31,8 @@ namespace Alsanor.Adv5.Island
         [Inject] public IsoItemViewControllerService IsoItemViewControllerService { private get; set; }
         [Inject] public IslandTooltipsController IslandTooltipsController { private get; set; }
         [Inject] public HudViewControllerService HudViewControllerService { private get; set; }
+        [Inject] public ObstacleRewardConfigService ObstacleRewardConfigService { private get; set; }
+        [Inject] public RewardControllerFactory RewardControllerFactory { private get; set; }
 
         public void Execute()
         {
@@ -46,10 +49,15 @@ namespace Alsanor.Adv5.Island
             // The selection goes first, while the item still has its view.
             InjectionFactory.Create<DeselectionCommand>().Execute();
 
+            RewardController[] rewards = RewardControllerFactory.Create(ObstacleRewardConfigService.GetRewards(isoItem.Config.Id));
             GameStateService.Save(() =>
             {
                 CurrencyStateService.RemoveCurrency(cost);
                 IsoItemStateService.Remove(isoItem);
+                foreach (RewardController reward in rewards)
+                {
+                    reward.Claim();
+                }
             });
 
             GridMap.Remove(isoItem);
@@ -57,10 +65,7 @@ namespace Alsanor.Adv5.Island
             IslandTooltipsController.RemoveTooltip(isoItem);
 
             TrackPurchase(cost);
-            if (cost.CurrencyType != CurrencyType.None)
-            {
-                HudViewControllerService.GetController(cost.CurrencyType.ToResourceType()).UpdateResource(true);
-            }
+            HudViewControllerService.UpdateAllResources(true);
         }
 
         private void TrackPurchase(CostConfig cost)

@@ -17,5 +17,14 @@ namespace Alsanor.Adv5.Services
         {
             rewards = JsonConvert.DeserializeObject<Dictionary<string, List<RewardConfig>>>(json.Unwrap()["rewards"].ToString());
         }
+
+        /// <summary>
+        /// The rewards for clearing the obstacle; none when it has no entry.
+        /// </summary>
+        public List<RewardConfig> GetRewards(string obstacleId)
+        {
+            List<RewardConfig> obstacleRewards;
+            return rewards.TryGetValue(obstacleId, out obstacleRewards) ? obstacleRewards : new List<RewardConfig>();
+        }
     }
 }

@@ -1,8 +1,10 @@
 using System.Linq;
 using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Island;
 using Alsanor.Adv5.OutOfCurrency;
 using Alsanor.Adv5.Services;
+using Alsanor.Foundation.Json;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
@@ -13,7 +15,7 @@ namespace Adv5.Tests
     public class IslandActionsTests : IslandTestBase
     {
         [Fact]
-        public void ObstacleIsClearedForItsCoinsOnTheSecondTap()
+        public void ObstacleIsClearedForItsCoinsOnTheSecondTapAndGivesItsRewards()
         {
             Game.BootReturningPlayer();
             var obstacle = Game.Get<IsoItemStateService>().FindWithConfigId("401").First();
@@ -30,7 +32,17 @@ namespace Adv5.Tests
             Assert.False(Game.Get<IsoItemStateService>().Contains(obstacle));
             Assert.Null(Game.Get<GridMap>().IsoItemAt(obstacle.Origin));
             Assert.Null(Game.Get<SelectedIsoItemProvider>().SelectedIsoItem);
-            Assert.Equal(490, Coins);
+            // 10 coins paid, its 20 coins of obstacle rewards claimed; the HUD follows.
+            Assert.Equal(510, Coins);
+            var hud = Game.Find<HudRoot>();
+            Game.Until(() => hud.CoinsView.AmountText.text == "510", 5f, "coins shown");
+
+            // An obstacle without rewards only costs its price.
+            Game.Get<ObstacleRewardConfigService>().Init(JSON.Deserialize("{\"rewards\": {}}"));
+            Select(Game.Get<IsoItemStateService>().FindWithConfigId("401").First());
+            Game.Click(Menu.ObstaclesView.ClearButton);
+            Game.Click(Menu.ObstaclesView.ClearButton);
+            Assert.Equal(500, Coins);
         }
 
         [Fact]

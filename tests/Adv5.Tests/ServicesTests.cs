@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Error;
 using Alsanor.Adv5.FacebookConnect;
@@ -49,7 +48,7 @@ namespace Adv5.Tests
             Assert.Equal(10, Game.Get<ConstantsService>().EnergyConstantsConfig.EnergyPerScene);
             Assert.True(Game.Get<IsoItemConfigService>().GetConfig("457").HasValue);
             Assert.NotEmpty(Game.Get<CDNConfigService>().BaseUrls());
-            Assert.NotEmpty(Private<IDictionary>(Game.Get<ObstacleRewardConfigService>(), "rewards").Keys.Cast<object>());
+            Assert.NotEmpty(Game.Get<ObstacleRewardConfigService>().GetRewards("401"));
             Assert.NotEmpty(Game.Get<MaterialConfigService>().GetConfigsByRarity(Rarity.Common));
             Assert.Equal(3, Game.Get<CharacterConfigService>().Configs.Count());
             Assert.Equal(3, Game.Get<RegionConfigService>().Configs.Count());
@@ -532,11 +531,6 @@ namespace Adv5.Tests
         {
             var store = Game.Get<InjectionFactory>().Create<SBSPersistenceStore>();
             return Run(store.LoadGameState(UserId())).Value.UserState.CurrencyState.Coins;
-        }
-
-        private static T Private<T>(object target, string field)
-        {
-            return (T) target.GetType().GetField(field, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(target);
         }
     }
 }
