@@ -92,24 +92,39 @@ namespace Alsanor.Adv5.Core
             }
         }
 
+        /// <summary>
+        /// The popup counts as open from its load on, while its action runs too. A popup scene
+        /// loaded here (no sub-scene that stays loaded) goes once it has closed, so the next opening
+        /// loads it afresh and its controller adds its listeners once.
+        /// </summary>
         private IEnumerator Show<TRoot, TCtrl>(LoadSceneMode loadMode, bool customInit, Func<TCtrl, IEnumerator> controllerAction, bool awaitClose)
             where TRoot : SceneRoot
             where TCtrl : ISceneController
         {
+            bool unloadOnClose = !SceneLoader.HasRootLoaded(typeof(TRoot));
             return SceneLoader.Load<TCtrl>(typeof(TRoot), loadMode, customInit)
-                .ContinueWith(controller => (controllerAction != null ? controllerAction(controller) : Coroutines.Coroutines.Empty())
-                    .ContinueWith(() => awaitClose ? AwaitClose(controller) : Coroutines.Coroutines.Empty()));
+                .ContinueWith(controller =>
+                {
+                    openPopups++;
+                    var action = (controllerAction != null ? controllerAction(controller) : Coroutines.Coroutines.Empty())
+                        .CatchAndThrow(e => openPopups--);
+                    var closed = AwaitClose(typeof(TRoot), controller, unloadOnClose);
+                    return awaitClose ? action.ContinueWith(() => closed) : action.ContinueWith(() => { closed.StartAndCatch(); });
+                });
         }
 
-        private IEnumerator AwaitClose(ISceneController controller)
+        private IEnumerator AwaitClose(Type rootType, ISceneController controller, bool unload)
         {
             var root = controller.GetSceneRoot();
-            openPopups++;
             while (root != null && root.gameObject.activeInHierarchy)
             {
                 yield return null;
             }
             openPopups--;
+            if (unload)
+            {
+                SceneLoader.Unload(rootType);
+            }
         }
     }
 }

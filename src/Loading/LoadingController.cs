@@ -44,7 +44,7 @@ namespace Alsanor.Adv5.Loading
         /// </summary>
         public IEnumerator Display(bool isTransition, float fadeDuration)
         {
-            SceneRoot.gameObject.SetActive(true);
+            SceneRoot.Canvas.enabled = true;
             SceneRoot.ProgressContainer.SetActive(!isTransition);
             SceneRoot.LoadingText.gameObject.SetActive(!isTransition);
             if (progressUpdate == null || progressUpdate.IsCompleted)
@@ -56,14 +56,15 @@ namespace Alsanor.Adv5.Loading
         }
 
         /// <summary>
-        /// Fades the screen out; it is inactive once the returned coroutine has ended.
+        /// Fades the screen out; its canvas is off once the returned coroutine has ended. The root
+        /// stays active, so a hard reload finds and destroys it with the other kept objects.
         /// </summary>
         public IEnumerator Hide()
         {
             return FadeTo(0f, HideDuration).ContinueWith(() =>
             {
                 progressUpdate.SafeDispose();
-                SceneRoot.gameObject.SetActive(false);
+                SceneRoot.Canvas.enabled = false;
             });
         }
 

@@ -42,6 +42,13 @@ namespace Alsanor.Adv5.SceneBrowser
             base.AddListeners();
         }
 
+        protected override void RemoveListeners()
+        {
+            base.RemoveListeners();
+            SceneRoot.CloseButton.onClick.RemoveListener(OnCloseAction);
+            SceneRoot.WatchButton.onClick.RemoveListener(WatchVideoAd);
+        }
+
         /// <summary>
         /// Closing without watching saves the discount as hidden, which blocks ad preloading for
         /// the discount.

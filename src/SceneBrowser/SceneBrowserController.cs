@@ -123,6 +123,7 @@ namespace Alsanor.Adv5.SceneBrowser
 
 		public void Close()
 		{
+			RemoveListeners();
 			ToggleIsland(true);
 			chapterSelectionViewController.Hide();
 			Dispose();
@@ -224,6 +225,14 @@ namespace Alsanor.Adv5.SceneBrowser
 			SceneRoot.EnergyDiscountButton.onClick.AddListener(OnShowDiscountPopup);
 
 			base.AddListeners();
+		}
+
+		protected override void RemoveListeners()
+		{
+			SceneRoot.CloseButton.onClick.RemoveListener(Close);
+			SceneRoot.EnergyDiscountButton.onClick.RemoveListener(OnShowDiscountPopup);
+
+			base.RemoveListeners();
 		}
 
 		private void TryRequestVideoAd()

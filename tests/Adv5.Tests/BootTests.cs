@@ -160,16 +160,22 @@ namespace Adv5.Tests
         [Fact]
         public void AHardReloadTearsDownTheGameAndBootsItAgain()
         {
-            Game.Boot();
-            Game.Await<LoginRoot>();
+            Game.BootReturningPlayer();
             var binder = StartBehaviour.Binder;
             var kept = UnityEngine.Object.FindObjectsOfType<DontDestroyOnLoad>();
             Assert.NotEmpty(kept);
+            var loading = Game.Get<LoadingController>().SceneRoot;
 
-            Game.Get<SceneLoader>().Load<HardReloadController>(typeof(HardReloadRoot)).StartAndCatch();
+            // Back after more than a minute in the background.
+            var lifeCycle = GameObject.Find("LifeCycle");
+            lifeCycle.SendMessage("OnApplicationPause", true);
+            EngineLoop.Run(61f);
+            lifeCycle.SendMessage("OnApplicationPause", false);
             Game.Until(() => StartBehaviour.Binder != binder, 30f, "second start");
             Game.Await<LoginRoot>();
 
+            // The hidden loading screen goes with the other kept objects.
+            Assert.True(loading == null);
             Assert.All(kept, entity => Assert.True(entity == null));
             Assert.Equal(kept.Length, UnityEngine.Object.FindObjectsOfType<DontDestroyOnLoad>().Length);
             Assert.Single(UnityEngine.Object.FindObjectsOfType<StartBehaviour>());

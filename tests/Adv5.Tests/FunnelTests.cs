@@ -134,7 +134,7 @@ namespace Adv5.Tests
         {
             BootAtStep(FunnelConstants.UnlockSeasonStep);
             var loading = Game.Find<Alsanor.Adv5.Loading.LoadingRoot>();
-            Game.Until(() => Game.Find<IslandRoot>() != null && !loading.gameObject.activeInHierarchy, 120f, "island");
+            Game.Until(() => Game.Find<IslandRoot>() != null && !loading.Canvas.enabled, 120f, "island");
 
             Assert.False(Game.Get<IBackButtonService>().IsLocked);
             Assert.Null(Game.Get<SceneLoader>().GetLoadedController(typeof(FunnelTouchOverlayController)));

@@ -75,7 +75,7 @@ namespace Adv5.Tests
             Boot(true);
             Click(Await<LoginRoot>().PlayButton);
             var loading = Find<LoadingRoot>();
-            Until(() => Find<IslandRoot>() != null && !loading.gameObject.activeInHierarchy, 120f, "island");
+            Until(() => Find<IslandRoot>() != null && !loading.Canvas.enabled, 120f, "island");
             // The island loads its other scenes (the scene browser, popups) after it shows.
             var island = Find<IslandRoot>();
             Until(() => island.GetDeferredSubScenes().All(Get<SceneLoader>().HasRootLoaded), 60f, "island scenes");

@@ -229,8 +229,15 @@ namespace Adv5.Tests
                 Game.Until(() => browser.EnergyDiscountButtonContainer.activeSelf, 10f, "discount offered again");
                 Game.Click(browser.EnergyDiscountButton);
                 Game.Until(() => popup.SceneRoot.gameObject.activeInHierarchy, 10f, "discount popup again");
+                // Opened a second time, its button plays one ad.
+                int ads = 0;
+                Application.LogCallback count = (message, trace, type) => ads += message.Contains("Video ad result") ? 1 : 0;
+                Application.logMessageReceived += count;
                 Game.Click(popup.SceneRoot.WatchButton);
                 Game.Until(() => energy.AreScenesDiscounted(), 30f, "scenes discounted again");
+                EngineLoop.Run(5f);
+                Application.logMessageReceived -= count;
+                Assert.Equal(1, ads);
                 Assert.Equal(2, energy.EnergyState.DiscountAmount);
 
                 clock.Init(energy.EnergyState.SceneDiscount.AddMinutes(1));
@@ -322,7 +329,7 @@ namespace Adv5.Tests
             var tapToStart = Game.Find<HiddenObjectTapToStartRoot>();
             return tapToStart != null && tapToStart.gameObject.activeInHierarchy
                 && Game.Get<HiddenObjectSession>().ActiveItems?.Count > 0
-                && !Game.Get<Alsanor.Adv5.Loading.LoadingController>().SceneRoot.gameObject.activeInHierarchy;
+                && !Game.Get<Alsanor.Adv5.Loading.LoadingController>().SceneRoot.Canvas.enabled;
         }
 
         private static SceneBrowserRoot OpenSceneBrowser()

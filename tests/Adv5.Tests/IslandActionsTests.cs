@@ -3,6 +3,7 @@ using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Hud;
 using Alsanor.Adv5.Island;
 using Alsanor.Adv5.OutOfCurrency;
+using Alsanor.Adv5.PurchaseFailed;
 using Alsanor.Adv5.Services;
 using Alsanor.Foundation.Json;
 using UnityEngine;
@@ -301,6 +302,34 @@ namespace Adv5.Tests
             Assert.Equal(500, Coins);
             Assert.Equal(50, Diamonds);
             Assert.True(Game.Get<SaleStateService>().IsWelcomeOfferActive());
+            // The failure shows over the open offer at once.
+            var failed = Game.Await<PurchaseFailedPopupRoot>(5f);
+            Assert.True(popup.gameObject.activeInHierarchy);
+            ClickUntil(failed.OkayButton, () => !failed.gameObject.activeInHierarchy);
+
+            // Closed from the store, the offer asks once more (its nag page) before it goes; each
+            // page's hide animation ends with its Closed event.
+            const int closed = (int) WelcomeOfferBaseController.AnimationState.Closed;
+            Game.Click(store.CloseButton);
+            Game.Until(() =>
+            {
+                store.AnimationEventDispatcher.OnAnimationEvent(closed);
+                return popup.NagView.gameObject.activeInHierarchy && popup.RootCanvasGroup.interactable;
+            }, 5f, "nag page");
+            Game.Click(popup.NagView.CloseButton);
+            Game.Until(() =>
+            {
+                popup.NagView.AnimationEventDispatcher.OnAnimationEvent(closed);
+                return Game.Find<WelcomeOfferPopupRoot>() == null;
+            }, 5f, "offer closed");
+            EngineLoop.Run(1f);
+
+            // Opened a second time, the offer buys once: the button comes back.
+            Game.Click(button);
+            popup = Game.Await<WelcomeOfferPopupRoot>(5f);
+            AwaitInput(popup);
+            Game.Click(popup.StoreView.BuyButton);
+            Game.Until(() => popup.StoreView.BuyButton.interactable, 10f, "second purchase answered");
         }
 
         /// <summary>
@@ -350,7 +379,7 @@ namespace Adv5.Tests
             Game.Boot(true);
             Game.Click(Game.Await<Alsanor.Adv5.FacebookConnect.LoginRoot>().PlayButton);
             var loading = Game.Find<Alsanor.Adv5.Loading.LoadingRoot>();
-            Game.Until(() => Game.Find<IslandRoot>() != null && !loading.gameObject.activeInHierarchy, 120f, "island");
+            Game.Until(() => Game.Find<IslandRoot>() != null && !loading.Canvas.enabled, 120f, "island");
         }
 
         private static void Drag(IntVector from, IntVector to)

@@ -104,6 +104,7 @@ namespace Adv5.Tests
             var seasonal = Game.Get<SeasonalStateService>();
             var isoItems = Game.Get<IsoItemStateService>();
             // The spring set: two items of one point and one of two make the four points needed.
+            // The popup is opened and closed once on the way.
             foreach (string id in new[] { "1001", "1002", "1003" })
             {
                 IsoItemState item = null;
@@ -113,6 +114,15 @@ namespace Adv5.Tests
                     item.Level = 1;
                 });
                 Game.Get<InjectionFactory>().Create<TryAddingSeasonalCommand>(item).Execute();
+                if (id == "1001")
+                {
+                    Game.Click(Game.Find<SeasonalButtonView>().Button);
+                    var first = Game.Await<SeasonalSetPopupRoot>(10f);
+                    Game.Until(() => first.ScrollList.enabled, 10f, "set shown");
+                    Game.Click(first.CloseButton);
+                    Game.Until(() => Game.Find<SeasonalSetPopupRoot>() == null, 5f, "popup closed");
+                    EngineLoop.Run(1f);
+                }
             }
 
             Game.Click(Game.Find<SeasonalButtonView>().Button);

@@ -236,7 +236,7 @@ namespace Adv5.Tests
             var tapToStart = Game.Find<HiddenObjectTapToStartRoot>();
             return tapToStart != null && tapToStart.gameObject.activeInHierarchy
                 && Game.Get<HiddenObjectSession>().ActiveItems?.Count > 0
-                && !Game.Get<Alsanor.Adv5.Loading.LoadingController>().SceneRoot.gameObject.activeInHierarchy;
+                && !Game.Get<Alsanor.Adv5.Loading.LoadingController>().SceneRoot.Canvas.enabled;
         }
 
         private static SceneBrowserRoot OpenSceneBrowser(bool awaitShown)

@@ -214,13 +214,17 @@ namespace Adv5.Tests
         }
 
         [Fact]
-        public void OnlyOneEnergyDiscountADay()
+        public void EnergyDiscountsUpToTheDailyCap()
         {
             BootToLogin();
             var gameState = Game.Get<IGameStateService>();
             var energy = Game.Get<EnergyStateService>();
 
+            // The constants' cap is 2 a day.
             Assert.True(energy.IsDiscountAvailable());
+            gameState.Save(() => energy.SetScenesDiscounted());
+            Assert.True(energy.IsDiscountAvailable());
+            RunLong(31 * 60f);
             gameState.Save(() => energy.SetScenesDiscounted());
             Assert.False(energy.IsDiscountAvailable());
 
