@@ -111,7 +111,7 @@ namespace Alsanor.Services.Core.Storage
         }
 
         /// <summary>
-        /// Reads a file holding one id, or makes a new GUID, writes it there and returns it.
+        /// Reads a file holding one id, or makes a new one (a GUID as 32 hex digits), writes it there and returns it.
         /// </summary>
         public static string ReadOrMakeId(string fileName)
         {
@@ -125,7 +125,7 @@ namespace Alsanor.Services.Core.Storage
                 }
             }
 
-            var newId = Guid.NewGuid().ToString();
+            var newId = Guid.NewGuid().ToString("N");
             File.WriteAllText(path, newId);
             return newId;
         }

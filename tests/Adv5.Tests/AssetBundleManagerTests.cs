@@ -28,6 +28,17 @@ namespace Adv5.Tests
             TextAsset second = Run(manager.LoadAssetAsync<TextAsset>(FunnelLocales, FunnelDialogue));
             Assert.Equal(first.text, second.text);
             Assert.Equal(downloads + 1, Caching.DownloadCount);
+
+            // The cache is the device's: a start on another device downloads the bundle again, a
+            // second start on this one takes it from the cache.
+            string device = Application.persistentDataPath;
+            Game.NewPersistentDataPath();
+            Assert.False(StartManager().IsAssetBundleCached(FunnelLocales));
+            Application.persistentDataPath = device;
+            manager = StartManager();
+            Assert.True(manager.IsAssetBundleCached(FunnelLocales));
+            Assert.Equal(first.text, Run(manager.LoadAssetAsync<TextAsset>(FunnelLocales, FunnelDialogue)).text);
+            Assert.Equal(downloads + 1, Caching.DownloadCount);
         }
 
         [Fact]
@@ -40,12 +51,21 @@ namespace Adv5.Tests
         }
 
         /// <summary>
-        /// The manager as the game sets it up: the config from Resources, the manifest from the CDN.
+        /// The manager as the game sets it up, on a device whose bundle cache is empty: the config
+        /// from Resources, the manifest from the CDN.
         /// </summary>
         internal static IAssetBundleManager SetupManager()
         {
-            EngineLoop.Reset();
             Caching.ClearCache();
+            return StartManager();
+        }
+
+        /// <summary>
+        /// The manager set up again, as a new start of the program on the device sets it up.
+        /// </summary>
+        private static IAssetBundleManager StartManager()
+        {
+            EngineLoop.Reset();
             AssetBundleCache.Clear();
             BundleManagerConfig config = AssetBundleManagerFactory.GetBundleManagerConfig();
             string manifestUrl = config.CdnUrl + Platform.GetPlatformName() + "/" + config.ManifestName;

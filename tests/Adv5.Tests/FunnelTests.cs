@@ -21,7 +21,6 @@ namespace Adv5.Tests
     {
         public FunnelTests()
         {
-            SceneManager.Register(FunnelConstants.FirstSceneId, null);
             SceneManager.sceneLoaded += FillSceneContent;
         }
 

@@ -26,7 +26,6 @@ namespace Adv5.Tests
         public SceneInput(string sceneId = "001-01")
         {
             this.sceneId = sceneId;
-            SceneManager.Register(sceneId, null);
             SceneManager.sceneLoaded += OnSceneLoaded;
         }
 

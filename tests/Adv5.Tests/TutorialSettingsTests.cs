@@ -43,7 +43,7 @@ namespace Adv5.Tests
             var settings = OpenSettings();
             var basic = settings.BasicPanel;
             Assert.True(basic.gameObject.activeSelf);
-            Assert.StartsWith("user id: ", basic.SbsUserIdText.text);
+            Assert.Matches("^user id: [0-9a-f]{4}(-[0-9a-f]{4}){7}$", basic.SbsUserIdText.text);
             Assert.StartsWith(Game.Get<ClientConfigService>().LocalVersion + " (", basic.VersionText.text);
 
             string log = "";

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.AssetBundle and AssetBundleRequest: a bundle file is a JSON object from asset name to text (or null); LoadAsset<TextAsset> gives the text, any other asset type a blank placeholder named after the asset. A serialized asset is a JSON object naming its class in "$type": its fields are read from the object, its sprites and other engine objects are blank placeholders.
+// Stand-in for UnityEngine.AssetBundle and AssetBundleRequest: a bundle file is a JSON object from asset name to text (or null); LoadAsset<TextAsset> gives the text, any other asset type a blank placeholder named after the asset; a scene bundle holds its scenes as "<scene>.unity": null, and loading it makes them loadable by name. A serialized asset is a JSON object naming its class in "$type": its fields are read from the object, its sprites and other engine objects are blank placeholders.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -24,8 +24,9 @@ namespace UnityEngine
 
         /// <summary>
         /// Reads a bundle file: a JSON object from asset path to text or null; a nested JSON
-        /// object or array stands for the JSON text it spells. Gives null for anything else, as
-        /// Unity does for data that is not a bundle.
+        /// object or array stands for the JSON text it spells. A scene bundle's "<scene>.unity"
+        /// entries make those scenes loadable by name. Gives null for anything else, as Unity
+        /// does for data that is not a bundle.
         /// </summary>
         internal static AssetBundle FromBytes(string name, byte[] data)
         {
@@ -52,6 +53,10 @@ namespace UnityEngine
                     : value.Type == JTokenType.String ? (string) value
                     : value.ToString(Formatting.None);
                 assets.Add(new KeyValuePair<string, string>(property.Name, text));
+                if (property.Name.EndsWith(".unity"))
+                {
+                    SceneManagement.SceneManager.Register(Path.GetFileNameWithoutExtension(property.Name), null);
+                }
             }
 
             return new AssetBundle(name, assets);

@@ -1,11 +1,13 @@
-// Stand-in for UnityEngine.Caching and Cache: keeps the asset bundles fetched with a version or hash in memory, keyed by URL (without query) and version or hash.
-using System.Collections.Generic;
+// Stand-in for UnityEngine.Caching and Cache: keeps the asset bundles fetched with a version or hash on disk under Application.persistentDataPath, keyed by URL (without query) and version or hash, so a restarted program takes them from there; each download is logged.
+using System;
+using System.IO;
+using System.Security.Cryptography;
+using System.Text;
 
 namespace UnityEngine
 {
     public static class Caching
     {
-        private static readonly Dictionary<string, byte[]> Bundles = new Dictionary<string, byte[]>();
         private static readonly Cache DefaultCache = new Cache();
 
         public static bool ready
@@ -19,16 +21,25 @@ namespace UnityEngine
         }
 
         /// <summary>How many asset bundles were fetched from their URL rather than from this cache (for tests).</summary>
-        public static int DownloadCount { get; internal set; }
+        public static int DownloadCount { get; private set; }
+
+        private static string Folder
+        {
+            get { return Path.Combine(Application.persistentDataPath, "UnityCache"); }
+        }
 
         public static bool IsVersionCached(string url, Hash128 hash)
         {
-            return Bundles.ContainsKey(Key(url, hash));
+            return File.Exists(FileOf(Key(url, hash)));
         }
 
         public static bool ClearCache()
         {
-            Bundles.Clear();
+            if (Directory.Exists(Folder))
+            {
+                Directory.Delete(Folder, true);
+            }
+
             return true;
         }
 
@@ -44,12 +55,28 @@ namespace UnityEngine
 
         internal static bool TryGet(string key, out byte[] data)
         {
-            return Bundles.TryGetValue(key, out data);
+            string file = FileOf(key);
+            data = File.Exists(file) ? File.ReadAllBytes(file) : null;
+            return data != null;
         }
 
         internal static void Store(string key, byte[] data)
         {
-            Bundles[key] = data;
+            Directory.CreateDirectory(Folder);
+            File.WriteAllBytes(FileOf(key), data);
+        }
+
+        /// <summary>Counts and logs a bundle fetched from its URL because the cache did not hold it.</summary>
+        internal static void Downloading(string url)
+        {
+            DownloadCount++;
+            Debug.Log("[Caching] download " + url);
+        }
+
+        // The key hashed to a file name, as a URL may be longer than a file name can be.
+        private static string FileOf(string key)
+        {
+            return Path.Combine(Folder, Convert.ToHexString(MD5.HashData(Encoding.UTF8.GetBytes(key))));
         }
     }
 

@@ -82,7 +82,7 @@ namespace UnityEngine.Networking
 
             if (downloadHandler is DownloadHandlerAssetBundle)
             {
-                Caching.DownloadCount++;
+                Caching.Downloading(url);
             }
 
             _source = WebSource.Begin(url, OnFetched);

@@ -30,7 +30,7 @@ namespace UnityEngine
 
             if (isBundle)
             {
-                Caching.DownloadCount++;
+                Caching.Downloading(url);
             }
 
             _source = WebSource.Begin(url, OnFetched);

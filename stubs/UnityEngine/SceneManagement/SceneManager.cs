@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.SceneManagement.SceneManager: a scene is a blank placeholder holding the root component
-// registered for its name (as Unity's build settings list the scenes), its serialized fields given blank objects.
+// registered for its name (as Unity's build settings list the scenes, or a loaded scene bundle with no root), its serialized fields given blank objects.
 using System;
 using System.Collections;
 using System.Collections.Generic;
