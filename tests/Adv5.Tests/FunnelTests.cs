@@ -86,6 +86,8 @@ namespace Adv5.Tests
         [Fact]
         public void TheFunnelResumesAtTheSavedChairsStepsAfterARestart()
         {
+            // The browser's scene cards, where it shows the scene it unlocks.
+            using var cards = new SceneInput();
             BootAtStep(FunnelConstants.PlaceChairsOnIslandStep);
             // The shop button, the chairs' shop card, the placement.
             PressOverlay();
@@ -115,8 +117,9 @@ namespace Adv5.Tests
             PressOverlay();
             Game.Until(() => chairs.Level == 1, 10f, "chairs built");
             Assert.Null(Game.Find<ShopPopupRoot>());
-            // The chairs' flowers reach the next scene: its unlock popup follows.
+            // The chairs' flowers reach the next scene: its unlock popup announces it.
             var unlock = Game.Await<SceneUnlockPopupRoot>(30f);
+            Assert.Equal(Game.Get<LocalisationService>().GetSceneName("001-02"), unlock.SceneName.text);
 
             // Closed with a tap anywhere, the funnel points at the play button, which opens the
             // scene browser, and the funnel ends at the season unlock.
@@ -127,6 +130,7 @@ namespace Adv5.Tests
             Game.Until(() => browser.gameObject.activeInHierarchy, 30f, "scene browser");
             Game.Until(() => !Game.Get<IBackButtonService>().IsLocked, 10f, "funnel end");
             Assert.Equal(FunnelConstants.UnlockSeasonStep, Game.Get<TutorialStateService>().GetCurrentStep());
+            Game.Until(() => Game.Get<SceneStateService>().HasUnlocked("001-02"), 30f, "001-02 unlocked");
         }
 
         [Fact]

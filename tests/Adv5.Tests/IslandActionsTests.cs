@@ -243,10 +243,16 @@ namespace Adv5.Tests
             var popup = Game.Await<StarboxPopupRoot>(5f);
             Game.Until(() => popup.OpenStarboxButton.interactable, 10f, "open button");
             Assert.Equal("1", popup.StarBoxCounterLabel.text);
+            var energy = Game.Get<EnergyStateService>().EnergyState;
+            int before = energy.CurrentEnergy;
+            string log = "";
+            Application.LogCallback listen = (message, trace, type) => log += message + "\n";
+            Application.logMessageReceived += listen;
 
             Game.Click(popup.OpenStarboxButton);
             Assert.Equal(0, boxes.GetAmount(BoxType.StarBox));
             Game.Until(() => popup.DoneButton.interactable, 10f, "cards shown");
+            Application.logMessageReceived -= listen;
             Assert.Equal("0", popup.StarBoxCounterLabel.text);
 
             // The star box's table: coins, energy or an island item.
@@ -254,6 +260,9 @@ namespace Adv5.Tests
             Assert.Equal(3, titles.Count);
             Assert.All(titles, title => Assert.Contains(title, new[] { "reward.coins.title", "reward.energy.title", "reward.iso.title" }));
             Assert.Equal(500 + 100 * titles.Count(title => title == "reward.coins.title"), Coins);
+            // The energy card's offer, a refill of one full bar, is found by its id.
+            Assert.Equal(before + energy.MaxEnergy * titles.Count(title => title == "reward.energy.title"), energy.CurrentEnergy);
+            Assert.DoesNotContain("No EnergyOfferConfig", log);
         }
 
         [Fact]

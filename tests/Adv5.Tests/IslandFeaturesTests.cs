@@ -19,17 +19,30 @@ namespace Adv5.Tests
 {
     public class IslandFeaturesTests : IslandTestBase
     {
-        [Fact]
-        public void PhotobookPuzzleOfACollectedPhotoIsSolvedAndItsEnergyRewardClaimed()
+        [Theory]
+        [InlineData("virginia_1")]
+        [InlineData("june_1")]
+        public void PhotobookPuzzleOfACollectedPhotoIsSolvedAndItsEnergyRewardClaimed(string photoId)
         {
             Game.BootReturningPlayer();
             var photobook = Game.Get<PhotobookStateService>();
-            var photo = Game.Get<PhotobookConfigService>().GetConfig("virginia_1");
             Game.Get<IGameStateService>().Save(() =>
             {
-                for (int i = 0; i < photo.CardsRequired; i++)
+                // The book offers the photos in turn: those before it are collected and solved first.
+                while (true)
                 {
-                    photobook.IncreaseCards(photo);
+                    var photo = photobook.PickPhotoConfig();
+                    for (int i = 0; i < photo.CardsRequired; i++)
+                    {
+                        photobook.IncreaseCards(photo);
+                    }
+
+                    if (photo.PhotoId == photoId)
+                    {
+                        break;
+                    }
+
+                    photobook.CompletePuzzle(photo.PhotoId);
                 }
 
                 Game.Get<TutorialStateService>().SetHasSeenPhotobookTutorial();
@@ -56,7 +69,7 @@ namespace Adv5.Tests
                 receiver.OnEndDrag(Pointer(first + new Vector2(100f * (id % 3), -100f * (id / 3))));
             }
 
-            Assert.True(photobook.IsPuzzleCompleted("virginia_1"));
+            Assert.True(photobook.IsPuzzleCompleted(photoId));
             Assert.Equal(200, Game.Get<EnergyStateService>().EnergyState.CurrentEnergy);
             Game.Until(() => page.PuzzleView.RewardViewCanvas.gameObject.activeInHierarchy, 5f, "reward shown");
             Game.Click(page.PuzzleView.ClaimRewardButton);

@@ -16,8 +16,16 @@ using Assert = Xunit.Assert;
 
 namespace Adv5.Tests
 {
-    public class TutorialSettingsTests
+    public class TutorialSettingsTests : IDisposable
     {
+        /// <summary>
+        /// A device language a test set goes back to English.
+        /// </summary>
+        public void Dispose()
+        {
+            Application.systemLanguage = SystemLanguage.English;
+        }
+
         [Fact]
         public void NewPlayerReadsTheCaptionsIntoTheFirstScene()
         {
@@ -30,6 +38,8 @@ namespace Adv5.Tests
             for (int i = 0; i < 5; i++)
             {
                 Assert.Equal(i, captions.CurrentCaptionIndex);
+                // The caption's text, not its key.
+                Assert.DoesNotContain("tutorial.", dialogue.LineText.text);
                 Game.Click(dialogue.ContinueButton);
             }
             Game.Await<HiddenObjectRoot>();
@@ -112,25 +122,33 @@ namespace Adv5.Tests
             Assert.False(Game.Get<SettingsStateService>().GetEnergyRefillNotificationEnabled());
         }
 
-        [Fact]
-        public void AChosenLanguageIsSavedAndTheGameReloadsInIt()
+        /// <summary>
+        /// The device's language shows from the start, the one chosen in the settings after the reload.
+        /// </summary>
+        [Theory]
+        [InlineData(SystemLanguage.Danish, "Spil", AlsanorSystemLanguage.French, "Recharger")]
+        [InlineData(SystemLanguage.French, "Jouer", AlsanorSystemLanguage.Danish, "Genindlæs")]
+        public void AChosenLanguageIsSavedAndTheGameReloadsInIt(SystemLanguage device, string play, AlsanorSystemLanguage chosen, string hardReload)
         {
+            Application.systemLanguage = device;
             Game.Boot();
             var login = Game.Await<LoginRoot>();
+            Assert.Equal((AlsanorSystemLanguage) device, Game.Get<LocalisationService>().CurrentLanguage);
+            Assert.Equal(play, login.PlayButtonText.text);
             var settings = OpenSettings();
             Game.Click(settings.AdvancedTabButton);
             Game.Click(settings.AdvancedPanel.LanguageSelectionButton);
             var languages = Game.Await<LanguageSelectionPopupRoot>();
             EngineLoop.Run(1f);
-            var danish = languages.Content.GetComponentsInChildren<LanguageView>().Single(view => view.Text.text == AlsanorSystemLanguage.Danish.ToString());
-            Game.Click(danish.Button);
+            var language = languages.Content.GetComponentsInChildren<LanguageView>().Single(view => view.Text.text == chosen.ToString());
+            Game.Click(language.Button);
             Game.Click(languages.ConfirmButton);
 
             Game.Until(() => login == null, 30f, "reload");
             Game.Await<LoginRoot>();
-            Assert.Equal(AlsanorSystemLanguage.Danish, Game.Get<LocalisationService>().CurrentLanguage);
-            Assert.Equal(AlsanorSystemLanguage.Danish.ToIsoCode(), Game.Get<SettingsStateService>().GetUserLanguageIsoCode());
-            Assert.Equal("Genindlæs", Game.Get<LocalisationService>().GetText("popup.settings.hard_reload_button"));
+            Assert.Equal(chosen, Game.Get<LocalisationService>().CurrentLanguage);
+            Assert.Equal(chosen.ToIsoCode(), Game.Get<SettingsStateService>().GetUserLanguageIsoCode());
+            Assert.Equal(hardReload, Game.Get<LocalisationService>().GetText("popup.settings.hard_reload_button"));
         }
 
         [Fact]
