@@ -12,7 +12,6 @@ namespace Alsanor.Adv5.Core
     {
         public Camera Camera;
         public int Downsample = 4;
-        public int Iterations = 2;
         public Color TintColor = Color.white;
     }
 }

@@ -9,7 +9,6 @@ namespace Alsanor.Adv5.Island
     /// </summary>
     public class MaterialRequirementView : MonoBehaviour
     {
-        public Image Icon;
         public TextMeshProUGUI AmountText;
         public GameObject CheckMark;
     }

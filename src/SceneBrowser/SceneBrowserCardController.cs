@@ -25,11 +25,6 @@ namespace Alsanor.Adv5.SceneBrowser
         private Vector3 homePosition;
         private Tween transition;
 
-        public SceneBrowserCard View
-        {
-            get { return baseView; }
-        }
-
         public void Init(SceneBrowserCard baseView, RectTransform leftCardPosition, RectTransform rightCardPosition)
         {
             this.baseView = baseView;

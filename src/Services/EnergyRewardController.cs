@@ -27,16 +27,9 @@ namespace Alsanor.Adv5.Services
             this.spriteLibrary = spriteLibrary;
         }
 
-        /// <summary>
-        /// Without an offer for the id, the reward's own amount is the energy.
-        /// </summary>
         public override int Amount
         {
-            get
-            {
-                var offer = EnergyOfferConfigService.GetConfig(Id);
-                return offer == null ? Config.Amount : EnergyStateService.EnergyState.MaxEnergy * offer.Refill;
-            }
+            get { return EnergyStateService.EnergyState.MaxEnergy * EnergyOfferConfigService.GetConfig(Id).Refill; }
         }
 
         public override void Claim()

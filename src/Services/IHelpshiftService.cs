@@ -13,8 +13,6 @@ namespace Alsanor.Adv5.Services
 
         void DisplayFAQ();
 
-        void DisplaySingleFAQ(string id);
-
         void RequestNotificationCountUpdate();
     }
 }

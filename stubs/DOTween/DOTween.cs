@@ -65,13 +65,6 @@ namespace DG.Tweening
             tweens.ForEach(t => t.Kill(complete));
             return tweens.Count;
         }
-
-        public static int KillAll(bool complete = false)
-        {
-            var tweens = TweenRunner.Tweens.ToList();
-            tweens.ForEach(t => t.Kill(complete));
-            return tweens.Count;
-        }
     }
 }
 

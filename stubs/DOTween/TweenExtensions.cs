@@ -25,27 +25,9 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T SetAutoKill<T>(this T t, bool autoKillOnCompletion = true) where T : Tween
-        {
-            t.autoKill = autoKillOnCompletion;
-            return t;
-        }
-
         public static T SetTarget<T>(this T t, object target) where T : Tween
         {
             t.target = target;
-            return t;
-        }
-
-        /// <summary>Tweens here always run on the player loop's time.</summary>
-        public static T SetUpdate<T>(this T t, bool isIndependentUpdate) where T : Tween
-        {
-            return t;
-        }
-
-        public static T OnStart<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onStart = action;
             return t;
         }
 
@@ -58,12 +40,6 @@ namespace DG.Tweening
         public static T OnComplete<T>(this T t, TweenCallback action) where T : Tween
         {
             t.onComplete = action;
-            return t;
-        }
-
-        public static T OnKill<T>(this T t, TweenCallback action) where T : Tween
-        {
-            t.onKill = action;
             return t;
         }
 
@@ -117,12 +93,6 @@ namespace DG.Tweening
             return t;
         }
 
-        public static T Pause<T>(this T t) where T : Tween
-        {
-            t.isPlaying = false;
-            return t;
-        }
-
         public static bool IsActive(this Tween t)
         {
             return t.active;
@@ -136,12 +106,6 @@ namespace DG.Tweening
         public static bool IsComplete(this Tween t)
         {
             return t.isComplete;
-        }
-
-        /// <summary>The length without the delay; endless loops give infinity.</summary>
-        public static float Duration(this Tween t, bool includeLoops = true)
-        {
-            return !includeLoops ? t.duration : t.loops < 0 ? float.PositiveInfinity : t.duration * t.loops;
         }
 
         /// <summary>For a coroutine to yield: waits while the tween is alive and not complete.</summary>

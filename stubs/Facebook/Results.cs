@@ -17,12 +17,10 @@ namespace Facebook.Unity
 
     public interface ILoginResult : IResult
     {
-        AccessToken AccessToken { get; }
     }
 
     public interface IGraphResult : IResult
     {
-        IList<object> ResultList { get; }
     }
 
     public interface IPayResult : IResult

@@ -24,29 +24,14 @@ namespace NLog
             _name = name;
         }
 
-        public string Name
-        {
-            get { return _name; }
-        }
-
         public static Log Logger<T>()
         {
             return LoggerFactory.GetLogger(typeof(T).Name);
         }
 
-        public static Log Logger(string name)
-        {
-            return LoggerFactory.GetLogger(name);
-        }
-
         public static Log Logger(Type type)
         {
             return LoggerFactory.GetLogger(type.Name);
-        }
-
-        public void Trace(string format, params object[] args)
-        {
-            Write(LogLevel.Trace, format, args);
         }
 
         public void Debug(string format, params object[] args)
@@ -72,16 +57,6 @@ namespace NLog
         public void Error(string format, params object[] args)
         {
             Write(LogLevel.Error, format, args);
-        }
-
-        public void Fatal(string format, params object[] args)
-        {
-            Write(LogLevel.Fatal, format, args);
-        }
-
-        public void Exception(Exception exception)
-        {
-            Write(LogLevel.Error, "{0}", new object[] { exception });
         }
 
         private void Write(LogLevel level, string format, object[] args)

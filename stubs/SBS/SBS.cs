@@ -31,15 +31,6 @@ namespace Alsanor.Services.SBS
     /// </summary>
     public static class Networking
     {
-        /// <summary>
-        /// Test hook: while set, every request fails with SbsNetworkingRequestFailedException.
-        /// </summary>
-        public static bool Offline
-        {
-            get { return SBS.Networking.Offline; }
-            set { SBS.Networking.Offline = value; }
-        }
-
         public static DateTime LastResponseTimestamp
         {
             get { return SBS.Networking.LastResponseTimestamp; }

@@ -5,19 +5,11 @@ namespace strange.extensions.injector.api
 {
     public interface IInjectionBinder
     {
-        IInjector injector { get; set; }
-
         IInjectionBinding Bind<T>();
 
         IInjectionBinding Bind(Type key);
 
-        IInjectionBinding GetBinding<T>();
-
         IInjectionBinding GetBinding(Type key, object name = null);
-
-        object GetInstance(Type key, object name = null);
-
-        T GetInstance<T>();
 
         void Unbind<T>();
 

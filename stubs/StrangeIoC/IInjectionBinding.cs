@@ -5,18 +5,8 @@ namespace strange.extensions.injector.api
 {
     public interface IInjectionBinding
     {
-        Type key { get; }
-
-        object name { get; }
-
-        IInjectionBinding To<T>();
-
-        IInjectionBinding To(Type type);
-
         IInjectionBinding ToSingleton();
 
         IInjectionBinding ToValue(object value);
-
-        IInjectionBinding ToName(object name);
     }
 }

@@ -8,11 +8,5 @@ namespace strange.extensions.injector.api
         IInjectionBinder binder { get; set; }
 
         object Inject(object target);
-
-        object Inject(object target, bool attemptConstructorInjection);
-
-        object GetInstance(Type key);
-
-        T GetInstance<T>();
     }
 }

@@ -8,10 +8,5 @@ public class Inject : Attribute
     {
     }
 
-    public Inject(object n)
-    {
-        name = n;
-    }
-
     public object name { get; set; }
 }

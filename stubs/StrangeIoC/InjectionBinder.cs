@@ -29,11 +29,6 @@ namespace strange.extensions.injector.impl
             return binding;
         }
 
-        public IInjectionBinding GetBinding<T>()
-        {
-            return GetBinding(typeof(T));
-        }
-
         public IInjectionBinding GetBinding(Type key, object name = null)
         {
             InjectionBinding binding;
@@ -58,16 +53,6 @@ namespace strange.extensions.injector.impl
         public void Unbind(Type key, object name = null)
         {
             _bindings.Remove(Key(key, name));
-        }
-
-        internal void Rename(InjectionBinding binding, object name)
-        {
-            if (_bindings.TryGetValue(Key(binding.key, binding.name), out var current) && current == binding)
-            {
-                _bindings.Remove(Key(binding.key, binding.name));
-            }
-
-            _bindings[Key(binding.key, name)] = binding;
         }
 
         private static KeyValuePair<Type, object> Key(Type key, object name)

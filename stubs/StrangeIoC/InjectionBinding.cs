@@ -17,8 +17,6 @@ namespace strange.extensions.injector.impl
 
         public Type key { get; private set; }
 
-        public object name { get; private set; }
-
         public Type concreteType { get; private set; }
 
         public bool isSingleton { get; private set; }
@@ -28,17 +26,6 @@ namespace strange.extensions.injector.impl
         public object value { get; internal set; }
 
         internal bool needsInjection;
-
-        public IInjectionBinding To<T>()
-        {
-            return To(typeof(T));
-        }
-
-        public IInjectionBinding To(Type type)
-        {
-            concreteType = type;
-            return this;
-        }
 
         public IInjectionBinding ToSingleton()
         {
@@ -53,13 +40,6 @@ namespace strange.extensions.injector.impl
             this.value = value;
             concreteType = value == null ? key : value.GetType();
             needsInjection = value != null;
-            return this;
-        }
-
-        public IInjectionBinding ToName(object name)
-        {
-            _binder.Rename(this, name);
-            this.name = name;
             return this;
         }
     }

@@ -36,16 +36,6 @@ namespace strange.extensions.injector.impl
             return target;
         }
 
-        public object GetInstance(Type key)
-        {
-            return GetInstance(key, null);
-        }
-
-        public T GetInstance<T>()
-        {
-            return (T) GetInstance(typeof(T), null);
-        }
-
         public object GetInstance(Type key, object name)
         {
             var binding = (InjectionBinding) binder.GetBinding(key, name);

@@ -13,8 +13,6 @@ namespace UnityEngine
         private readonly HashSet<int> _heardStates = new HashSet<int>();
         private int _state;
 
-        public float speed { get; set; } = 1f;
-
         /// <summary>The parameters set so far (there is no controller to declare them).</summary>
         public AnimatorControllerParameter[] parameters
         {
@@ -55,19 +53,9 @@ namespace UnityEngine
             EnterState(id);
         }
 
-        public void ResetTrigger(string name)
-        {
-            ResetTrigger(StringToHash(name));
-        }
-
         public void ResetTrigger(int id)
         {
             SetValue(id, false, AnimatorControllerParameterType.Trigger);
-        }
-
-        public void SetBool(string name, bool value)
-        {
-            SetBool(StringToHash(name), value);
         }
 
         public void SetBool(int id, bool value)
@@ -75,19 +63,9 @@ namespace UnityEngine
             SetValue(id, value, AnimatorControllerParameterType.Bool);
         }
 
-        public bool GetBool(string name)
-        {
-            return GetBool(StringToHash(name));
-        }
-
         public bool GetBool(int id)
         {
             return _values.TryGetValue(id, out var value) && value is bool b && b;
-        }
-
-        public void SetInteger(string name, int value)
-        {
-            SetInteger(StringToHash(name), value);
         }
 
         public void SetInteger(int id, int value)
@@ -95,34 +73,9 @@ namespace UnityEngine
             SetValue(id, value, AnimatorControllerParameterType.Int);
         }
 
-        public int GetInteger(string name)
-        {
-            return GetInteger(StringToHash(name));
-        }
-
         public int GetInteger(int id)
         {
             return _values.TryGetValue(id, out var value) && value is int i ? i : 0;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            SetFloat(StringToHash(name), value);
-        }
-
-        public void SetFloat(int id, float value)
-        {
-            SetValue(id, value, AnimatorControllerParameterType.Float);
-        }
-
-        public float GetFloat(string name)
-        {
-            return GetFloat(StringToHash(name));
-        }
-
-        public float GetFloat(int id)
-        {
-            return _values.TryGetValue(id, out var value) && value is float f ? f : 0f;
         }
 
         public void Play(string stateName, int layer = -1, float normalizedTime = 0f)
@@ -133,11 +86,6 @@ namespace UnityEngine
         public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f)
         {
             EnterState(stateNameHash);
-        }
-
-        public bool IsInTransition(int layerIndex)
-        {
-            return false;
         }
 
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
@@ -178,25 +126,10 @@ namespace UnityEngine
             _heardStates = heardStates;
         }
 
-        public int shortNameHash
-        {
-            get { return _state; }
-        }
-
-        public int fullPathHash
-        {
-            get { return _state; }
-        }
-
         /// <summary>No clip plays, so a state is complete as soon as it is entered.</summary>
         public float normalizedTime
         {
             get { return 1f; }
-        }
-
-        public float length
-        {
-            get { return 0f; }
         }
 
         /// <summary>

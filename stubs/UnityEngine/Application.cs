@@ -17,13 +17,6 @@ namespace UnityEngine
         WebGLPlayer = 17
     }
 
-    public enum NetworkReachability
-    {
-        NotReachable,
-        ReachableViaCarrierDataNetwork,
-        ReachableViaLocalAreaNetwork
-    }
-
     public enum SystemLanguage
     {
         Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
@@ -79,70 +72,21 @@ namespace UnityEngine
             set { _dataRoot = value; }
         }
 
-        public static string dataPath
-        {
-            get { return DataRoot; }
-        }
-
         public static string streamingAssetsPath
         {
             get { return Path.Combine(DataRoot, "StreamingAssets"); }
         }
 
-        public static string temporaryCachePath
-        {
-            get { return Path.Combine(persistentDataPath, "cache"); }
-        }
-
         public static RuntimePlatform platform { get; set; } = RuntimePlatform.Android;
 
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static bool isMobilePlatform
-        {
-            get { return platform == RuntimePlatform.Android || platform == RuntimePlatform.IPhonePlayer; }
-        }
-
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        public static bool isFocused
-        {
-            get { return true; }
-        }
-
         public static string version { get; set; } = "1.0.0";
-
-        public static string unityVersion
-        {
-            get { return "2017.4.0f1"; }
-        }
 
         public static string identifier
         {
             get { return "com.alsanor.adv5"; }
         }
 
-        public static string productName
-        {
-            get { return "Adv5"; }
-        }
-
         public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-
-        public static NetworkReachability internetReachability
-        {
-            get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
-        }
-
-        public static int targetFrameRate { get; set; } = 30;
-
-        public static bool runInBackground { get; set; }
 
         /// <summary>Set by Quit.</summary>
         public static bool HasQuit { get; private set; }
@@ -160,15 +104,6 @@ namespace UnityEngine
         {
             LastOpenedUrl = url;
             RaiseLog("Application.OpenURL " + url, "", LogType.Log);
-        }
-
-        public static void ExternalCall(string functionName, params object[] args)
-        {
-            RaiseLog("Application.ExternalCall " + functionName, "", LogType.Log);
-        }
-
-        public static void ExternalEval(string script)
-        {
         }
 
         internal static void RaiseLog(string message, string stackTrace, LogType type)

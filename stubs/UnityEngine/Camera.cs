@@ -7,16 +7,6 @@ namespace UnityEngine
     {
         private float? _aspect;
 
-        /// <summary>The first active, enabled camera tagged MainCamera, otherwise the first active, enabled camera.</summary>
-        public static Camera main
-        {
-            get
-            {
-                var cameras = FindObjectsOfType<Camera>().Where(c => c.enabled).ToList();
-                return cameras.FirstOrDefault(c => c.CompareTag("MainCamera")) ?? cameras.FirstOrDefault();
-            }
-        }
-
         public float orthographicSize { get; set; } = 5f;
 
         public float depth { get; set; }

@@ -1,13 +1,6 @@
 // Stand-in for UnityEngine.Canvas and CanvasGroup: blank UI roots that keep their sorting, camera and group settings.
 namespace UnityEngine
 {
-    public enum RenderMode
-    {
-        ScreenSpaceOverlay,
-        ScreenSpaceCamera,
-        WorldSpace
-    }
-
     public sealed class Canvas : Behaviour
     {
         public int sortingOrder { get; set; }
@@ -16,11 +9,7 @@ namespace UnityEngine
 
         public Camera worldCamera { get; set; }
 
-        public RenderMode renderMode { get; set; }
-
         public float planeDistance { get; set; } = 100f;
-
-        public string sortingLayerName { get; set; } = "Default";
 
         internal override void Attach(GameObject owner)
         {

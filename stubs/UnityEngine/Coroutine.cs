@@ -29,8 +29,6 @@ namespace UnityEngine
             get { return _waitingOn is WaitForEndOfFrame; }
         }
 
-        internal bool StartedThisFrame { get; set; }
-
         internal void Stop()
         {
             IsDone = true;
@@ -165,11 +163,6 @@ namespace UnityEngine
     {
         private float _until = -1f;
 
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
         public float waitTime { get; set; }
 
         public override bool keepWaiting
@@ -192,36 +185,6 @@ namespace UnityEngine
         }
     }
 
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !_predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        private readonly Func<bool> _predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            _predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return _predicate(); }
-        }
-    }
-
     public class AsyncOperation : YieldInstruction
     {
         private Action<AsyncOperation> _completed;
@@ -229,26 +192,6 @@ namespace UnityEngine
         public bool isDone { get; private set; }
 
         public float progress { get; internal set; }
-
-        public bool allowSceneActivation { get; set; } = true;
-
-        public int priority { get; set; }
-
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (isDone)
-                {
-                    value(this);
-                }
-                else
-                {
-                    _completed += value;
-                }
-            }
-            remove { _completed -= value; }
-        }
 
         internal void Complete()
         {

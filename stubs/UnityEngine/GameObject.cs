@@ -55,8 +55,6 @@ namespace UnityEngine
 
         public int layer { get; set; }
 
-        public bool isStatic { get; set; }
-
         public bool activeSelf
         {
             get { return _activeSelf; }
@@ -74,11 +72,6 @@ namespace UnityEngine
                 var parent = transform.parent;
                 return parent == null || parent.gameObject.activeInHierarchy;
             }
-        }
-
-        public bool CompareTag(string value)
-        {
-            return tag == value;
         }
 
         public void SetActive(bool value)
@@ -196,20 +189,9 @@ namespace UnityEngine
             return found;
         }
 
-        public Component GetComponent(string type)
-        {
-            return Components.FirstOrDefault(c => c.GetType().Name == type);
-        }
-
         public T[] GetComponents<T>()
         {
             return Components.OfType<T>().ToArray();
-        }
-
-        public void GetComponents<T>(List<T> results)
-        {
-            results.Clear();
-            results.AddRange(Components.OfType<T>());
         }
 
         public T GetComponentInChildren<T>(bool includeInactive = false)
@@ -217,22 +199,11 @@ namespace UnityEngine
             return GetComponentsInChildren<T>(includeInactive).FirstOrDefault();
         }
 
-        public Component GetComponentInChildren(Type type, bool includeInactive = false)
-        {
-            return GetComponentsInChildren<Component>(includeInactive).FirstOrDefault(type.IsInstanceOfType);
-        }
-
         public T[] GetComponentsInChildren<T>(bool includeInactive = false)
         {
             var result = new List<T>();
             CollectInChildren(result, includeInactive);
             return result.ToArray();
-        }
-
-        public void GetComponentsInChildren<T>(bool includeInactive, List<T> result)
-        {
-            result.Clear();
-            CollectInChildren(result, includeInactive);
         }
 
         private void CollectInChildren<T>(List<T> result, bool includeInactive)
@@ -262,31 +233,11 @@ namespace UnityEngine
             return default(T);
         }
 
-        public T[] GetComponentsInParent<T>(bool includeInactive = false)
-        {
-            var result = new List<T>();
-            for (Transform t = transform; t != null; t = t.parent)
-            {
-                result.AddRange(t.gameObject.Components.OfType<T>());
-            }
-
-            return result.ToArray();
-        }
-
         public void SendMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
         {
             foreach (var component in Components.ToList())
             {
                 component.InvokeMessage(methodName, value);
-            }
-        }
-
-        public void BroadcastMessage(string methodName, object parameter = null, SendMessageOptions options = SendMessageOptions.RequireReceiver)
-        {
-            SendMessage(methodName, parameter, options);
-            foreach (Transform child in transform.Children.ToList())
-            {
-                child.gameObject.BroadcastMessage(methodName, parameter, options);
             }
         }
 
@@ -301,21 +252,6 @@ namespace UnityEngine
             }
 
             return AllObjects.FirstOrDefault(g => g.activeInHierarchy && g.name == name);
-        }
-
-        public static GameObject FindWithTag(string tag)
-        {
-            return AllObjects.FirstOrDefault(g => g.activeInHierarchy && g.tag == tag);
-        }
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            return FindWithTag(tag);
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            return AllObjects.Where(g => g.activeInHierarchy && g.tag == tag).ToArray();
         }
 
         internal override void DestroyNow()

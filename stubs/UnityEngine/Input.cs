@@ -27,37 +27,5 @@ namespace UnityEngine
         {
             return KeysDown.Contains(key);
         }
-
-        /// <summary>Makes GetKeyDown report the key as pressed (until set back to false).</summary>
-        public static void SetKeyDown(KeyCode key, bool down)
-        {
-            if (down)
-            {
-                KeysDown.Add(key);
-            }
-            else
-            {
-                KeysDown.Remove(key);
-            }
-        }
-
-        /// <summary>Holds a mouse button down or lets it go.</summary>
-        public static void SetMouseButton(int button, bool pressed)
-        {
-            if (pressed)
-            {
-                PressedMouseButtons.Add(button);
-            }
-            else
-            {
-                PressedMouseButtons.Remove(button);
-            }
-        }
-
-        /// <summary>Sets the value GetAxis gives for the axis (e.g. "Mouse ScrollWheel").</summary>
-        public static void SetAxis(string axisName, float value)
-        {
-            Axes[axisName] = value;
-        }
     }
 }

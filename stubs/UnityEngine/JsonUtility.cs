@@ -50,23 +50,6 @@ namespace UnityEngine
             }
         }
 
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (string.IsNullOrEmpty(json))
-            {
-                return;
-            }
-
-            try
-            {
-                JsonConvert.PopulateObject(json, objectToOverwrite, Settings);
-            }
-            catch (JsonException e)
-            {
-                throw new ArgumentException("JSON parse error: " + e.Message, e);
-            }
-        }
-
         private class UnityContractResolver : DefaultContractResolver
         {
             protected override List<MemberInfo> GetSerializableMembers(Type objectType)

@@ -10,8 +10,6 @@ namespace UnityEngine
         internal readonly List<Coroutine> _coroutines = new List<Coroutine>();
         internal bool _started;
 
-        public bool useGUILayout { get; set; }
-
         public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (!gameObject.activeInHierarchy)
@@ -25,26 +23,12 @@ namespace UnityEngine
             return coroutine;
         }
 
-        public Coroutine StartCoroutine(string methodName)
-        {
-            var method = FindMethod(GetType(), methodName);
-            return StartCoroutine((IEnumerator) method.Invoke(this, null));
-        }
-
         public void StopCoroutine(Coroutine routine)
         {
             if (routine != null)
             {
                 routine.Stop();
                 _coroutines.Remove(routine);
-            }
-        }
-
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (var coroutine in _coroutines.Where(c => c.Routine == routine).ToList())
-            {
-                StopCoroutine(coroutine);
             }
         }
 
@@ -56,42 +40,6 @@ namespace UnityEngine
             }
 
             _coroutines.Clear();
-        }
-
-        public void Invoke(string methodName, float time)
-        {
-            StartCoroutine(InvokeLater(methodName, time, -1f));
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            StartCoroutine(InvokeLater(methodName, time, repeatRate));
-        }
-
-        public void CancelInvoke()
-        {
-            foreach (var coroutine in _coroutines.Where(c => c.Routine is InvokeRoutine).ToList())
-            {
-                StopCoroutine(coroutine);
-            }
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            foreach (var coroutine in _coroutines.Where(c => c.Routine is InvokeRoutine r && r.MethodName == methodName).ToList())
-            {
-                StopCoroutine(coroutine);
-            }
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return _coroutines.Any(c => c.Routine is InvokeRoutine r && r.MethodName == methodName);
-        }
-
-        private IEnumerator InvokeLater(string methodName, float time, float repeatRate)
-        {
-            return new InvokeRoutine(this, methodName, time, repeatRate);
         }
 
         internal override void OnDisabledInternal()
@@ -106,54 +54,6 @@ namespace UnityEngine
         {
             StopAllCoroutines();
             base.DestroyComponent();
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
-        }
-
-        private class InvokeRoutine : IEnumerator
-        {
-            private readonly MonoBehaviour _owner;
-            private readonly float _repeatRate;
-            private float _next;
-
-            public InvokeRoutine(MonoBehaviour owner, string methodName, float time, float repeatRate)
-            {
-                _owner = owner;
-                MethodName = methodName;
-                _repeatRate = repeatRate;
-                _next = Time.time + time;
-            }
-
-            public string MethodName { get; }
-
-            public object Current
-            {
-                get { return null; }
-            }
-
-            public bool MoveNext()
-            {
-                if (Time.time < _next)
-                {
-                    return true;
-                }
-
-                _owner.InvokeMessage(MethodName, null);
-                if (_repeatRate < 0f)
-                {
-                    return false;
-                }
-
-                _next += _repeatRate;
-                return true;
-            }
-
-            public void Reset()
-            {
-            }
         }
     }
 }

@@ -18,8 +18,6 @@ namespace UnityEngine
             set { _name = value; }
         }
 
-        public HideFlags hideFlags { get; set; }
-
         public int GetInstanceID()
         {
             return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
@@ -107,35 +105,6 @@ namespace UnityEngine
         public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
         {
             return (T) CloneObject(original, parent);
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
-        {
-            var clone = (T) CloneObject(original, null);
-            GetTransform(clone).position = position;
-            return clone;
-        }
-
-        public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
-        {
-            var clone = (T) CloneObject(original, parent);
-            GetTransform(clone).position = position;
-            return clone;
-        }
-
-        public static Object Instantiate(Object original)
-        {
-            return CloneObject(original, null);
-        }
-
-        public static Object Instantiate(Object original, Transform parent)
-        {
-            return CloneObject(original, parent);
-        }
-
-        private static Transform GetTransform(Object o)
-        {
-            return o is GameObject go ? go.transform : ((Component) o).transform;
         }
 
         private static Object CloneObject(Object original, Transform parent)
@@ -253,19 +222,5 @@ namespace UnityEngine
 
             return result.ToArray();
         }
-    }
-
-    [Flags]
-    public enum HideFlags
-    {
-        None = 0,
-        HideInHierarchy = 1,
-        HideInInspector = 2,
-        DontSaveInEditor = 4,
-        NotEditable = 8,
-        DontSaveInBuild = 16,
-        DontUnloadUnusedAsset = 32,
-        DontSave = 52,
-        HideAndDontSave = 61
     }
 }

@@ -6,7 +6,6 @@ namespace UnityEngine
         private int _maxParticles = 1000;
         private MinMaxCurve _gravityModifier;
         private ParticleSystemSimulationSpace _simulationSpace = ParticleSystemSimulationSpace.Local;
-        private bool _emissionEnabled = true;
         private MinMaxCurve _rateOverTime = 10f;
 
         public bool isPlaying { get; private set; }
@@ -80,12 +79,6 @@ namespace UnityEngine
             internal EmissionModule(ParticleSystem system)
             {
                 _system = system;
-            }
-
-            public bool enabled
-            {
-                get { return _system._emissionEnabled; }
-                set { _system._emissionEnabled = value; }
             }
 
             public MinMaxCurve rateOverTime

@@ -46,10 +46,6 @@ namespace UnityEngine
         }
     }
 
-    public class MeshCollider : Collider
-    {
-    }
-
     public struct RaycastHit
     {
         public Collider collider { get; internal set; }
@@ -57,11 +53,6 @@ namespace UnityEngine
         public Vector3 point { get; internal set; }
 
         public float distance { get; internal set; }
-
-        public Transform transform
-        {
-            get { return collider != null ? collider.transform : null; }
-        }
     }
 
     public static class Physics

@@ -44,31 +44,6 @@ namespace UnityEngine
             Set(key, new JValue(value ?? ""));
         }
 
-        public static bool HasKey(string key)
-        {
-            return Get(key) != null;
-        }
-
-        public static void DeleteKey(string key)
-        {
-            lock (Lock)
-            {
-                if (Values.Remove(key))
-                {
-                    Write();
-                }
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (Lock)
-            {
-                Values.RemoveAll();
-                Write();
-            }
-        }
-
         /// <summary>Every change is written at once, so Save has nothing left to do but write again.</summary>
         public static void Save()
         {

@@ -36,14 +36,6 @@ namespace UnityEngine
 
         public static Quaternion Euler(Vector3 euler) => Euler(euler.x, euler.y, euler.z);
 
-        public static Quaternion AngleAxis(float angle, Vector3 axis)
-        {
-            Vector3 n = axis.normalized;
-            float half = angle * Mathf.Deg2Rad * 0.5f;
-            float s = (float) Math.Sin(half);
-            return new Quaternion(n.x * s, n.y * s, n.z * s, (float) Math.Cos(half));
-        }
-
         public Vector3 eulerAngles
         {
             get
@@ -58,8 +50,6 @@ namespace UnityEngine
         }
 
         public static Quaternion Inverse(Quaternion q) => new Quaternion(-q.x, -q.y, -q.z, q.w);
-
-        public static Quaternion Lerp(Quaternion a, Quaternion b, float t) => Slerp(a, b, t);
 
         public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
         {
@@ -76,12 +66,6 @@ namespace UnityEngine
             return new Quaternion(r.x / m, r.y / m, r.z / m, r.w / m);
         }
 
-        public static float Angle(Quaternion a, Quaternion b)
-        {
-            float dot = Math.Min(Math.Abs(a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w), 1f);
-            return dot > 0.999999f ? 0f : (float) Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-        }
-
         public static Quaternion operator *(Quaternion a, Quaternion b) => new Quaternion(
             a.w * b.x + a.x * b.w + a.y * b.z - a.z * b.y,
             a.w * b.y + a.y * b.w + a.z * b.x - a.x * b.z,
@@ -95,58 +79,9 @@ namespace UnityEngine
             return v + q.w * t + Vector3.Cross(u, t);
         }
 
-        public static bool operator ==(Quaternion a, Quaternion b) => a.x * b.x + a.y * b.y + a.z * b.z + a.w * b.w > 0.999999f;
-        public static bool operator !=(Quaternion a, Quaternion b) => !(a == b);
-
         public bool Equals(Quaternion other) => x == other.x && y == other.y && z == other.z && w == other.w;
         public override bool Equals(object other) => other is Quaternion q && Equals(q);
         public override int GetHashCode() => x.GetHashCode() ^ (y.GetHashCode() << 2) ^ (z.GetHashCode() >> 2) ^ (w.GetHashCode() >> 1);
         public override string ToString() => string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
-    }
-
-    public struct Matrix4x4
-    {
-        private readonly Quaternion _rotation;
-        private readonly Vector3 _position;
-        private readonly Vector3 _scale;
-        private readonly bool _inverse;
-
-        private Matrix4x4(Vector3 position, Quaternion rotation, Vector3 scale, bool inverse)
-        {
-            _position = position;
-            _rotation = rotation;
-            _scale = scale;
-            _inverse = inverse;
-        }
-
-        public static Matrix4x4 identity => new Matrix4x4(Vector3.zero, Quaternion.identity, Vector3.one, false);
-
-        public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s) => new Matrix4x4(pos, q, s, false);
-
-        public Matrix4x4 inverse => new Matrix4x4(_position, _rotation, _scale, !_inverse);
-
-        public Vector3 MultiplyPoint(Vector3 point) => MultiplyPoint3x4(point);
-
-        public Vector3 MultiplyPoint3x4(Vector3 point)
-        {
-            if (!_inverse)
-            {
-                return _position + _rotation * Vector3.Scale(_scale, point);
-            }
-
-            Vector3 local = Quaternion.Inverse(_rotation) * (point - _position);
-            return new Vector3(local.x / _scale.x, local.y / _scale.y, local.z / _scale.z);
-        }
-
-        public Vector3 MultiplyVector(Vector3 vector)
-        {
-            if (!_inverse)
-            {
-                return _rotation * Vector3.Scale(_scale, vector);
-            }
-
-            Vector3 local = Quaternion.Inverse(_rotation) * vector;
-            return new Vector3(local.x / _scale.x, local.y / _scale.y, local.z / _scale.z);
-        }
     }
 }

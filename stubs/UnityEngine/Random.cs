@@ -11,11 +11,6 @@ namespace UnityEngine
             get { return (float) (_random.Next(0, 16777217) / 16777216.0); }
         }
 
-        public static void InitState(int seed)
-        {
-            _random = new System.Random(seed);
-        }
-
         /// <summary>A whole number from min (included) to max (excluded); min when max is not above it.</summary>
         public static int Range(int min, int max)
         {

@@ -17,8 +17,6 @@ namespace UnityEngine
         {
         }
 
-        public static Rect zero => new Rect(0f, 0f, 0f, 0f);
-
         public float x { get; set; }
         public float y { get; set; }
         public float width { get; set; }
@@ -54,9 +52,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 min => new Vector2(xMin, yMin);
-        public Vector2 max => new Vector2(xMax, yMax);
-
         public float xMin
         {
             get { return x; }
@@ -91,16 +86,7 @@ namespace UnityEngine
             set { height = value - y; }
         }
 
-        public static Rect MinMaxRect(float xmin, float ymin, float xmax, float ymax) => new Rect(xmin, ymin, xmax - xmin, ymax - ymin);
-
-        public bool Contains(Vector2 point) => point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
-
-        public bool Contains(Vector3 point) => Contains((Vector2) point);
-
         public bool Overlaps(Rect other) => other.xMax > xMin && other.xMin < xMax && other.yMax > yMin && other.yMin < yMax;
-
-        public static bool operator ==(Rect a, Rect b) => a.Equals(b);
-        public static bool operator !=(Rect a, Rect b) => !a.Equals(b);
 
         public bool Equals(Rect other) => x == other.x && y == other.y && width == other.width && height == other.height;
         public override bool Equals(object other) => other is Rect r && Equals(r);
@@ -128,22 +114,12 @@ namespace UnityEngine
         public Vector3 min => center - extents;
         public Vector3 max => center + extents;
 
-        public bool Contains(Vector3 point) => point.x >= min.x && point.x <= max.x && point.y >= min.y && point.y <= max.y && point.z >= min.z && point.z <= max.z;
-
-        public bool Intersects(Bounds other) => min.x <= other.max.x && max.x >= other.min.x && min.y <= other.max.y && max.y >= other.min.y && min.z <= other.max.z && max.z >= other.min.z;
-
         public void Encapsulate(Vector3 point)
         {
             Vector3 newMin = Vector3.Min(min, point);
             Vector3 newMax = Vector3.Max(max, point);
             center = (newMin + newMax) * 0.5f;
             extents = (newMax - newMin) * 0.5f;
-        }
-
-        public void Encapsulate(Bounds bounds)
-        {
-            Encapsulate(bounds.min);
-            Encapsulate(bounds.max);
         }
     }
 }

@@ -9,12 +9,6 @@ namespace UnityEngine
             return true;
         }
 
-        public static bool RectangleContainsScreenPoint(RectTransform rect, Vector2 screenPoint, Camera cam = null)
-        {
-            ScreenPointToLocalPointInRectangle(rect, screenPoint, cam, out Vector2 localPoint);
-            return rect.rect.Contains(localPoint);
-        }
-
         public static Vector2 WorldToScreenPoint(Camera cam, Vector3 worldPoint)
         {
             return worldPoint;

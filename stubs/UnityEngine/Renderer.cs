@@ -7,8 +7,6 @@ namespace UnityEngine
 
         public int sortingOrder { get; set; }
 
-        public string sortingLayerName { get; set; } = "Default";
-
         public Material sharedMaterial { get; set; }
 
         /// <summary>A box of no size at the transform's position (there is nothing drawn to measure).</summary>

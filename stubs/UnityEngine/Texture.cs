@@ -60,11 +60,6 @@ namespace UnityEngine
             get { return _pixels ?? (_pixels = new Color[width * height]); }
         }
 
-        public Color[] GetPixels()
-        {
-            return (Color[]) Pixels.Clone();
-        }
-
         public void SetPixels(Color[] colors)
         {
             if (colors.Length != width * height)
@@ -82,22 +77,6 @@ namespace UnityEngine
 
         public void Apply()
         {
-        }
-
-        /// <summary>Takes the size of a PNG image (its pixels are left blank); other data is refused.</summary>
-        public bool LoadImage(byte[] data)
-        {
-            byte[] signature = { 137, 80, 78, 71, 13, 10, 26, 10 };
-            if (data == null || data.Length < 24 || !signature.AsSpan().SequenceEqual(data.AsSpan(0, 8)))
-            {
-                return false;
-            }
-
-            base.width = ReadInt(data, 16);
-            base.height = ReadInt(data, 20);
-            format = TextureFormat.RGBA32;
-            _pixels = null;
-            return true;
         }
 
         /// <summary>An 8-bit RGBA PNG of the stored pixels (row 0 of the texture is the bottom row of the image).</summary>
@@ -187,11 +166,6 @@ namespace UnityEngine
             buffer[offset + 1] = (byte) (value >> 16);
             buffer[offset + 2] = (byte) (value >> 8);
             buffer[offset + 3] = (byte) value;
-        }
-
-        private static int ReadInt(byte[] buffer, int offset)
-        {
-            return (buffer[offset] << 24) | (buffer[offset + 1] << 16) | (buffer[offset + 2] << 8) | buffer[offset + 3];
         }
     }
 

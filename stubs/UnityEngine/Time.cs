@@ -5,36 +5,12 @@ namespace UnityEngine
     {
         public static float time { get; private set; }
 
-        public static float unscaledTime
-        {
-            get { return time; }
-        }
-
         public static float realtimeSinceStartup
         {
             get { return time; }
         }
 
-        public static float timeSinceLevelLoad
-        {
-            get { return time; }
-        }
-
         public static float deltaTime { get; private set; } = 1f / 30f;
-
-        public static float unscaledDeltaTime
-        {
-            get { return deltaTime; }
-        }
-
-        public static float smoothDeltaTime
-        {
-            get { return deltaTime; }
-        }
-
-        public static float fixedDeltaTime { get; set; } = 0.02f;
-
-        public static float timeScale { get; set; } = 1f;
 
         public static int frameCount { get; private set; }
 

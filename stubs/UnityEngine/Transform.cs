@@ -62,39 +62,9 @@ namespace UnityEngine
             get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); }
         }
 
-        public Vector3 right
-        {
-            get { return rotation * Vector3.right; }
-        }
-
-        public Vector3 up
-        {
-            get { return rotation * Vector3.up; }
-        }
-
-        public Vector3 forward
-        {
-            get { return rotation * Vector3.forward; }
-        }
-
-        public Matrix4x4 localToWorldMatrix
-        {
-            get { return Matrix4x4.TRS(position, rotation, lossyScale); }
-        }
-
-        public Matrix4x4 worldToLocalMatrix
-        {
-            get { return localToWorldMatrix.inverse; }
-        }
-
         public Vector3 TransformPoint(Vector3 point)
         {
             return position + rotation * Vector3.Scale(lossyScale, point);
-        }
-
-        public Vector3 TransformPoint(float x, float y, float z)
-        {
-            return TransformPoint(new Vector3(x, y, z));
         }
 
         public Vector3 InverseTransformPoint(Vector3 point)
@@ -102,21 +72,6 @@ namespace UnityEngine
             Vector3 scale = lossyScale;
             Vector3 local = Quaternion.Inverse(rotation) * (point - position);
             return new Vector3(Divide(local.x, scale.x), Divide(local.y, scale.y), Divide(local.z, scale.z));
-        }
-
-        public Vector3 TransformDirection(Vector3 direction)
-        {
-            return rotation * direction;
-        }
-
-        public Vector3 InverseTransformDirection(Vector3 direction)
-        {
-            return Quaternion.Inverse(rotation) * direction;
-        }
-
-        public Vector3 TransformVector(Vector3 vector)
-        {
-            return rotation * Vector3.Scale(lossyScale, vector);
         }
 
         private static float Divide(float a, float b)
@@ -209,30 +164,6 @@ namespace UnityEngine
             this.rotation = rotation;
         }
 
-        public void Translate(Vector3 translation)
-        {
-            position += translation;
-        }
-
-        public void Translate(float x, float y, float z)
-        {
-            Translate(new Vector3(x, y, z));
-        }
-
-        public void Rotate(Vector3 eulers)
-        {
-            localRotation = localRotation * Quaternion.Euler(eulers);
-        }
-
-        public void Rotate(float x, float y, float z)
-        {
-            Rotate(new Vector3(x, y, z));
-        }
-
-        public void LookAt(Transform target)
-        {
-        }
-
         public Transform GetChild(int index)
         {
             return Children[index];
@@ -253,11 +184,6 @@ namespace UnityEngine
             return current;
         }
 
-        public Transform FindChild(string path)
-        {
-            return Find(path);
-        }
-
         public bool IsChildOf(Transform other)
         {
             for (Transform t = this; t != null; t = t._parent)
@@ -269,11 +195,6 @@ namespace UnityEngine
             }
 
             return false;
-        }
-
-        public int GetSiblingIndex()
-        {
-            return _parent == null ? 0 : _parent.Children.IndexOf(this);
         }
 
         public void SetSiblingIndex(int index)
@@ -293,14 +214,6 @@ namespace UnityEngine
         public void SetAsLastSibling()
         {
             SetSiblingIndex(int.MaxValue);
-        }
-
-        public void DetachChildren()
-        {
-            foreach (var child in Children.ToList())
-            {
-                child.SetParent(null);
-            }
         }
 
         public IEnumerator GetEnumerator()
@@ -325,47 +238,9 @@ namespace UnityEngine
             set { localPosition = new Vector3(value.x, value.y, localPosition.z); }
         }
 
-        public Vector3 anchoredPosition3D
-        {
-            get { return localPosition; }
-            set { localPosition = value; }
-        }
-
-        public Vector2 offsetMin
-        {
-            get { return anchoredPosition - Vector2.Scale(sizeDelta, pivot); }
-            set
-            {
-                Vector2 offset = value - offsetMin;
-                sizeDelta -= offset;
-                anchoredPosition += Vector2.Scale(offset, Vector2.one - pivot);
-            }
-        }
-
-        public Vector2 offsetMax
-        {
-            get { return anchoredPosition + Vector2.Scale(sizeDelta, Vector2.one - pivot); }
-            set
-            {
-                Vector2 offset = value - offsetMax;
-                sizeDelta += offset;
-                anchoredPosition += Vector2.Scale(offset, pivot);
-            }
-        }
-
         public Rect rect
         {
             get { return new Rect(-sizeDelta.x * pivot.x, -sizeDelta.y * pivot.y, sizeDelta.x, sizeDelta.y); }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            sizeDelta = axis == Axis.Horizontal ? new Vector2(size, sizeDelta.y) : new Vector2(sizeDelta.x, size);
-        }
-
-        public void SetInsetAndSizeFromParentEdge(Edge edge, float inset, float size)
-        {
-            SetSizeWithCurrentAnchors(edge == Edge.Left || edge == Edge.Right ? Axis.Horizontal : Axis.Vertical, size);
         }
 
         public void GetWorldCorners(Vector3[] fourCornersArray)
@@ -377,39 +252,12 @@ namespace UnityEngine
             fourCornersArray[3] = TransformPoint(new Vector3(r.xMax, r.yMin));
         }
 
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            Rect r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin);
-        }
-
-        public void ForceUpdateRectTransforms()
-        {
-        }
-
         internal void CopyRect(RectTransform source)
         {
             anchorMin = source.anchorMin;
             anchorMax = source.anchorMax;
             pivot = source.pivot;
             sizeDelta = source.sizeDelta;
-        }
-
-        public enum Axis
-        {
-            Horizontal,
-            Vertical
-        }
-
-        public enum Edge
-        {
-            Left,
-            Right,
-            Top,
-            Bottom
         }
     }
 }

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
 using Alsanor.Services.AssetBundleManager;
 using UnityEngine;
@@ -15,63 +16,58 @@ namespace Adv5.Tests
         [Fact]
         public void BundleIsDownloadedFromTheCdnOnceThenComesFromTheCache()
         {
-            IAssetBundleManager manager = SetupManager();
+            var service = SetupService();
             int downloads = Caching.DownloadCount;
 
-            TextAsset first = Run(manager.LoadAssetAsync<TextAsset>(FunnelLocales, FunnelDialogue));
+            TextAsset first = Run(service.LoadAssetAsync<TextAsset>(FunnelLocales, FunnelDialogue));
             Assert.Contains("Welcome to the island!", first.text);
             Assert.Equal(downloads + 1, Caching.DownloadCount);
 
-            manager.UnloadAssetBundle(FunnelLocales, true);
-            Assert.False(manager.IsAssetBundleLoaded(FunnelLocales));
-            Assert.True(manager.IsAssetBundleCached(FunnelLocales));
-            TextAsset second = Run(manager.LoadAssetAsync<TextAsset>(FunnelLocales, FunnelDialogue));
-            Assert.Equal(first.text, second.text);
+            // Unloaded, the bundle comes from the cache.
+            service.Dispose();
+            service = StartService();
+            Assert.Equal(first.text, Run(service.LoadAssetAsync<TextAsset>(FunnelLocales, FunnelDialogue)).text);
             Assert.Equal(downloads + 1, Caching.DownloadCount);
 
             // The cache is the device's: a start on another device downloads the bundle again, a
             // second start on this one takes it from the cache.
             string device = Application.persistentDataPath;
             Game.NewPersistentDataPath();
-            Assert.False(StartManager().IsAssetBundleCached(FunnelLocales));
+            Run(StartService().LoadAssetAsync<TextAsset>(FunnelLocales, FunnelDialogue));
+            Assert.Equal(downloads + 2, Caching.DownloadCount);
             Application.persistentDataPath = device;
-            manager = StartManager();
-            Assert.True(manager.IsAssetBundleCached(FunnelLocales));
-            Assert.Equal(first.text, Run(manager.LoadAssetAsync<TextAsset>(FunnelLocales, FunnelDialogue)).text);
-            Assert.Equal(downloads + 1, Caching.DownloadCount);
+            Assert.Equal(first.text, Run(StartService().LoadAssetAsync<TextAsset>(FunnelLocales, FunnelDialogue)).text);
+            Assert.Equal(downloads + 2, Caching.DownloadCount);
         }
 
         [Fact]
         public void MissingBundleEndsInAssetBundleNotFoundException()
         {
-            IAssetBundleManager manager = SetupManager();
+            var service = SetupService();
 
-            var error = Assert.Throws<AssetBundleNotFoundException>(() => Run(manager.LoadAssetBundle("locale/no-such-bundle")));
+            var error = Assert.Throws<AssetBundleNotFoundException>(() => Run(service.LoadAssetBundle("locale/no-such-bundle")));
             Assert.Equal("locale/no-such-bundle", error.AssetBundle);
         }
 
         /// <summary>
-        /// The manager as the game sets it up, on a device whose bundle cache is empty: the config
-        /// from Resources, the manifest from the CDN.
+        /// The game's bundle service on a device whose bundle cache is empty.
         /// </summary>
-        internal static IAssetBundleManager SetupManager()
+        internal static AssetBundleService SetupService()
         {
             Caching.ClearCache();
-            return StartManager();
+            return StartService();
         }
 
         /// <summary>
-        /// The manager set up again, as a new start of the program on the device sets it up.
+        /// The game's bundle service as a new start of the program sets up its own bundles.
         /// </summary>
-        private static IAssetBundleManager StartManager()
+        private static AssetBundleService StartService()
         {
             EngineLoop.Reset();
             AssetBundleCache.Clear();
-            BundleManagerConfig config = AssetBundleManagerFactory.GetBundleManagerConfig();
-            string manifestUrl = config.CdnUrl + Platform.GetPlatformName() + "/" + config.ManifestName;
-            return Run(DownloadHelper.DownloadText(manifestUrl).ContinueWith(manifest =>
-                AssetBundleManagerFactory.SetupManager(new GlobalManifestAssetBundleResolver(
-                    config.OriginUrl, config.CdnUrl, BundleManifest.Parse(manifest), config.Variants))));
+            var service = new AssetBundleService();
+            Run(service.PreInit().ContinueWith(() => true));
+            return service;
         }
 
         /// <summary>

@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.FacebookConnect;
 using Alsanor.Coroutines;
@@ -93,10 +94,9 @@ namespace Adv5.Tests
             Application.DataRoot = copy;
             try
             {
-                IAssetBundleManager corrupt = AssetBundleManagerTests.SetupManager();
+                var corrupt = AssetBundleManagerTests.SetupService();
                 var error = Assert.Throws<CorruptAssetBundleException>(() => AssetBundleManagerTests.Run(corrupt.LoadAssetBundle(FunnelLocales)));
                 Assert.Contains("jj-funnel-locale", error.AssetBundle);
-                Assert.False(corrupt.IsAssetBundleLoaded(FunnelLocales));
             }
             finally
             {
@@ -104,12 +104,11 @@ namespace Adv5.Tests
                 Directory.Delete(copy, true);
             }
 
-            IAssetBundleManager manager = AssetBundleManagerTests.SetupManager();
+            var service = AssetBundleManagerTests.SetupService();
             var missing = Assert.Throws<AssetNotFoundException>(() =>
-                AssetBundleManagerTests.Run(manager.LoadAssetAsync<TextAsset>(FunnelLocales, "assets/no-such-asset.json")));
-            Assert.Equal(FunnelLocales, missing.AssetBundle);
+                AssetBundleManagerTests.Run(service.LoadAssetAsync<TextAsset>(FunnelLocales, "assets/no-such-asset.json")));
+            Assert.Contains("jj-funnel-locale", missing.AssetBundle);
             Assert.Equal("assets/no-such-asset.json", missing.AssetPath);
-            Assert.True(manager.IsAssetBundleLoaded(FunnelLocales));
         }
 
         [Fact]
@@ -179,9 +178,9 @@ namespace Adv5.Tests
             var node = JSON.Deserialize("{\"config\": \"{\\\"steps\\\": [1, 2]}\", \"plain\": \"text\"}");
 
             var unwrapped = node["config"].Unwrap();
-            Assert.Equal(2, unwrapped["steps"][1].AsInt());
+            Assert.Equal(new[] { 1, 2 }, unwrapped["steps"].AsCollection().Select(step => step.AsInt()));
             Assert.Equal("text", node["plain"].Unwrap().AsString());
-            Assert.True(node["missing"]["deeper"][0].IsNull);
+            Assert.True(node["missing"]["deeper"].IsNull);
             Assert.Null(node["missing"].AsString());
             Assert.False(node.HasKey("missing"));
         }

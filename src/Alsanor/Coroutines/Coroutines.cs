@@ -40,11 +40,6 @@ namespace Alsanor.Coroutines
             return new CoroutineFuture<T>(enumerator, errorHandler).Start(CoroutineRunner.Instance);
         }
 
-        public static IEnumerator StartAndAwait(IEnumerator enumerator)
-        {
-            return Start(enumerator).Await();
-        }
-
         public static IEnumerator<T> StartAndAwait<T>(IEnumerator<T> enumerator)
         {
             return Start(enumerator).Await();
@@ -171,14 +166,6 @@ namespace Alsanor.Coroutines
                 handler(exception);
                 return null;
             });
-        }
-
-        /// <summary>
-        /// An exception of the enumerator goes to the handler, whose enumerator runs in its place.
-        /// </summary>
-        public static IEnumerator Catch(IEnumerator enumerator, Func<Exception, IEnumerator> handler)
-        {
-            return new CatchOperation<object>(enumerator, handler);
         }
 
         public static IEnumerator<T> Catch<T>(IEnumerator<T> enumerator, Func<Exception, IEnumerator<T>> handler)

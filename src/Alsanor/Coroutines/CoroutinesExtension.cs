@@ -57,19 +57,9 @@ namespace Alsanor.Coroutines
             return Coroutines.Start<T>(enumerator);
         }
 
-        public static IEnumerator StartAndAwait(this IEnumerator enumerator)
-        {
-            return Coroutines.StartAndAwait(enumerator);
-        }
-
         public static IEnumerator<T> StartAndAwait<T>(this IEnumerator<T> enumerator)
         {
             return Coroutines.StartAndAwait<T>(enumerator);
-        }
-
-        public static IEnumerator StartAndAwait(this IEnumerator enumerator, ICancellationToken cancellationToken)
-        {
-            return Coroutines.StartAndAwait(enumerator, cancellationToken);
         }
 
         public static IEnumerator StartAllAndAwait<T>(this IEnumerable<T> items, Func<T, IEnumerator> start)
@@ -137,17 +127,7 @@ namespace Alsanor.Coroutines
             return Coroutines.Catch<T>(enumerator, handler);
         }
 
-        public static IEnumerator Catch(this IEnumerator enumerator, Func<Exception, IEnumerator> handler)
-        {
-            return Coroutines.Catch(enumerator, handler);
-        }
-
         public static IEnumerator<T> Catch<T>(this IEnumerator<T> enumerator, Func<Exception, IEnumerator<T>> handler)
-        {
-            return Coroutines.Catch<T>(enumerator, handler);
-        }
-
-        public static IEnumerator<T> Catch<T>(this IEnumerator<T> enumerator, Func<Exception, T> handler) where T : struct
         {
             return Coroutines.Catch<T>(enumerator, handler);
         }

@@ -10,11 +10,6 @@ namespace Alsanor.Utils
             UnityEngine.Debug.Log(message);
         }
 
-        public static void Info(string message)
-        {
-            UnityEngine.Debug.Log(message);
-        }
-
         public static void InfoFormatted(string format, params object[] args)
         {
             UnityEngine.Debug.LogFormat(format, args);
@@ -23,11 +18,6 @@ namespace Alsanor.Utils
         public static void Warning(string message)
         {
             UnityEngine.Debug.LogWarning(message);
-        }
-
-        public static void Error(string message)
-        {
-            UnityEngine.Debug.LogError(message);
         }
     }
 }

@@ -19,19 +19,6 @@ namespace UnityEngine.EventSystems
 
         public int pixelDragThreshold { get; set; } = 10;
 
-        public GameObject currentSelectedGameObject { get; private set; }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            currentSelectedGameObject = selected;
-        }
-
-        /// <summary>No pointer is ever over the UI here.</summary>
-        public bool IsPointerOverGameObject()
-        {
-            return false;
-        }
-
         protected override void OnEnable()
         {
             Enabled.Add(this);

@@ -6,13 +6,6 @@ namespace UnityEngine.EventSystems
         public BaseEventData(EventSystem eventSystem)
         {
         }
-
-        public bool used { get; private set; }
-
-        public void Use()
-        {
-            used = true;
-        }
     }
 
     public class PointerEventData : BaseEventData
@@ -21,25 +14,10 @@ namespace UnityEngine.EventSystems
         {
         }
 
-        public enum InputButton
-        {
-            Left,
-            Right,
-            Middle
-        }
-
         public Vector2 position { get; set; }
-
-        public Vector2 pressPosition { get; set; }
 
         public Vector2 delta { get; set; }
 
         public int pointerId { get; set; }
-
-        public InputButton button { get; set; }
-
-        public int clickCount { get; set; }
-
-        public bool dragging { get; set; }
     }
 }

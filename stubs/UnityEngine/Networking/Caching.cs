@@ -28,11 +28,6 @@ namespace UnityEngine
             get { return Path.Combine(Application.persistentDataPath, "UnityCache"); }
         }
 
-        public static bool IsVersionCached(string url, Hash128 hash)
-        {
-            return File.Exists(FileOf(Key(url, hash)));
-        }
-
         public static bool ClearCache()
         {
             if (Directory.Exists(Folder))

@@ -13,10 +13,6 @@ namespace UnityEngine.SceneManagement
 
         public int handle { get; }
 
-        public int buildIndex => handle;
-
-        public bool isLoaded => handle != 0 && SceneManager.IsLoaded(this);
-
         public bool IsValid() => handle != 0;
 
         public GameObject[] GetRootGameObjects() => SceneManager.GetRoots(this);

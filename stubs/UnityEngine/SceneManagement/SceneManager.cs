@@ -25,21 +25,9 @@ namespace UnityEngine.SceneManagement
 
         public static event Action<Scene> sceneUnloaded;
 
-        public static event Action<Scene, Scene> activeSceneChanged;
-
         internal static Scene ActiveSceneForNewObjects
         {
             get { return _active; }
-        }
-
-        public static int sceneCount
-        {
-            get { return Loaded.Count; }
-        }
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return Registry.Count; }
         }
 
         /// <summary>Names a scene and the root component its placeholder holds (null: an empty scene).</summary>
@@ -48,50 +36,9 @@ namespace UnityEngine.SceneManagement
             Registry[sceneName] = rootComponent;
         }
 
-        /// <summary>Makes a scene of the given name active without building it (the scene the program starts in).</summary>
-        public static Scene CreateScene(string sceneName)
-        {
-            var scene = new Scene(sceneName, _nextHandle++);
-            Loaded.Add(scene);
-            if (!_active.IsValid())
-            {
-                _active = scene;
-            }
-
-            return scene;
-        }
-
-        public static Scene GetActiveScene()
-        {
-            return _active;
-        }
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (!Loaded.Contains(scene))
-            {
-                return false;
-            }
-
-            var old = _active;
-            _active = scene;
-            activeSceneChanged?.Invoke(old, scene);
-            return true;
-        }
-
-        public static Scene GetSceneAt(int index)
-        {
-            return Loaded[index];
-        }
-
         public static Scene GetSceneByName(string name)
         {
             return Loaded.FirstOrDefault(s => s.name == name);
-        }
-
-        internal static bool IsLoaded(Scene scene)
-        {
-            return Loaded.Contains(scene);
         }
 
         internal static GameObject[] GetRoots(Scene scene)
@@ -137,12 +84,6 @@ namespace UnityEngine.SceneManagement
                 operation.Complete();
             });
             return operation;
-        }
-
-        public static bool UnloadScene(string sceneName)
-        {
-            Unload(GetSceneByName(sceneName));
-            return true;
         }
 
         private static void Check(string sceneName)

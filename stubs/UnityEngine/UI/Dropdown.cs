@@ -27,8 +27,6 @@ namespace UnityEngine.UI
             }
 
             public string text { get; set; }
-
-            public Sprite image { get; set; }
         }
 
         public DropdownEvent onValueChanged { get; set; } = new DropdownEvent();
@@ -68,12 +66,6 @@ namespace UnityEngine.UI
                 options.Add(new OptionData(text));
             }
 
-            RefreshShownValue();
-        }
-
-        public void AddOptions(List<OptionData> newOptions)
-        {
-            options.AddRange(newOptions);
             RefreshShownValue();
         }
 

@@ -9,8 +9,6 @@ namespace UnityEngine.UI
 
         public virtual bool raycastTarget { get; set; } = true;
 
-        public virtual Material material { get; set; }
-
         public RectTransform rectTransform
         {
             get { return (RectTransform) transform; }

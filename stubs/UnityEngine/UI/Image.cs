@@ -5,17 +5,7 @@ namespace UnityEngine.UI
     {
         private float _fillAmount = 1f;
 
-        public enum Type
-        {
-            Simple,
-            Sliced,
-            Tiled,
-            Filled
-        }
-
         public Sprite sprite { get; set; }
-
-        public Type type { get; set; }
 
         public bool preserveAspect { get; set; }
 
@@ -39,7 +29,5 @@ namespace UnityEngine.UI
     public class RawImage : MaskableGraphic
     {
         public Texture texture { get; set; }
-
-        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
     }
 }

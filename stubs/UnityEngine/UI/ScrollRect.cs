@@ -43,12 +43,6 @@ namespace UnityEngine.UI
             set { normalizedPosition = new Vector2(value, _normalizedPosition.y); }
         }
 
-        public float verticalNormalizedPosition
-        {
-            get { return _normalizedPosition.y; }
-            set { normalizedPosition = new Vector2(_normalizedPosition.x, value); }
-        }
-
         public void StopMovement()
         {
             velocity = Vector2.zero;

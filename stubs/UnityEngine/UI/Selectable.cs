@@ -30,11 +30,6 @@ namespace UnityEngine.UI
             get { return GetComponent<Animator>(); }
         }
 
-        public virtual bool IsInteractable()
-        {
-            return interactable;
-        }
-
         internal override void Attach(GameObject owner)
         {
             base.Attach(owner);

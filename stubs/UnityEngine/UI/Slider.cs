@@ -17,16 +17,6 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged { get; set; } = new SliderEvent();
 
-        public float minValue
-        {
-            get { return _minValue; }
-            set
-            {
-                _minValue = value;
-                this.value = _value;
-            }
-        }
-
         public float maxValue
         {
             get { return _maxValue; }

@@ -36,35 +36,11 @@ namespace UnityEngine.UI
                 onValueChanged.Invoke(value);
             }
         }
-
-        public ToggleGroup group
-        {
-            get { return _group; }
-            set
-            {
-                if (_group != null)
-                {
-                    _group.Toggles.Remove(this);
-                }
-
-                _group = value;
-                if (value != null)
-                {
-                    value.Toggles.Add(this);
-                    if (_isOn)
-                    {
-                        value.NotifyToggleOn(this);
-                    }
-                }
-            }
-        }
     }
 
     public class ToggleGroup : EventSystems.UIBehaviour
     {
         internal readonly List<Toggle> Toggles = new List<Toggle>();
-
-        public bool allowSwitchOff { get; set; }
 
         internal void NotifyToggleOn(Toggle toggle)
         {

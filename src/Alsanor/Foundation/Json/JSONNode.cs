@@ -28,15 +28,6 @@ namespace Alsanor.Foundation.Json
             }
         }
 
-        public JSONNode this[int index]
-        {
-            get
-            {
-                var array = _token as JArray;
-                return new JSONNode(array == null || index < 0 || index >= array.Count ? null : array[index]);
-            }
-        }
-
         public bool IsNull
         {
             get { return _token.Type == JTokenType.Null || _token.Type == JTokenType.Undefined; }

@@ -23,21 +23,10 @@ namespace Alsanor.Services.AssetBundleManager
             _downloadService = downloadService;
         }
 
-        public DownloadService DownloadService
-        {
-            get { return _downloadService; }
-        }
-
         public static string GetBundleName(IBundleInfo bundleInfo)
         {
             var info = bundleInfo as BundleInfo;
             return info != null ? info.BundleName.FullName : bundleInfo.Name;
-        }
-
-        public bool IsLoaded(IBundleInfo bundleInfo)
-        {
-            AssetBundle bundle;
-            return AssetBundleCache.TryGet(GetBundleName(bundleInfo), out bundle);
         }
 
         public IEnumerator<AssetBundle> LoadAssetBundle(IBundleInfo bundleInfo, Action<float> reportProgress = null)

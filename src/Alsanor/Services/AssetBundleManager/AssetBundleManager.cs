@@ -23,35 +23,9 @@ namespace Alsanor.Services.AssetBundleManager
             _loader = loader;
         }
 
-        public IAssetBundleResolver Resolver
-        {
-            get { return _resolver; }
-        }
-
         public bool HasAssetBundle(string assetBundleName)
         {
             return _resolver.HasBundle(assetBundleName);
-        }
-
-        public bool IsAssetBundleLoaded(string assetBundleName)
-        {
-            return _resolver.HasBundle(assetBundleName) && _loader.IsLoaded(_resolver.GetBundleInfo(assetBundleName));
-        }
-
-        public bool IsAssetBundleCached(string assetBundleName)
-        {
-            if (!_resolver.HasBundle(assetBundleName))
-            {
-                return false;
-            }
-
-            var bundleInfo = _resolver.GetBundleInfo(assetBundleName);
-            return _loader.IsLoaded(bundleInfo) || _loader.DownloadService.IsCached(bundleInfo);
-        }
-
-        public IBundleInfo GetBundleInfo(string assetBundleName)
-        {
-            return _resolver.GetBundleInfo(assetBundleName);
         }
 
         public IEnumerator<AssetBundle> LoadAssetBundle(string assetBundleName, Action<float> reportProgress = null)
@@ -81,26 +55,6 @@ namespace Alsanor.Services.AssetBundleManager
             }
 
             return chain.ContinueWith(() => _loader.LoadAssetBundle(bundleInfo, Scale(reportProgress, count - 1, count)));
-        }
-
-        public IEnumerator<T> LoadAssetAsync<T>(string assetBundleName, string assetName, Action<float> reportProgress = null) where T : UnityEngine.Object
-        {
-            return LoadAssetBundle(assetBundleName, reportProgress)
-                .ContinueWith(bundle => AssetBundleLoader.LoadAssetAsync<T>(bundle, assetName)
-                    .Catch((Func<Exception, IEnumerator<T>>) (exception => Rename<T>(exception, assetBundleName))));
-        }
-
-        public IEnumerator<T[]> LoadAllAssetsAsync<T>(string assetBundleName, Action<float> reportProgress = null) where T : UnityEngine.Object
-        {
-            return LoadAssetBundle(assetBundleName, reportProgress).ContinueWith(AssetBundleLoader.LoadAllAssetAsync<T>);
-        }
-
-        public void UnloadAssetBundle(string assetBundleName, bool unloadAllLoadedObjects)
-        {
-            if (_resolver.HasBundle(assetBundleName))
-            {
-                AssetBundleCache.Unload(AssetBundleLoader.GetBundleName(_resolver.GetBundleInfo(assetBundleName)), unloadAllLoadedObjects);
-            }
         }
 
         /// <summary>
@@ -144,30 +98,6 @@ namespace Alsanor.Services.AssetBundleManager
             }
 
             return progress => reportProgress((index + progress) / count);
-        }
-
-        /// <summary>
-        /// Asset errors name the bundle as the caller knows it, not by its file.
-        /// </summary>
-        private static IEnumerator<T> Rename<T>(Exception exception, string assetBundleName)
-        {
-            if (exception is AssetInvalidContentException invalid)
-            {
-                throw new AssetInvalidContentException(assetBundleName, invalid.AssetPath, invalid.ContentType);
-            }
-
-            if (exception is AssetNotFoundException notFound)
-            {
-                throw new AssetNotFoundException(assetBundleName, notFound.AssetPath);
-            }
-
-            if (exception is AssetBundleNotLoadedException notLoaded)
-            {
-                throw new AssetBundleNotLoadedException(assetBundleName, notLoaded.AssetPath);
-            }
-
-            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(exception).Throw();
-            return null;
         }
     }
 }

@@ -49,11 +49,6 @@ namespace Alsanor.Services.AssetBundleManager
             get { return crc; }
         }
 
-        public long Size
-        {
-            get { return size; }
-        }
-
         public string Variant
         {
             get { return variant ?? string.Empty; }

@@ -17,11 +17,6 @@ namespace Alsanor.Services.AssetBundleManager
         {
         }
 
-        public BundleManifest(IEnumerable<BundleInfo> bundleInfos)
-        {
-            bundles = bundleInfos.ToList();
-        }
-
         public IList<BundleInfo> Bundles
         {
             get { return bundles ?? (bundles = new List<BundleInfo>()); }

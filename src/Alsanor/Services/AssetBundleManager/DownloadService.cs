@@ -23,15 +23,6 @@ namespace Alsanor.Services.AssetBundleManager
         }
 
         /// <summary>
-        /// True when the engine's cache holds this version of the bundle, so loading it downloads
-        /// nothing.
-        /// </summary>
-        public bool IsCached(IBundleInfo bundleInfo)
-        {
-            return _resolver.GetUrlsForAsset(bundleInfo, true).Any(url => Caching.IsVersionCached(url, bundleInfo.Hash128));
-        }
-
-        /// <summary>
         /// Ends with the bundle; when every URL fails, throws what the last one failed with.
         /// </summary>
         public IEnumerator<AssetBundle> DownloadAssetBundle(IBundleInfo bundleInfo, Action<float> reportProgress = null)

@@ -13,11 +13,6 @@ namespace Alsanor.Services.AssetBundleManager
         IBundleInfo GetBundleInfo(string assetBundleName);
 
         /// <summary>
-        /// Cached downloads may come from the CDN; uncached ones go to the origin.
-        /// </summary>
-        string GetUrlForAsset(IBundleInfo bundleInfo, bool cached);
-
-        /// <summary>
         /// The URLs to try in turn.
         /// </summary>
         string[] GetUrlsForAsset(IBundleInfo bundleInfo, bool cached);

@@ -13,8 +13,6 @@ namespace Alsanor.Services.AssetBundleManager
 
         uint Crc { get; }
 
-        long Size { get; }
-
         /// <summary>
         /// Full names of the bundles this one needs loaded first.
         /// </summary>
