@@ -123,14 +123,23 @@ namespace Adv5.Tests
         }
 
         /// <summary>
-        /// The device's language shows from the start, the one chosen in the settings after the reload.
+        /// The device's language shows from the start, in the funnel's captions too, the one chosen
+        /// in the settings after the reload.
         /// </summary>
         [Theory]
-        [InlineData(SystemLanguage.Danish, "Spil", AlsanorSystemLanguage.French, "Recharger")]
-        [InlineData(SystemLanguage.French, "Jouer", AlsanorSystemLanguage.Danish, "Genindlæs")]
-        public void AChosenLanguageIsSavedAndTheGameReloadsInIt(SystemLanguage device, string play, AlsanorSystemLanguage chosen, string hardReload)
+        [InlineData(SystemLanguage.Danish, "Spil", "For længe siden...", AlsanorSystemLanguage.French, "Recharger")]
+        [InlineData(SystemLanguage.French, "Jouer", "Il y a bien longtemps...", AlsanorSystemLanguage.Danish, "Genindlæs")]
+        public void AChosenLanguageIsSavedAndTheGameReloadsInIt(SystemLanguage device, string play, string firstCaption, AlsanorSystemLanguage chosen, string hardReload)
         {
             Application.systemLanguage = device;
+            Game.Boot();
+            Game.Click(Game.Await<LoginRoot>().PlayButton);
+            var dialogue = Game.Await<DialogueUIRoot>();
+            Game.Until(() => dialogue.gameObject.activeInHierarchy, 60f, "first caption");
+            Assert.Equal(firstCaption, dialogue.LineText.text);
+            Game.Click(dialogue.ContinueButton);
+            Assert.Equal(1, Game.Get<FunnelCaptionsController>().CurrentCaptionIndex);
+
             Game.Boot();
             var login = Game.Await<LoginRoot>();
             Assert.Equal((AlsanorSystemLanguage) device, Game.Get<LocalisationService>().CurrentLanguage);
