@@ -1,4 +1,4 @@
-// Stand-in for TextMesh Pro: TMP_Text, TextMeshProUGUI and TextMeshPro keep their text and settings and draw nothing.
+// Stand-in for TextMesh Pro: TMP_Text and TextMeshProUGUI keep their text and settings and draw nothing.
 using UnityEngine;
 using UnityEngine.UI;
 

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Material and Font: blank rendering assets; a material keeps the properties set on it.
+// Stand-in for UnityEngine.Material: a blank rendering asset that keeps the properties set on it.
 using System.Collections.Generic;
 
 namespace UnityEngine

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.MonoBehaviour: the script base with coroutines and Invoke, stepped by the EngineLoop.
+// Stand-in for UnityEngine.MonoBehaviour: the script base with coroutines, stepped by the EngineLoop.
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;

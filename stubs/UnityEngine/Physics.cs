@@ -1,4 +1,4 @@
-// Stand-in for Unity's 3D physics queries: colliders are boxes (a BoxCollider's centre and size, a MeshCollider's unit box), scaled and placed by their transform, and a ray hits every active, enabled collider whose box it crosses.
+// Stand-in for Unity's 3D physics queries: colliders are boxes (a BoxCollider's centre and size, any other collider a unit box), scaled and placed by their transform, and a ray hits every active, enabled collider whose box it crosses.
 using System.Collections.Generic;
 using System.Linq;
 

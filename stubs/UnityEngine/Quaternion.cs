@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Quaternion and Matrix4x4: rotation and transform maths.
+// Stand-in for UnityEngine.Quaternion: rotation maths.
 using System;
 
 namespace UnityEngine

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Random: the static random numbers, drawn from one System.Random that InitState reseeds.
+// Stand-in for UnityEngine.Random: the static random numbers, drawn from one System.Random.
 namespace UnityEngine
 {
     public static class Random

@@ -1,4 +1,4 @@
-// Stand-in for Unity's vector maths: Vector2, Vector3, Vector4, Vector2Int, Vector3Int.
+// Stand-in for Unity's vector maths: Vector2 and Vector3.
 using System;
 
 namespace UnityEngine

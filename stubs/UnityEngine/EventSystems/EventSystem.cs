@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems.EventSystem: the current input event system, which keeps its settings and the selected object.
+// Stand-in for UnityEngine.EventSystems.EventSystem: the current input event system, which keeps its settings.
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
