@@ -1,6 +1,5 @@
-// Stand-in for the Promises library's Promise<T>: settles once with a value or an error and calls the handlers registered before or after.
+// Stand-in for the Promises library's Promise<T>: the game uses only its two handler delegate types.
 using System;
-using System.Collections.Generic;
 
 namespace Promises
 {

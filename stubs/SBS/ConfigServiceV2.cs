@@ -8,7 +8,6 @@ using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Alsanor.Services.ConfigService;
-using Alsanor.Services.Core.Exceptions;
 using Alsanor.Services.Core.Network;
 using Alsanor.Services.Core.Storage;
 
@@ -37,8 +36,8 @@ namespace Alsanor.Services.ConfigServiceV2
         }
 
         /// <summary>
-        /// Why the fetch failed, or null: SbsNetworkingRequestFailedException while offline, another
-        /// exception for a config that can't be read or isn't valid.
+        /// Why the fetch failed, or null: an exception for a config that can't be read or isn't
+        /// valid.
         /// </summary>
         public Exception exception;
     }
@@ -89,7 +88,7 @@ namespace Alsanor.Services.ConfigServiceV2
         {
             try
             {
-                networking.EnsureOnline(string.Format("GET configs/{0}/{1} (timeout {2}s)", gameID, versionNumber, timeout));
+                networking.NoteAnswer();
                 var json = ReadConfigs();
                 if (validation != null && !validation.IsValid(json))
                 {

@@ -4,13 +4,12 @@ using System.Collections.Generic;
 using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Alsanor.Services.Authentication;
-using Alsanor.Services.Core.Exceptions;
 
 namespace Alsanor.Services.Core.Network
 {
     /// <summary>
     /// Sends requests to the server. Here the server is in-process: each request is answered at
-    /// once, and while Offline is set every request fails with SbsNetworkingRequestFailedException.
+    /// once.
     /// </summary>
     public class SbsNetworking
     {
@@ -20,11 +19,6 @@ namespace Alsanor.Services.Core.Network
         {
             RequestFactory = new RequestFactory();
         }
-
-        /// <summary>
-        /// When set, every request fails as a lost connection would.
-        /// </summary>
-        public bool Offline { get; set; }
 
         public RequestFactory RequestFactory { get; private set; }
 
@@ -39,24 +33,17 @@ namespace Alsanor.Services.Core.Network
 
         public IEnumerator<SbsResponse> Send(SbsRequest request)
         {
-            EnsureOnline(request.ToString());
+            NoteAnswer();
             var response = Answer(request);
             Debug.Log(string.Format("[SBS] {0} -> {1}", request, response.StatusCode.Code));
             yield return response;
         }
 
         /// <summary>
-        /// Throws the networking failure while offline; otherwise notes the server time of the
-        /// answer about to be given.
+        /// Notes the server time of the answer about to be given.
         /// </summary>
-        internal void EnsureOnline(string request)
+        internal void NoteAnswer()
         {
-            if (Offline)
-            {
-                Debug.LogWarning(string.Format("[SBS] {0} failed: offline", request));
-                throw new SbsNetworkingRequestFailedException(request, "offline");
-            }
-
             lastResponseTimestamp = DateTime.UtcNow;
         }
 

@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.IO;
 using Newtonsoft.Json;
 using UnityEngine;
-using Alsanor.Services.Core.Exceptions;
 using Alsanor.Services.Core.Network;
 using Alsanor.Services.Core.Storage;
 
@@ -108,15 +107,7 @@ namespace Alsanor.Services.Identity
                     return false;
                 }
 
-                try
-                {
-                    networking.EnsureOnline("POST identities/facebook");
-                }
-                catch (SbsNetworkingRequestFailedException)
-                {
-                    Current = IdentityResult.AssociationError;
-                    return false;
-                }
+                networking.NoteAnswer();
 
                 localUserId = Alsanor.Services.SBS.Authentication.GetUserContext().user_id;
                 var owners = Identities.Read();

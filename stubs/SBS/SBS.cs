@@ -64,7 +64,7 @@ namespace Alsanor.Services.SBS
         /// </summary>
         public static IEnumerator<UserContext> Login()
         {
-            SBS.Networking.EnsureOnline("POST login");
+            SBS.Networking.NoteAnswer();
             var user = GetUserContext();
             Debug.Log("[SBS] logged in as " + user.user_id);
             yield return user;
@@ -94,7 +94,7 @@ namespace Alsanor.Services.SBS
 
         public static IEnumerator<SbsReadResult> ReadFromBucket(string bucket, string userId, int timeout)
         {
-            SBS.Networking.EnsureOnline(string.Format("GET buckets/{0} (timeout {1}s)", bucket, timeout));
+            SBS.Networking.NoteAnswer();
             var path = BucketPath(userId, bucket);
             var stored = StoredBucket.Read(path);
             knownRevisions[path] = stored == null ? 0 : stored.Revision;
@@ -106,7 +106,7 @@ namespace Alsanor.Services.SBS
         public static IEnumerator<SbsWriteResult> WriteJsonToBucket(string bucket, string json, int version,
             Func<ISbsData, ISbsData, ISbsData> merge)
         {
-            SBS.Networking.EnsureOnline("PUT buckets/" + bucket);
+            SBS.Networking.NoteAnswer();
             var userId = Alsanor.Services.SBS.Authentication.GetUserContext().user_id;
             var path = BucketPath(userId, bucket);
             var stored = StoredBucket.Read(path);
@@ -208,7 +208,7 @@ namespace Alsanor.Services.SBS
 
         private static IEnumerator<PaymentValidationResult> Validate(string store, string receipt)
         {
-            SBS.Networking.EnsureOnline("POST payments/validate/" + store);
+            SBS.Networking.NoteAnswer();
             var result = AnswerPaid ? PaymentValidationResult.Success : PaymentValidationResult.Failure;
             Debug.Log(string.Format("[SBS] payment validation ({0}, {1}): {2}", store, receipt, result));
             yield return result;
