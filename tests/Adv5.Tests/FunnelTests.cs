@@ -136,8 +136,7 @@ namespace Adv5.Tests
         public void APlayerSavedAtTheSeasonUnlockStepStartsOnTheIslandOutsideTheFunnel()
         {
             BootAtStep(FunnelConstants.UnlockSeasonStep);
-            var loading = Game.Find<Alsanor.Adv5.Loading.LoadingRoot>();
-            Game.Until(() => Game.Find<IslandRoot>() != null && !loading.Canvas.enabled, 120f, "island");
+            Game.AwaitIsland();
 
             Assert.False(Game.Get<IBackButtonService>().IsLocked);
             Assert.Null(Game.Get<SceneLoader>().GetLoadedController(typeof(FunnelTouchOverlayController)));

@@ -74,11 +74,19 @@ namespace Adv5.Tests
             Until(() => saved.IsCompleted, 30f, "save");
             Boot(true);
             Click(Await<LoginRoot>().PlayButton);
-            var loading = Find<LoadingRoot>();
-            Until(() => Find<IslandRoot>() != null && !loading.Canvas.enabled, 120f, "island");
+            AwaitIsland();
             // The island loads its other scenes (the scene browser, popups) after it shows.
             var island = Find<IslandRoot>();
             Until(() => island.GetDeferredSubScenes().All(Get<SceneLoader>().HasRootLoaded), 60f, "island scenes");
+        }
+
+        /// <summary>
+        /// Waits for the island to show with the loading screen hidden.
+        /// </summary>
+        public static void AwaitIsland()
+        {
+            var loading = Find<LoadingRoot>();
+            Until(() => Find<IslandRoot>() != null && !loading.Canvas.enabled, 120f, "island");
         }
 
         /// <summary>

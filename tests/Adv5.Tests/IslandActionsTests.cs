@@ -387,8 +387,7 @@ namespace Adv5.Tests
             Game.Until(() => saved.IsCompleted, 30f, "save");
             Game.Boot(true);
             Game.Click(Game.Await<Alsanor.Adv5.FacebookConnect.LoginRoot>().PlayButton);
-            var loading = Game.Find<Alsanor.Adv5.Loading.LoadingRoot>();
-            Game.Until(() => Game.Find<IslandRoot>() != null && !loading.Canvas.enabled, 120f, "island");
+            Game.AwaitIsland();
         }
 
         private static void Drag(IntVector from, IntVector to)
