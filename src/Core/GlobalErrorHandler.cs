@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Threading;
 using Alsanor.Adv5.Error;
 using Alsanor.Adv5.Services;
 using Alsanor.Coroutines;
@@ -15,6 +16,9 @@ namespace Alsanor.Adv5.Core
     {
         private static GlobalErrorHandler instance;
         bool isErrorHandled;
+        private readonly object errorLock = new object();
+        private int mainThreadId;
+        private SynchronizationContext mainThreadContext;
 
         public GlobalErrorHandler()
         {
@@ -54,6 +58,8 @@ namespace Alsanor.Adv5.Core
         public void Init()
         {
             isErrorHandled = false;
+            mainThreadId = Thread.CurrentThread.ManagedThreadId;
+            mainThreadContext = SynchronizationContext.Current;
             // Both the main-thread and threaded log events are hooked, so an exception logged on
             // the main thread can arrive twice; isErrorHandled makes only the first count.
             Application.logMessageReceived += HandleLogException;
@@ -70,14 +76,25 @@ namespace Alsanor.Adv5.Core
 
         public void HandleError(Exception exception)
         {
-            // Only the first error per Init is handled; later ones, including those raised during
-            // shutdown, are dropped.
-            if (isErrorHandled)
+            // An error from another thread is handed to the main thread, where the scene and
+            // coroutine calls below must run.
+            if (mainThreadContext != null && Thread.CurrentThread.ManagedThreadId != mainThreadId)
             {
+                mainThreadContext.Post(_ => HandleError(exception), null);
                 return;
             }
 
-            isErrorHandled = true;
+            // Only the first error per Init is handled; later ones, including those raised during
+            // shutdown, are dropped.
+            lock (errorLock)
+            {
+                if (isErrorHandled)
+                {
+                    return;
+                }
+
+                isErrorHandled = true;
+            }
             // Coroutines are shut down before anything else so running game logic cannot continue
             // while services are torn down.
             CoroutineRunner.Shutdown();
