@@ -88,8 +88,9 @@ namespace Alsanor.Adv5.HiddenObject
 
         public int GetTimeInMilliseconds()
         {
-            // While paused the clock stops at the pause start, so paused time never counts.
-            DateTime finalTime = IsActive ? Scheduler.UtcNow : lastPauseStartTime;
+            // While paused the clock stops at the pause start, so paused time never counts; after
+            // Finish it stops at the finish.
+            DateTime finalTime = IsActive ? Scheduler.UtcNow : (lastPauseStartTime != DateTime.MinValue ? lastPauseStartTime : finishTime);
             return (int)(finalTime - startTime).TotalMilliseconds - totalPauseTime;
         }
 
