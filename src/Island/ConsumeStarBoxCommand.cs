@@ -204,7 +204,7 @@ namespace Alsanor.Adv5.Island
 					InjectSeasonal(boxCardConfigs);
 				}
 			}
-			else
+			else if (boxType == BoxType.MasteryBox)
 			{
 				GameStateService.Save(StarBoxStateService.ResetMasteryCounter);
 			}
