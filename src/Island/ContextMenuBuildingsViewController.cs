@@ -111,10 +111,7 @@ namespace Alsanor.Adv5.Island
                 "nextlevel", isoItem.Config.MaxDisplayedLevel().ToString());
 
             // At max level the level line is hidden.
-            if (isoItem.HasReachedMaxLevel())
-            {
-                view.LevelText.gameObject.SetActive(false);
-            }
+            view.LevelText.gameObject.SetActive(!isoItem.HasReachedMaxLevel());
         }
 
         private void RefreshCoinsUI()
