@@ -95,7 +95,7 @@ namespace Alsanor.Adv5.Island
 			}
 			view.FrontSprite.sortingOrder = sortingOrder + IsoItemSortingOrder.ConstructionFront;
 
-			view.GlowSprite.sortingOrder = sortingOrder + IsoItemSortingOrder.SelectionGlow;
+			view.GlowSprite.sortingOrder = sortingOrder + IsoItemSortingOrder.ConstructionGlow;
 			view.BowSprite.sortingOrder = sortingOrder + IsoItemSortingOrder.ConstructionBow;
 			view.BowSeqSprite.sortingOrder = sortingOrder + IsoItemSortingOrder.ConstructionBowAnimation;
 			SetConstructionParticleSorting(sortingOrder + IsoItemSortingOrder.ConstructionParticles);
