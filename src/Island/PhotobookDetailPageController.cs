@@ -247,8 +247,8 @@ namespace Alsanor.Adv5.Island
                            puzzleController.InitCompleteMode(sprite);
                            puzzleController.Close += OnClosePuzzleButton;
                            view.PuzzleView.gameObject.SetActive(true);
-                           // This listener is only removed by RemoveListeners in Dispose, so it
-                           // stays until the page closes.
+                           // The puzzle controller's Dispose removes this listener, so it goes
+                           // when the selected photo changes or the page closes.
                            view.PuzzleView.PuzzleCompleteListener.onClick.AddListener((eventData) => { OnShowCompletePuzzleButton();});
                        })
                        .StartAndCatch();
