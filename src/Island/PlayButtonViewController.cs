@@ -43,9 +43,9 @@ namespace Alsanor.Adv5.Island
 
         private void UpdateClockBadge()
         {
-            // The normalized remaining time is halved, so a full discount fills half the badge:
-            // 1.0 gives 0.5 and 0.4 gives 0.2.
-            var remaining = EnergyStateService.GetRemainingDiscountTimeNormalized() / 2;
+            // The normalized remaining time fills the badge directly, so a full discount fills the whole badge:
+            // 1.0 gives 1.0 and 0.4 gives 0.4.
+            var remaining = EnergyStateService.GetRemainingDiscountTimeNormalized();
             view.EnergyDiscountBadgeFill.fillAmount = remaining;
 
             // The schedule stops and the badge hides only when exactly zero is reached.
