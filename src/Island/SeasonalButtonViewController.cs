@@ -187,10 +187,11 @@ namespace Alsanor.Adv5.Island
         }
 
         /// <summary>
-        /// Holds only one scheduled action at a time. The per-second timer and the refresh action
-        /// both write to this field, so scheduling one replaces the handle of the other.
+        /// The per-second timer and the refresh action each keep their own handle, so both can be
+        /// disposed together.
         /// </summary>
         private IDisposable scheduledTimerAction;
+        private IDisposable scheduledRefreshAction;
         private Future<object> loadingFuture;
 
         private IEnumerator DownloadSeasonAndRefresh()
@@ -246,13 +247,14 @@ namespace Alsanor.Adv5.Island
 
         private void ScheduleRefreshAction(TimeSpan timeSpan)
         {
-            scheduledTimerAction = Scheduler.Schedule(GetType().ToString(), () => { DownloadSeasonAndRefresh(); },
+            scheduledRefreshAction = Scheduler.Schedule(GetType().ToString(), () => { DownloadSeasonAndRefresh(); },
                 timeSpan);
         }
 
         private void DisposeScheduledActions()
         {
             scheduledTimerAction.SafeDispose();
+            scheduledRefreshAction.SafeDispose();
         }
 
         protected override void TweenResource(float duration)
