@@ -272,8 +272,8 @@ namespace Alsanor.Adv5.Island
         {
             this.scheduledAction.SafeDispose();
             // Runs from InitTimer before the list exists, so an event that already ended at open
-            // reaches this call with a null list.
-            this.scrollListController.Disable();
+            // leaves the list to be disabled when it is created.
+            this.scrollListController?.Disable();
         }
 
         private void InitScrollList()
@@ -288,6 +288,11 @@ namespace Alsanor.Adv5.Island
             else
             {
                 this.scrollListController.UpdateData(data);
+            }
+
+            if (this.SeasonalStateService.GetTimeLeft().TotalSeconds < 0)
+            {
+                this.scrollListController.Disable();
             }
         }
 

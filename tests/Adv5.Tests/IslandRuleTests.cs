@@ -1,5 +1,6 @@
 using System.Linq;
 using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Error;
 using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Landmark;
 using Alsanor.Adv5.VideoAds;
@@ -95,6 +96,21 @@ namespace Adv5.Tests
             Assert.Null(Game.Get<SelectedIsoItemProvider>().SelectedIsoItem);
             Assert.Empty(isoItems.FindWithConfigId("1010"));
             Assert.True(popup.gameObject.activeInHierarchy);
+        }
+
+        [Fact]
+        public void ASeasonThatHasJustEndedOpensItsPopupWithTheListOff()
+        {
+            Game.BootReturningPlayer();
+            var seasonal = Game.Get<SeasonalStateService>();
+            seasonal.SeasonalState.Config.EndTime = Game.Get<IScheduler>().UtcNow.AddSeconds(-1);
+
+            Game.Click(Game.Find<SeasonalButtonView>().Button);
+            var popup = Game.Await<SeasonalSetPopupRoot>(10f);
+            EngineLoop.Run(3f);
+            Assert.Null(Game.Find<ErrorPopup>());
+            Assert.True(popup.gameObject.activeInHierarchy);
+            Assert.False(popup.ScrollList.enabled);
         }
 
         [Fact]
