@@ -573,8 +573,9 @@ namespace Alsanor.Adv5.Island
 
         private IEnumerator Close()
         {
-            // The running open sequence is stopped first, so it cannot re-enable buttons or
-            // restart the HUD after closing has begun.
+            // The running open sequence is stopped first, so it cannot re-enable buttons after
+            // closing has begun. The HUD updates it froze are resumed once the cards flipped here
+            // have added their amounts.
             openBoxSequence.SafeDispose();
 
             UpdateButtonState(true);
@@ -588,6 +589,11 @@ namespace Alsanor.Adv5.Island
                     .Yield<WaitForSeconds>(AwaitConstants.WaitOneSecond);
 
             return flippingActiveCoroutines
+                .ContinueWith(() =>
+                {
+                    HudViewControllerService.ContinueUpdates();
+                    HudViewControllerService.UpdateAllResources(true);
+                })
                 .ContinueWith(DissolveCards)
                 .ContinueWith(() =>
                 {

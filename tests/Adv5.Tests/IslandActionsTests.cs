@@ -276,6 +276,16 @@ namespace Adv5.Tests
             // The energy card's offer, a refill of one full bar, is found by its id.
             Assert.Equal(before + energy.MaxEnergy * titles.Count(title => title == "reward.energy.title"), energy.CurrentEnergy);
             Assert.DoesNotContain("No EnergyOfferConfig", log);
+
+            // Closed before its cards are turned: they turn as it goes, and the HUD follows the
+            // coins again afterwards.
+            Game.Click(popup.CloseButton);
+            Game.Until(() => Game.Find<StarboxPopupRoot>() == null || !popup.gameObject.activeInHierarchy, 10f, "popup closed");
+            Select(Game.Get<IsoItemStateService>().FindWithConfigId("401").First());
+            Game.Click(Menu.ObstaclesView.ClearButton);
+            Game.Click(Menu.ObstaclesView.ClearButton);
+            var hud = Game.Find<HudRoot>();
+            Game.Until(() => hud.CoinsView.AmountText.text == Coins.ToString(), 5f, "coins shown");
         }
 
         [Fact]
