@@ -75,7 +75,7 @@ namespace Alsanor.Adv5.Island
         public IEnumerator Display()
         {
             animator.ResetAllTriggers();
-            waitForAnimation = new WaitForAnimationState<AnimationState>(animationEventDispatcher, AnimationState.Open);
+            waitForAnimation = new WaitForAnimationState<AnimationState>(animationEventDispatcher, AnimationState.Closed);
             // The object must be active before the trigger is set, otherwise the animator does not
             // run.
             return Coroutines.Empty()

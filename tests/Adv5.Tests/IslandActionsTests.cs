@@ -333,6 +333,7 @@ namespace Adv5.Tests
             Game.Until(() =>
             {
                 store.AnimationEventDispatcher.OnAnimationEvent(closed);
+                popup.NagView.AnimationEventDispatcher.OnAnimationEvent(Open);
                 return popup.NagView.gameObject.activeInHierarchy && popup.RootCanvasGroup.interactable;
             }, 5f, "nag page");
             Game.Click(popup.NagView.CloseButton);
@@ -379,13 +380,21 @@ namespace Adv5.Tests
             get { return Game.Get<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Diamonds); }
         }
 
+        private const int Open = (int) WelcomeOfferBaseController.AnimationState.Open;
+
         /// <summary>
-        /// The offer takes input once its page has come in.
+        /// The offer takes input once its page has come in: its show animation ends with its Open
+        /// event.
         /// </summary>
         private static void AwaitInput(WelcomeOfferPopupRoot popup)
         {
             EngineLoop.Run(3f);
-            Assert.True(popup.RootCanvasGroup.interactable);
+            Assert.False(popup.RootCanvasGroup.interactable);
+            Game.Until(() =>
+            {
+                popup.StoreView.AnimationEventDispatcher.OnAnimationEvent(Open);
+                return popup.RootCanvasGroup.interactable;
+            }, 5f, "store page");
         }
 
         /// <summary>
