@@ -69,8 +69,10 @@ namespace Alsanor.Adv5.SceneBrowser
                 // FirstOrDefault gives null when the chapter has no scenes, and that also leads to
                 // the coming-soon screen.
                 firstSceneInNextChapter = SceneConfigService.GetConfigs(newChapter).FirstOrDefault();
-                flowersRequirementFullfilled = SceneStateService.HasEnoughFlowersOrStars(firstSceneInNextChapter);
-                InitChapterTexts();
+                if (firstSceneInNextChapter != null) {
+                    flowersRequirementFullfilled = SceneStateService.HasEnoughFlowersOrStars(firstSceneInNextChapter);
+                    InitChapterTexts();
+                }
             }
         }
 
