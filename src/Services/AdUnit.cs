@@ -104,7 +104,7 @@ namespace Alsanor.Adv5.Services
 			                 })
 			                 .ContinueWith(() => ShowOrTimeout())
 			                 .ContinueWith(() => waitForVideoAdComplete.IsComplete ? waitForVideoAdComplete.Result :
-				                 VideoAdResult.Success);
+				                 VideoAdResult.NoAdAvailable);
 		}
 
 		public void CompleteShowing(VideoAdResult result)
