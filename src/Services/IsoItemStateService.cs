@@ -134,7 +134,7 @@ namespace Alsanor.Adv5.Services
 				return GetInstantUpgradeCost(isoItem, 0);
 			}
 
-			int secondsUntilComplete = Convert.ToInt32((isoItem.LastUpgradeFinished - Scheduler.UtcNow).TotalSeconds);
+			int secondsUntilComplete = Math.Max(0, Convert.ToInt32((isoItem.LastUpgradeFinished - Scheduler.UtcNow).TotalSeconds));
 			return GetInstantUpgradeCost(isoItem, secondsUntilComplete);
 		}
 
