@@ -231,8 +231,8 @@ namespace Alsanor.Adv5.Services
 
 
         /// <summary>
-        /// A parse failure is only logged, so configs may stay null and the loop below would then
-        /// throw; after that loop, every scene has its derived chapter fields set.
+        /// A parse failure is logged and leaves configs empty; after the loop below, every scene has
+        /// its derived chapter fields set.
         /// </summary>
         public void Init(JSONNode json)
         {
@@ -247,13 +247,14 @@ namespace Alsanor.Adv5.Services
             }
             catch (System.Exception ex)
             {
-                // Only the inner exceptions are logged; the outermost wrapper is skipped.
-                while (ex.InnerException != null)
+                // The exception and each of its inner exceptions are logged.
+                configs = new Dictionary<string, SceneConfig>();
+                while (ex != null)
                 {
-                    ex = ex.InnerException;
                     Debug.Log(ex);
                     SBSErrorReporter.Log(
                         Alsanor.Services.ErrorAnalytics.ErrorAnalytics.LogSeverity.Warning, ex.Message, ex.StackTrace, null);
+                    ex = ex.InnerException;
                 }
             }
             
