@@ -42,6 +42,7 @@ namespace Alsanor.Adv5.Services
             // Cancels any pending delayed save, so an older state cannot be written over the one
             // that is about to load.
             saveDelayedAction.SafeDispose();
+            saveStack.Clear();
             return sbsPersistenceStore.LoadGameState(userId);
         }
 
@@ -75,6 +76,7 @@ namespace Alsanor.Adv5.Services
             // Drops the pending delayed save, because this direct save already covers the newest
             // state.
             saveDelayedAction.SafeDispose();
+            saveStack.Clear();
             UpdateMetaState(gameState);
             UpdatePlatforms(gameState);
             return sbsPersistenceStore.SaveGameState(gameState);
