@@ -105,12 +105,18 @@ namespace Alsanor.Adv5.Settings
         public override void OnHide()
         {
             confirmController.SafeDispose();
+            confirmController = null;
             availableSeasons.Clear();
             view.RemoveAllButtonListeners();
+            view.SeasonalDropdown.onValueChanged.RemoveListener(OnSeasonalDropdownValueChanged);
+            view.VideoAdsNetworksDropdown.onValueChanged.RemoveListener(OnVideoAdsNetworksDropdownChanged);
+            view.LocalisationHODropdown.onValueChanged.RemoveListener(OnLocaHODropdownChanged);
+            view.ChaptersDropdown.onValueChanged.RemoveListener(OnChapterValueDropdownChanged);
 
             view.SeasonalDropdown.ClearOptions();
             view.VideoAdsNetworksDropdown.ClearOptions();
             view.LocalisationHODropdown.ClearOptions();
+            view.ChaptersDropdown.ClearOptions();
         }
 
         List<string> availableSeasons;
