@@ -109,7 +109,7 @@ namespace Alsanor.Adv5.Tools
 				color.b = bytes[index++];
 				color.g = bytes[index++];
 				color.r = bytes[index++];
-				color.a = 1;
+				color.a = 255;
 			}
 			return color;
 		}
