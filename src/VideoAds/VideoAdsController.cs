@@ -82,6 +82,7 @@ namespace Alsanor.Adv5.VideoAds
             // Also releases a pending error screen wait in HandleResult.
             waitForClose.Complete();
             Hide();
+            EnableBackButtonAndHardReload();
         }
 
         private void Hide()

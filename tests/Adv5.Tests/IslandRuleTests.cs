@@ -1,4 +1,5 @@
 using System.Linq;
+using Alsanor.Adv5;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Error;
 using Alsanor.Adv5.Island;
@@ -165,6 +166,15 @@ namespace Adv5.Tests
             Assert.NotEqual(LandmarkVideoAdState.Watched, landmark.VideoAdState);
             Assert.False(popup.RenovateButton.gameObject.activeSelf);
             Assert.True(popup.WatchAdButton.gameObject.activeSelf && popup.WatchAdButton.interactable);
+
+            // The ad screen gave the hard reload back: after more than a minute in the background
+            // the game starts again.
+            var binder = StartBehaviour.Binder;
+            var lifeCycle = GameObject.Find("LifeCycle");
+            lifeCycle.SendMessage("OnApplicationPause", true);
+            EngineLoop.Run(61f);
+            lifeCycle.SendMessage("OnApplicationPause", false);
+            Game.Until(() => StartBehaviour.Binder != binder, 30f, "second start");
         }
     }
 }
