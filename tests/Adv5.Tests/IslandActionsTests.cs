@@ -276,6 +276,16 @@ namespace Adv5.Tests
             // The energy card's offer, a refill of one full bar, is found by its id.
             Assert.Equal(before + energy.MaxEnergy * titles.Count(title => title == "reward.energy.title"), energy.CurrentEnergy);
             Assert.DoesNotContain("No EnergyOfferConfig", log);
+
+            // Closed before its cards are turned: they turn as it goes, and the HUD follows the
+            // coins again afterwards.
+            Game.Click(popup.CloseButton);
+            Game.Until(() => Game.Find<StarboxPopupRoot>() == null || !popup.gameObject.activeInHierarchy, 10f, "popup closed");
+            Select(Game.Get<IsoItemStateService>().FindWithConfigId("401").First());
+            Game.Click(Menu.ObstaclesView.ClearButton);
+            Game.Click(Menu.ObstaclesView.ClearButton);
+            var hud = Game.Find<HudRoot>();
+            Game.Until(() => hud.CoinsView.AmountText.text == Coins.ToString(), 5f, "coins shown");
         }
 
         [Fact]
@@ -323,6 +333,7 @@ namespace Adv5.Tests
             Game.Until(() =>
             {
                 store.AnimationEventDispatcher.OnAnimationEvent(closed);
+                popup.NagView.AnimationEventDispatcher.OnAnimationEvent(Open);
                 return popup.NagView.gameObject.activeInHierarchy && popup.RootCanvasGroup.interactable;
             }, 5f, "nag page");
             Game.Click(popup.NagView.CloseButton);
@@ -369,13 +380,21 @@ namespace Adv5.Tests
             get { return Game.Get<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Diamonds); }
         }
 
+        private const int Open = (int) WelcomeOfferBaseController.AnimationState.Open;
+
         /// <summary>
-        /// The offer takes input once its page has come in.
+        /// The offer takes input once its page has come in: its show animation ends with its Open
+        /// event.
         /// </summary>
         private static void AwaitInput(WelcomeOfferPopupRoot popup)
         {
             EngineLoop.Run(3f);
-            Assert.True(popup.RootCanvasGroup.interactable);
+            Assert.False(popup.RootCanvasGroup.interactable);
+            Game.Until(() =>
+            {
+                popup.StoreView.AnimationEventDispatcher.OnAnimationEvent(Open);
+                return popup.RootCanvasGroup.interactable;
+            }, 5f, "store page");
         }
 
         /// <summary>

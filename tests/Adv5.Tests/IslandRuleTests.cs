@@ -1,5 +1,7 @@
 using System.Linq;
+using Alsanor.Adv5;
 using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Error;
 using Alsanor.Adv5.Island;
 using Alsanor.Adv5.Landmark;
 using Alsanor.Adv5.VideoAds;
@@ -98,6 +100,21 @@ namespace Adv5.Tests
         }
 
         [Fact]
+        public void ASeasonThatHasJustEndedOpensItsPopupWithTheListOff()
+        {
+            Game.BootReturningPlayer();
+            var seasonal = Game.Get<SeasonalStateService>();
+            seasonal.SeasonalState.Config.EndTime = Game.Get<IScheduler>().UtcNow.AddSeconds(-1);
+
+            Game.Click(Game.Find<SeasonalButtonView>().Button);
+            var popup = Game.Await<SeasonalSetPopupRoot>(10f);
+            EngineLoop.Run(3f);
+            Assert.Null(Game.Find<ErrorPopup>());
+            Assert.True(popup.gameObject.activeInHierarchy);
+            Assert.False(popup.ScrollList.enabled);
+        }
+
+        [Fact]
         public void StarBoxOpenWithNoBoxLeftDrawsNothing()
         {
             Game.BootReturningPlayer();
@@ -149,6 +166,15 @@ namespace Adv5.Tests
             Assert.NotEqual(LandmarkVideoAdState.Watched, landmark.VideoAdState);
             Assert.False(popup.RenovateButton.gameObject.activeSelf);
             Assert.True(popup.WatchAdButton.gameObject.activeSelf && popup.WatchAdButton.interactable);
+
+            // The ad screen gave the hard reload back: after more than a minute in the background
+            // the game starts again.
+            var binder = StartBehaviour.Binder;
+            var lifeCycle = GameObject.Find("LifeCycle");
+            lifeCycle.SendMessage("OnApplicationPause", true);
+            EngineLoop.Run(61f);
+            lifeCycle.SendMessage("OnApplicationPause", false);
+            Game.Until(() => StartBehaviour.Binder != binder, 30f, "second start");
         }
     }
 }
