@@ -24,7 +24,7 @@ namespace Adv5.Tests
     /// </summary>
     public class ServicesTests
     {
-        // ---- Issue 5: persistence and configs
+        // ---- persistence and configs
 
         [Fact]
         public void GameStateSavedThroughTheSbsStoreReadsBack()
@@ -68,7 +68,7 @@ namespace Adv5.Tests
             Assert.Equal(500, Game.Get<CurrencyStateService>().GetUsersAmountOfType(CurrencyType.Coins));
         }
 
-        // ---- Issue 8: save and load
+        // ---- save and load
 
         [Fact]
         public void SaveWritesLocallyAndToTheServerAfterItsDelay()
@@ -167,7 +167,7 @@ namespace Adv5.Tests
             Assert.True(string.IsNullOrEmpty(newer.UserState.PhotobookState.CurrentPhotoId));
         }
 
-        // ---- Issue 8: energy
+        // ---- energy
 
         [Fact]
         public void EnergyIsSpentForASceneRefillsOverTimeAndIsDiscounted()
@@ -232,7 +232,7 @@ namespace Adv5.Tests
             Assert.True(energy.IsDiscountAvailable());
         }
 
-        // ---- Issue 8: currencies and inventory
+        // ---- currencies and inventory
 
         [Fact]
         public void CurrenciesAndInventoryChange()
@@ -282,7 +282,7 @@ namespace Adv5.Tests
             Assert.Equal(-400, currency.GetMissingCurrency(new CostConfig { CurrencyType = CurrencyType.Coins, Amount = 100 }).Amount);
         }
 
-        // ---- Issue 8: in-app purchase
+        // ---- in-app purchase
 
         [Fact]
         public void AnUnpaidPurchaseGrantsNothingAndShowsTheFailure()
@@ -346,7 +346,7 @@ namespace Adv5.Tests
             Assert.Equal(1500, LocalCoins());
         }
 
-        // ---- Issue 8: tracking and error analytics
+        // ---- tracking and error analytics
 
         [Fact]
         public void AFunnelStepIsTrackedOnce()
@@ -390,7 +390,7 @@ namespace Adv5.Tests
             Assert.Contains(log, line => line.StartsWith("[ErrorAnalytics] Fatal:") && line.Contains("svctests failure"));
         }
 
-        // ---- Issue 8: video ads
+        // ---- video ads
 
         [Fact]
         public void ARewardedAdIsRequestedAndShown()
@@ -402,7 +402,7 @@ namespace Adv5.Tests
             Assert.False(ads.IsAdAvailable(VideoAdsConstants.LandmarkAdUnitId));
         }
 
-        // ---- Issue 8: rewards
+        // ---- rewards
 
         [Fact]
         public void RewardControllersClaimTheirRewards()
