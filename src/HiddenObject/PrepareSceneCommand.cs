@@ -109,7 +109,7 @@ namespace Alsanor.Adv5.HiddenObject
                     var outline = item.Item.AddComponent<_2dxFX_Outline>();
 
                     Color c;
-                    // Test mode only: found items get an outline so they can be spotted.
+                    // Test mode only: the items to find get an outline so they can be spotted.
                     ColorUtility.TryParseHtmlString("#00D5FFFF", out c);
                     outline._ColorX = c;
 

@@ -143,10 +143,9 @@ namespace Alsanor.Adv5.Settings
             if (!currentSeasonID.IsNullOrEmpty())
             {
                 seasonalDropdownIndex = availableSeasons.IndexOf(currentSeasonID);
-                // Setting value here fires no handler, because the listener was added just above
-                // this only on the first pass... the listener is already attached, so this
-                // assignment can reach OnSeasonalDropdownValueChanged; the handler returns at once
-                // when the index matches the current season.
+                // The listener is already attached, so this assignment reaches
+                // OnSeasonalDropdownValueChanged, which returns at once because the index matches
+                // the current season.
                 view.SeasonalDropdown.value = seasonalDropdownIndex;
             }
         }
@@ -309,7 +308,7 @@ namespace Alsanor.Adv5.Settings
             view.SessionAutoplayButton.onClick.AddListener(OnSessionAutoplayButton);
 
             // This is a pointer event on a TouchInteractionReceiver, not a Button click. OnHide
-            // clears only button listeners, so this subscription is not removed there.
+            // removes button and dropdown listeners, but not this subscription.
             view.PuzzleButton.OnPointerClickAction += OnPuzzleButton;
             view.LocalisationDevButton.onClick.AddListener(OnToggleLocalisationDevButton);
             view.VideoAdsButton.onClick.AddListener(OnVideoAds);
