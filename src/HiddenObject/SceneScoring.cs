@@ -150,9 +150,7 @@ namespace Alsanor.Adv5.HiddenObject
 
         private void DisplayWaitingScreen()
         {
-            Type controllerType = typeof(HiddenObjectWaitingRoot);
-            const LoadSceneMode loadSceneMode = LoadSceneMode.Additive;
-            SceneLoader.Load<HiddenObjectWaitingController>(controllerType, loadSceneMode, false).StartAndCatch();
+            SceneLoader.Load<HiddenObjectWaitingController>(typeof(HiddenObjectWaitingRoot), LoadSceneMode.Additive, false).StartAndCatch();
         }
 
         public void IncreaseHintsUsed()
@@ -240,8 +238,7 @@ namespace Alsanor.Adv5.HiddenObject
                 var timespan = Scheduler.UtcNow - startTime;
                 return (int)timespan.TotalSeconds;
             }
-            var duration = (finishTime - startTime).TotalSeconds;
-            return (int)duration;
+            return (int)(finishTime - startTime).TotalSeconds;
         }
 
         /// <summary>

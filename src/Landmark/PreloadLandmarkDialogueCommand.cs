@@ -60,9 +60,8 @@ namespace Alsanor.Adv5.Landmark
 
         IEnumerator DownloadLocales()
         {
-            var islandId = isoItem.Config.Id;
             var bundleName = string.Format(AssetBundleConstants.LandmarkDialoguesAssetBundleName, isoItem.Config.Id);
-            var assetName = string.Format(AssetBundleConstants.LandmarkDialogueAssetNameFormat, LocalisationService.CurrentBundleLocale, islandId);
+            var assetName = string.Format(AssetBundleConstants.LandmarkDialogueAssetNameFormat, LocalisationService.CurrentBundleLocale, isoItem.Config.Id);
             // The loaded locale JSON replaces the dialogue locales, so this runs after
             // base.Execute.
             return AssetBundleService.LoadLocalisation(bundleName, assetName, null).ContinueWith(json => LocalisationService.ReplaceDialoguesLocales(json));

@@ -534,7 +534,7 @@ namespace Alsanor.Adv5.SceneBrowser
 			RectTransformUtility.ScreenPointToLocalPointInRectangle(SceneRoot.Canvas.GetComponent <RectTransform> (), buttonScreenposition, SceneRoot.Canvas.worldCamera, out buttonLocalPosition);
 			SceneRoot.EnergyCostView.transform.localPosition = buttonLocalPosition;
 
-			return InjectionFactory.Create<TryLoadSceneCommand>(config, button, buttonScreenposition, SceneRoot.Canvas.sortingOrder, energyCostController).Execute() as IEnumerator <bool>;
+			return InjectionFactory.Create<TryLoadSceneCommand>(config, button, buttonScreenposition, SceneRoot.Canvas.sortingOrder, energyCostController).Execute();
 		}
 
 		private void ToggleIsland(bool value)

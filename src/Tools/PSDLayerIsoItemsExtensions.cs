@@ -20,9 +20,7 @@ namespace Alsanor.Adv5.Tools
 		/// </summary>
 		public static bool IsConnectable(this PSDLayer layer)
 		{
-			int number = 0;
-			bool isConnectable = int.TryParse(layer.name, out number);
-			return isConnectable;
+			return int.TryParse(layer.name, out _);
 		}
 
 		/// <summary>
