@@ -189,11 +189,11 @@ namespace Alsanor.Adv5.HiddenObject {
             return potentialItems.FirstOrDefault(item => item.Difficulty == difficulty);
         }
 
-        private HiddenObjectSceneItem SelectFallbackItem(int difficulty, List<HiddenObjectSceneItem> visibleItems, List<HiddenObjectSceneItem> findableItems) {
+        private HiddenObjectSceneItem SelectFallbackItem(int difficulty, List<HiddenObjectSceneItem> visibleItems, List<HiddenObjectSceneItem> selectedItems) {
             foreach(var item in visibleItems) {
                 // Only items picked at this same difficulty are excluded here, since selectedItems
                 // is per difficulty call.
-                if(item.Difficulty == difficulty && !findableItems.Contains(item)) {
+                if(item.Difficulty == difficulty && !selectedItems.Contains(item)) {
                     return item;
                 }
             }

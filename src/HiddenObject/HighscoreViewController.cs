@@ -131,10 +131,10 @@ namespace Alsanor.Adv5.HiddenObject
             // Index 1 of the clue thresholds picks the star whose position anchors the clue view;
             // it needs at least two entries and a valid StarBar index.
             var clueIndex = Session.Scene.GetClueThreshold()[1];
-            var clueTransform = view.StarBar[clueIndex].StarTransform.localPosition;
+            var clueStarPosition = view.StarBar[clueIndex].StarTransform.localPosition;
 
             highscoreClueController = InjectionFactory.Create<HighscoreClueController>();
-            highscoreClueController.Init(view.ClueView, clueTransform);
+            highscoreClueController.Init(view.ClueView, clueStarPosition);
         }
 
         private void InitScoreTallyController()

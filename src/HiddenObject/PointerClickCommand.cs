@@ -145,8 +145,8 @@ namespace Alsanor.Adv5.HiddenObject
                 SceneChestConfig chest = Session.ItemsWithChests[item].Chest;
                 Log.Debug("spawn chest {0}", chest.Id);
                 // The chest starts at the tap point converted to world space in the scene camera.
-                var chestScreenPos = (Vector2)HiddenObjectSceneController.SceneRoot.Camera.ScreenToWorldPoint(clickPosition);
-                Tween spawnChestTween = InjectionFactory.Create<SpawnChestAnimation>(chest, chestScreenPos).CreateTween();
+                var chestWorldPosition = (Vector2)HiddenObjectSceneController.SceneRoot.Camera.ScreenToWorldPoint(clickPosition);
+                Tween spawnChestTween = InjectionFactory.Create<SpawnChestAnimation>(chest, chestWorldPosition).CreateTween();
                 // Inserted at time zero so the chest plays alongside the collect animation.
                 sequence.Insert(0f, spawnChestTween);
             }

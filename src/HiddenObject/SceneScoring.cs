@@ -211,8 +211,8 @@ namespace Alsanor.Adv5.HiddenObject
         public int GetTimeBonus()
         {
             // Each elapsed penalty interval is a penalty.
-            int timeBonusResult = (int)(((finishTime - startTime).TotalMilliseconds - totalPauseTime) / config.TimeBonus.PenaltyInterval);
-            int timeBonus = (config.TimeBonus.StartScore - config.TimeBonus.Penalty * timeBonusResult);
+            int penaltyCount = (int)(((finishTime - startTime).TotalMilliseconds - totalPauseTime) / config.TimeBonus.PenaltyInterval);
+            int timeBonus = (config.TimeBonus.StartScore - config.TimeBonus.Penalty * penaltyCount);
             // Clamped to lie between MinimumScore and StartScore.
             return Math.Max(Math.Min(timeBonus, config.TimeBonus.StartScore), config.TimeBonus.MinimumScore);
         }

@@ -68,16 +68,16 @@ namespace Alsanor.Adv5.HiddenObject
         private GameObject CreateChest(SceneChestConfig config, Vector2 position)
         {
             var prefabGo = HiddenObjectUIController.SceneRoot.ChestPrefab.gameObject;
-            var goes = Object.Instantiate(prefabGo);
+            var chest = Object.Instantiate(prefabGo);
             // The prefab scale is copied so the punch uses the same base scale as the prefab.
-            goes.transform.localScale = prefabGo.transform.localScale;
+            chest.transform.localScale = prefabGo.transform.localScale;
 
-            goes.transform.position = position;
-            goes.gameObject.SetActive(false);
-            goes.GetComponent<SpriteRenderer>().sprite = ChestsSpriteLibraryController.GetSprite(config);
-            SceneEffectOverlayController.RenderWithEffectOverlayCamera(goes);
+            chest.transform.position = position;
+            chest.gameObject.SetActive(false);
+            chest.GetComponent<SpriteRenderer>().sprite = ChestsSpriteLibraryController.GetSprite(config);
+            SceneEffectOverlayController.RenderWithEffectOverlayCamera(chest);
 
-            return goes;
+            return chest;
         }
     }
 

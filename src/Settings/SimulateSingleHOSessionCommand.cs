@@ -83,9 +83,9 @@ namespace Alsanor.Adv5.Settings {
 
 		private void RewardChests() {
 			var picker          = InjectionFactory.Create<SceneChestPicker>();
-			var controllers     = InjectionFactory.Create<RewardControllerFactory>();
+			var rewardControllerFactory = InjectionFactory.Create<RewardControllerFactory>();
 			var chests          = picker.Pick();
-			var rewardControllers = controllers.Create(
+			var rewardControllers = rewardControllerFactory.Create(
 				chests.Select(chest => chest.Reward)
 			);
 

@@ -33,7 +33,7 @@ namespace Alsanor.Adv5.Tutorial
 			Log.Info("funnel: customise highscore screen");
 			// Order is free; each helper touches a different part of the screen or HUD.
 			HideButtons();
-			HideEnergyBar();
+			HideHud();
 			RenameIslandButton();
 		}
 
@@ -48,10 +48,9 @@ namespace Alsanor.Adv5.Tutorial
 		}
 
 
-		void HideEnergyBar()
+		void HideHud()
 		{
-			// Hides the whole HUD scene root, not only the energy bar; a later island step turns
-			// it back on.
+			// Hides the whole HUD scene root; a later island step turns it back on.
 			HudController.SceneRoot.gameObject.SetActive(false);
 		}
 
