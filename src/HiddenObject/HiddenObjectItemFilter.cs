@@ -98,7 +98,7 @@ namespace Alsanor.Adv5.HiddenObject {
                 var maxItemAmount = SceneTestingUtil.GetMaxItemAmountForTesting();
                 // In test mode a five-star config is treated as difficulty 4, the highest value an
                 // item's Difficulty range allows.
-                var difficulty = difficultyConfig.Stars == 5 ? 4 : difficultyConfig.Stars;
+                var difficulty = difficultyConfig.Stars == SceneConstants.MaxStarsPerScene ? 4 : difficultyConfig.Stars;
                 var items = SelectItemsAtDifficulty(difficulty, maxItemAmount, potentialItems, visibleItems);
 
                 findableItems.AddRange(items);

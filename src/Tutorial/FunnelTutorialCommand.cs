@@ -356,7 +356,7 @@ namespace Alsanor.Adv5.Tutorial
 					// been placed.
 					InjectionFactory.Create<RevertTutorialCustomisationCommand>().Execute();
 				})
-				.ContinueWith(() => new WaitForSeconds(1.0f))
+				.ContinueWith(() => AwaitConstants.WaitOneSecond)
 				.ContinueWith(() => {
 					TrackingService.TrackFunnel(FunnelTrackingStep.FadeToBlack, false);
 				});

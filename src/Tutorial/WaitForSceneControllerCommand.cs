@@ -29,7 +29,7 @@ namespace Alsanor.Adv5.Tutorial
                 {
                     break;
                 }
-                yield return new WaitForSeconds(0.1f);
+                yield return AwaitConstants.WaitTenthSecond;
             }
         }
     }
