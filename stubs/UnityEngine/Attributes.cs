@@ -1,4 +1,4 @@
-// Stand-in for Unity's script attributes: they mark fields and classes for the editor and change nothing here.
+// Stand-in for Unity's script attributes: editor markers that change nothing here, except [SerializeField] (the fields JsonUtility and the scene placeholders fill) and [RequireComponent] (what AddComponent adds first).
 using System;
 
 namespace UnityEngine

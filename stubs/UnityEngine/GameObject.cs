@@ -24,7 +24,7 @@ namespace UnityEngine
             this.name = name;
             scene = SceneManagement.SceneManager.ActiveSceneForNewObjects;
             AllObjects.Add(this);
-            AddComponent(typeof(Transform) != null && components.Any(c => typeof(RectTransform).IsAssignableFrom(c)) ? typeof(RectTransform) : typeof(Transform));
+            AddComponent(components.Any(c => typeof(RectTransform).IsAssignableFrom(c)) ? typeof(RectTransform) : typeof(Transform));
             foreach (var type in components.Where(c => !typeof(Transform).IsAssignableFrom(c)))
             {
                 AddComponent(type);

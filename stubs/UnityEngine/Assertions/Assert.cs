@@ -1,6 +1,5 @@
-// Stand-in for UnityEngine.Assertions: Assert's checks throw an AssertionException when they fail.
+// Stand-in for UnityEngine.Assertions.AssertionException: what a failed assertion throws.
 using System;
-using System.Collections.Generic;
 
 namespace UnityEngine.Assertions
 {
