@@ -270,7 +270,7 @@ namespace Adv5.Tests
 
             // The star box's table: coins, energy or an island item.
             var titles = popup.GetComponentsInChildren<StarBoxCardView>().Where(card => card.gameObject.activeInHierarchy).Select(card => card.TitleText.text).ToList();
-            Assert.Equal(3, titles.Count);
+            Assert.Equal(StarBoxConfigService.CardsPerBox, titles.Count);
             Assert.All(titles, title => Assert.Contains(title, new[] { "reward.coins.title", "reward.energy.title", "reward.iso.title" }));
             Assert.Equal(500 + 100 * titles.Count(title => title == "reward.coins.title"), Coins);
             // The energy card's offer, a refill of one full bar, is found by its id.

@@ -66,7 +66,7 @@ namespace Adv5.Tests
                             prefab.transform.SetParent(starbox.cardPool.transform, false);
                         }
 
-                        starbox.CardSlots = Enumerable.Range(0, 3).Select(i => new GameObject("CardSlot").transform).ToArray();
+                        starbox.CardSlots = Enumerable.Range(0, StarBoxConfigService.CardsPerBox).Select(i => new GameObject("CardSlot").transform).ToArray();
                         foreach (Transform slot in starbox.CardSlots)
                         {
                             slot.SetParent(root.transform, false);
@@ -180,10 +180,10 @@ namespace Adv5.Tests
             SceneManager.sceneLoaded += fillScenes;
         }
 
-        protected static GameObject Prefab<T>(GameObject scene) where T : Component
+        protected static GameObject Prefab<T>(GameObject parent) where T : Component
         {
             var prefab = new GameObject(typeof(T).Name);
-            prefab.transform.SetParent(scene.transform, false);
+            prefab.transform.SetParent(parent.transform, false);
             prefab.SetActive(false);
             SceneManager.FillFields(prefab.AddComponent<T>(), prefab.transform, new HashSet<Type> { typeof(T) });
             return prefab;

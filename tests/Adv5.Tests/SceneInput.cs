@@ -15,7 +15,7 @@ namespace Adv5.Tests
     /// <summary>
     /// The scene content the game gets from its scene bundles and scene files: the browser's
     /// scene cards, the item name list, the highscore star bar, and the level of the scene (001-01 unless given)
-    /// (a Scene_Root with items of difficulties 0..2, a clue and a blocker).
+    /// (a SceneRoot with items of difficulties 0..2, a clue and a blocker).
     /// </summary>
     internal sealed class SceneInput : IDisposable
     {
