@@ -20,8 +20,8 @@ namespace Alsanor.Adv5.Services
         public DownloadAndInitClueServiceCommand(int chapterNumber)
         {
             var chapter = chapterNumber.ToString("000");
-            var bundlePath = string.Format(AssetBundleConstants.ClueBundleFormat, chapter);
-            bundleName = string.Format(AssetBundleConstants.ClueBundlePathFormat, chapter, bundlePath);
+            var clueBundleName = string.Format(AssetBundleConstants.ClueBundleFormat, chapter);
+            bundleName = string.Format(AssetBundleConstants.ClueBundlePathFormat, chapter, clueBundleName);
         }
 
 

@@ -30,13 +30,13 @@ namespace Alsanor.Adv5.Services
         public void AddParametersTo(Dictionary<string, object> data)
         {
             var currencyState = CurrencyStateService.GetCurrencyStateSnapshot();
-            var scenesCompleted = SceneStateService.GetLatestChapterNumber();
+            var latestChapterNumber = SceneStateService.GetLatestChapterNumber();
             var nextUnlockableScene = SceneConfigService.GetNextUnlockableConfig(FlowerStateService.MaxFlowers);
 
             data[TrackingKeys.Soc] = currencyState.Coins;
             data[TrackingKeys.Hac] = currencyState.Diamonds;
             data[TrackingKeys.Energy] = EnergyStateService.EnergyState.CurrentEnergy;
-            data[TrackingKeys.Chpit] = scenesCompleted;
+            data[TrackingKeys.Chpit] = latestChapterNumber;
             data[TrackingKeys.Lvl] = SceneStateService.Scenes.Count();
             // Last scene's id, or an empty string when no scenes exist.
             data[TrackingKeys.Lvln] = SceneStateService.Scenes.LastOrDefault() == null ? string.Empty : SceneStateService.Scenes.LastOrDefault().Config.SceneId;

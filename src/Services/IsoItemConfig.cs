@@ -298,7 +298,7 @@ namespace Alsanor.Adv5.Services
                 string[] ids = obj.GetValue("ids").ToObject<string[]>();
                 int[] indices = obj.GetValue("index").ToObject<int[]>();
 
-                var connectionCounters = new List<IntVector>();
+                var connectionIndices = new List<IntVector>();
                 // "index" is a flat list of X,Y pairs, e.g. [1,2,3,4] gives (1,2) and (3,4). An
                 // odd length drops every pair and leaves no indices while keeping the ids.
                 if (indices.Length % 2 == 0)
@@ -306,12 +306,11 @@ namespace Alsanor.Adv5.Services
                     for (int i = 0; i < indices.Length; i += 2)
                     {
                         var conn = new IntVector { X = indices[i], Y = indices[i + 1] };
-                        connectionCounters.Add(conn);
+                        connectionIndices.Add(conn);
                     }
                 }
 
-                var cons = new Connection {Ids = ids, Indices = connectionCounters.ToArray()};
-                return cons;
+                return new Connection {Ids = ids, Indices = connectionIndices.ToArray()};
             }
 
             public override void WriteJson(JsonWriter writer, object value, JsonSerializer serializer)

@@ -55,8 +55,7 @@ namespace Alsanor.Adv5.Services
         {
             // The write happens at once on the calling thread; the enumerator only hands back the
             // result.
-            var success = SaveGameStateSync(gameState);
-            yield return success;
+            yield return SaveGameStateSync(gameState);
         }
 
         public IEnumerator<bool> ResetUser()

@@ -148,8 +148,8 @@ namespace Alsanor.Adv5.Services
 		bool CheckForNoInventory(string errorMessage)
 		{
 			// These errors are treated as meaning no ad inventory is available.
-			Regex miniVideoErrorRegex = new Regex("(No ads found)|(-1100)|(MPRewardedVideoAdErrorNoAdsAvailable)");
-			return miniVideoErrorRegex.IsMatch(errorMessage);
+			Regex noInventoryErrorRegex = new Regex("(No ads found)|(-1100)|(MPRewardedVideoAdErrorNoAdsAvailable)");
+			return noInventoryErrorRegex.IsMatch(errorMessage);
 		}
 
 		void AbortAllAdUnitsRequesting(bool noInventory)

@@ -36,8 +36,7 @@ namespace Alsanor.Adv5.Services
 		{
 			// This captures the scene at the moment of preparing, which for this call happens once
 			// when game state is ready. Later progress does not change the start level.
-			var level = SceneConfigService.GetLastConfigInFlowersRange(0, FlowerStateService.MaxFlowers);
-			SceneOnGameStart = level;
+			SceneOnGameStart = SceneConfigService.GetLastConfigInFlowersRange(0, FlowerStateService.MaxFlowers);
 		}
 
 		public void AddParametersTo(Dictionary<string, object> data)
