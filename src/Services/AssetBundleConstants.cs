@@ -24,7 +24,8 @@ namespace Alsanor.Adv5.Services
         public const string LocalisationDevBundleModifier = "-dev";
         public const string LocalisationDevIdentifier = "dev";
 
-        // chapters: {0} is the chapter id, e.g. "001"
+        // chapters: {0} is the chapter id, e.g. "001"; in the Locale... formats {0} is the locale
+        // and {1} the chapter id
         public const string ChapterLocalesBundleFormat = "chapter-{0}-locales";
         public const string LocaleSceneDialguesAssetNameFormat = BundleRoot + "/locales/{0}/chapters/{1}/dialogues.json";
         public const string LocaleHiddenObjectSceneItemsAssetNameFormat = BundleRoot + "/locales/{0}/chapters/{1}/{2}-items.json";

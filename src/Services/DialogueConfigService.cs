@@ -96,7 +96,7 @@ namespace Alsanor.Adv5.Services
         {
             // Adventure lines are those with scene 6 and a positive clue; clue-0 lines are
             // excluded.
-            return GetAllDialogueLines(config.ChapterId).Where(line =>line.Scene == 6 && line.Clue > 0);
+            return GetAllDialogueLines(config.ChapterId).Where(line =>line.Scene == SceneConstants.AdventureSceneId && line.Clue > 0);
         }
 
         /// <summary>

@@ -4,6 +4,7 @@ using System.Runtime.Serialization;
 using Newtonsoft.Json;
 using UnityEngine;
 using Alsanor.Adv5.Core;
+using Alsanor.Adv5.Landmark;
 
 namespace Alsanor.Adv5.Services
 {
@@ -170,7 +171,7 @@ namespace Alsanor.Adv5.Services
 		public int LevelDotProgress
 		{
 			// Two bar steps make one dot, with integer division, so a bar of 5 gives 2 dots.
-			get { return levelBarProgress / 2; }
+			get { return levelBarProgress / LandmarkConstants.BarsPerDot; }
 		}
 
 		[JsonIgnore]

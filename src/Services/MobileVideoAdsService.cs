@@ -140,9 +140,9 @@ namespace Alsanor.Adv5.Services
 
 		VideoAdResult CheckForCancelledVideo(MoPubManager.RewardedVideoData rewardedVideoData)
 		{
-			// A positive reward amount maps to enum value 1, and anything else maps to 0. This
-			// depends on how VideoAdResult is numbered.
-			return (VideoAdResult)(rewardedVideoData.amount > 0.0f ? 1 : 0);
+			// A positive reward amount means the video was watched; anything else, that it was
+			// cancelled.
+			return rewardedVideoData.amount > 0.0f ? VideoAdResult.Success : VideoAdResult.Cancelled;
 		}
 
 		bool CheckForNoInventory(string errorMessage)

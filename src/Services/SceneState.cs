@@ -31,8 +31,8 @@ namespace Alsanor.Adv5.Services
 
 
         /// <summary>
-        /// Separate keys that no code shown here reads. They are kept so the JSON can still be
-        /// loaded.
+        /// Old keys, read only by MigrateScenesStateForBetterCompression, which moves them into
+        /// the stars and clues and zeroes them; kept so older saves still load.
         /// </summary>
         [JsonProperty("str"), DefaultValue(0)]
         public int stars_v1;

@@ -173,9 +173,9 @@ namespace Alsanor.Adv5.Services
 			if (activeSeason != null)
 			{
 				double timeTillEnd = activeSeason.GetTimeTillEnd(Scheduler.UtcNow).TotalDays;
-				if (timeTillEnd <= 7d || timeTillEnd > 21d)
+				if (timeTillEnd <= SeasonalConfig.TutorialMinDuration || timeTillEnd > 21d)
 				{
-					tutorialSeasonConfig.EndTime = Scheduler.UtcNow.AddDays(7d);
+					tutorialSeasonConfig.EndTime = Scheduler.UtcNow.AddDays(SeasonalConfig.TutorialMinDuration);
 				}
 				else
 				{
@@ -184,7 +184,7 @@ namespace Alsanor.Adv5.Services
 			}
 			else
 			{
-				tutorialSeasonConfig.EndTime = Scheduler.UtcNow.AddDays(7d);
+				tutorialSeasonConfig.EndTime = Scheduler.UtcNow.AddDays(SeasonalConfig.TutorialMinDuration);
 			}
 			tutorialSeasonConfig.StartTime = Scheduler.UtcNow;
 

@@ -40,7 +40,7 @@ namespace Alsanor.Adv5.Services
 		/// Starts at the maximum, so reminders and the title login screen stay off until the count
 		/// is lowered somewhere else.
 		/// </summary>
-		[System.ComponentModel.DefaultValue(5)]
+		[System.ComponentModel.DefaultValue(SocialConstants.FacebookLoginRemindersMax)]
 		[JsonProperty("fb_rem_count")]
 		int fbConnectReminderCount = SocialConstants.FacebookLoginRemindersMax;
 
