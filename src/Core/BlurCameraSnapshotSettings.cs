@@ -4,8 +4,8 @@ using UnityEngine;
 namespace Alsanor.Adv5.Core
 {
     /// <summary>
-    /// How a blurred snapshot is taken: of which camera, at what fraction of the screen size, how
-    /// often blurred and in what tint it is shown.
+    /// How a blurred snapshot is taken: of which camera, at what fraction of the screen size and in
+    /// what tint it is shown.
     /// </summary>
     [Serializable]
     public class BlurCameraSnapshotSettings

@@ -145,7 +145,7 @@ namespace Alsanor.Adv5.Core
         private IEnumerator TweenDummyParticles(Vector3 to)
         {
             // Starts one dummy per TweenDelay; when that is shorter than a frame several start in
-            // the same frame, e.g. delay 0.005 with deltaTime 0.016 starts two per frame.
+            // the same frame, e.g. delay 0.005 with deltaTime 0.016 starts three per frame.
             for (var i = 0; i < numParticles;)
             {
                 // Starts at one delay and grows by one delay per started dummy.

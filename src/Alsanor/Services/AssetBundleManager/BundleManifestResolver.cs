@@ -6,7 +6,8 @@ namespace Alsanor.Services.AssetBundleManager
     /// <summary>
     /// Resolves bundle names against a manifest. A name without a variant finds the bundle of that
     /// name without one, else the bundle of the first active variant the manifest holds; a name with
-    /// a variant finds only that bundle. Subclasses say where the files are.
+    /// a variant finds that bundle, else the whole name taken as a base name (without a variant,
+    /// then with the active variants). Subclasses say where the files are.
     /// </summary>
     public abstract class BundleManifestResolver : IAssetBundleResolver
     {
