@@ -109,10 +109,10 @@ namespace Alsanor.Adv5.Core
         {
             // When simulation should not continue, gravity is zeroed so particles don't drift from
             // their dummies; the original is stored for restore either way.
-            var continueParticleSimulation = !settings.ContinueParticleSimulation;
+            var stopParticleSimulation = !settings.ContinueParticleSimulation;
             storedGravity = tweener.ParticleSystem.main.gravityModifier;
 
-            if (continueParticleSimulation)
+            if (stopParticleSimulation)
             {
                 var gravity = tweener.ParticleSystem.main.gravityModifier;
                 gravity.constant = 0;

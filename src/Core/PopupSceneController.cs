@@ -130,18 +130,18 @@ namespace Alsanor.Adv5.Core
         {
             for (float time = 0f; time < AnimationDuration; time += Time.deltaTime)
             {
-                Show(Mathf.Lerp(from, to, time / AnimationDuration), fromOrigin);
+                ApplyVisibility(Mathf.Lerp(from, to, time / AnimationDuration), fromOrigin);
                 yield return null;
             }
 
-            Show(to, fromOrigin);
+            ApplyVisibility(to, fromOrigin);
             if (onDone != null)
             {
                 onDone();
             }
         }
 
-        private void Show(float visibility, bool fromOrigin)
+        private void ApplyVisibility(float visibility, bool fromOrigin)
         {
             if (SceneRoot == null)
             {

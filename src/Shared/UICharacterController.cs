@@ -81,12 +81,12 @@ namespace Alsanor.Adv5.Shared
                         return false;
                     }
 
-                    Show(UnityEngine.Object.Instantiate(prefab, container, false), mood, scale, layer, sortingOrder);
+                    SetUpCharacter(UnityEngine.Object.Instantiate(prefab, container, false), mood, scale, layer, sortingOrder);
                     return true;
                 });
         }
 
-        private void Show(GameObject instance, string mood, float scale, int layer, int sortingOrder)
+        private void SetUpCharacter(GameObject instance, string mood, float scale, int layer, int sortingOrder)
         {
             character = instance;
             character.transform.localScale = new Vector3(facing * scale, scale, 1f);

@@ -20,8 +20,7 @@ namespace Alsanor.Adv5.Start
             ErrorAnalyticsService.AddBreadcrumb("init asset bundle service");
             // Once scene "002-01" has been unlocked, the full bundle init runs. Before that, only
             // the funnel init is used.
-            bool eventuallyUnlocked = SceneStateService.HasUnlocked("002-01");
-            if (eventuallyUnlocked)
+            if (SceneStateService.HasUnlocked("002-01"))
             {
                 return AssetBundleService.Init();
             }

@@ -45,8 +45,7 @@ namespace Alsanor.Adv5.Start
 		/// </summary>
 		private TimeSpan BackgroundThreshold()
 		{
-			var backgroundThreshold = TimeSpan.FromMinutes(1);
-			return backgroundThreshold;
+			return TimeSpan.FromMinutes(1);
 		}
 	}
 }

@@ -33,7 +33,7 @@ namespace Alsanor.Coroutines
                 var yieldSyncSupport = _enumerator as YieldSyncSupport;
                 if (yieldSyncSupport != null && yieldSyncSupport.Probe())
                 {
-                    _result = (T) _enumerator.Current;
+                    _result = _enumerator.Current;
                     Result = _result;
                     Done();
                     return this;

@@ -39,7 +39,7 @@ namespace Alsanor.Services.AssetBundleManager
             }
 
             PendingLoad pending;
-            if (!_pending.TryGetValue(bundleName, out pending) || pending.IsOver)
+            if (!_pending.TryGetValue(bundleName, out pending) || pending.IsFailedOrCancelled)
             {
                 pending = new PendingLoad();
                 pending.Progress += reportProgress;
@@ -139,7 +139,7 @@ namespace Alsanor.Services.AssetBundleManager
             public Exception Error;
             public event Action<float> Progress;
 
-            public bool IsOver
+            public bool IsFailedOrCancelled
             {
                 get { return Future != null && (Future.IsCancelled || (Future.IsCompleted && Error != null)); }
             }
