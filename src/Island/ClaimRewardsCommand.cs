@@ -97,13 +97,13 @@ namespace Alsanor.Adv5.Island
         /// </summary>
         private string FindIsoItemId()
         {
-            return rewards.Where(reward => reward.Config.Type == RewardType.Iso).Select(tuple => tuple.Id)
+            return rewards.Where(reward => reward.Config.Type == RewardType.Iso).Select(reward => reward.Id)
                 .FirstOrDefault();
         }
 
         private List<RewardConfig> GetRewardsUsingDoobers()
         {
-            return rewards.Where(c => c.Config.Type != RewardType.Iso).Select(tuple => tuple.Config)
+            return rewards.Where(c => c.Config.Type != RewardType.Iso).Select(reward => reward.Config)
                 .ToList();
         }
 

@@ -74,9 +74,9 @@ namespace Alsanor.Adv5.Island
         private bool CanPlaceAnother()
         {
             int itemsCount = IsoItemStateService.ItemsCount();
-            bool isOneTime = isoItem.Config.Behaviour.canBeBoughtAgain;
+            bool canBeBoughtAgain = isoItem.Config.Behaviour.canBeBoughtAgain;
 
-            return itemsCount > 0 && isOneTime;
+            return itemsCount > 0 && canBeBoughtAgain;
         }
 
         private void PlaceAnother(IsoItemState previouslyPlaced)

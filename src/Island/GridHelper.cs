@@ -32,21 +32,21 @@ namespace Alsanor.Adv5.Island
 		static Vector2 DirectionX = AngleToVector(Angle.x, GridScale.x);
 		static Vector2 DirectionY = AngleToVector(Angle.y, GridScale.y);
 
-		public static Vector3 GridToWorldPosition(IntVector worldPosition) { return GridToWorldPosition(new Vector2(worldPosition.X, worldPosition.Y)); }
+		public static Vector3 GridToWorldPosition(IntVector gridPosition) { return GridToWorldPosition(new Vector2(gridPosition.X, gridPosition.Y)); }
 
 		/// <summary>
 		/// Maps grid coordinates, fractional ones included, to world space as offset + x*DirectionX
 		/// + y*DirectionY.
 		/// </summary>
-		public static Vector3 GridToWorldPosition(Vector2 worldPosition)
+		public static Vector3 GridToWorldPosition(Vector2 gridPosition)
 		{
-			var worldRect = Vector3.zero;
-			worldRect.x = WorldToGridOffset.x + (worldPosition.x * DirectionX.x) + (worldPosition.y * DirectionY.x);
-			worldRect.y = WorldToGridOffset.y + (worldPosition.x * DirectionX.y) + (worldPosition.y * DirectionY.y);
+			var worldPosition = Vector3.zero;
+			worldPosition.x = WorldToGridOffset.x + (gridPosition.x * DirectionX.x) + (gridPosition.y * DirectionY.x);
+			worldPosition.y = WorldToGridOffset.y + (gridPosition.x * DirectionX.y) + (gridPosition.y * DirectionY.y);
 
 			//we want buildings to render over the water!
-			worldRect.z = -1f;
-			return worldRect;
+			worldPosition.z = -1f;
+			return worldPosition;
 		}
 
 		/// <summary>

@@ -69,13 +69,13 @@ namespace Alsanor.Adv5.Island
         /// Used by the batch downloads; the name here is the bundle name produced by
         /// GetAssetBundleNames.
         /// </summary>
-        protected override IEnumerator DownloadAssetBundle(string url, DownloadMonitor monitor)
+        protected override IEnumerator DownloadAssetBundle(string assetBundleName, DownloadMonitor monitor)
         {
             return AssetBundleService
-                .LoadAssetBundle(url, monitor)
+                .LoadAssetBundle(assetBundleName, monitor)
                 .Catch(exception =>
                 {
-                    Log.Warn("No asset bundle found for: {0}", url);
+                    Log.Warn("No asset bundle found for: {0}", assetBundleName);
                     return null;
                 })
                 .OnComplete(RegisterAssets);
@@ -132,13 +132,13 @@ namespace Alsanor.Adv5.Island
             // All bundles start together and the coroutine ends when every one has finished or
             // failed.
             return GetAssetBundleNames(isoItems, downloadNextLevels).StartAllAndAwait(
-                url => DownloadAssetBundle(url, downloadMonitor));
+                assetBundleName => DownloadAssetBundle(assetBundleName, downloadMonitor));
         }
 
         public virtual IEnumerator DownloadAssetBundles(IEnumerable<Services.IsoItemConfig> configs, int level,
             DownloadMonitor downloadMonitor = null)
         {
-            return GetAssetBundleNames(configs, level).StartAllAndAwait(url => DownloadAssetBundle(url, downloadMonitor));
+            return GetAssetBundleNames(configs, level).StartAllAndAwait(assetBundleName => DownloadAssetBundle(assetBundleName, downloadMonitor));
         }
 
         /// <summary>
@@ -188,13 +188,13 @@ namespace Alsanor.Adv5.Island
             return Coroutines.Coroutines.Empty();
         }
 
-        protected virtual IEnumerator DownloadAssetBundle(string url, DownloadMonitor monitor)
+        protected virtual IEnumerator DownloadAssetBundle(string assetBundleName, DownloadMonitor monitor)
         {
             return AssetBundleService
-                .LoadAssetBundle(url, monitor)
+                .LoadAssetBundle(assetBundleName, monitor)
                 .Catch(exception =>
                 {
-                    Log.Warn("No asset bundle found for: {0}", url);
+                    Log.Warn("No asset bundle found for: {0}", assetBundleName);
                     return null;
                 });
         }

@@ -43,9 +43,9 @@ namespace Alsanor.Adv5.Island
 			IsoItemViewConfig[] array = bundle.LoadAllAssets<IsoItemViewConfig>();
 			foreach (IsoItemViewConfig current in array)
 			{
-				Dictionary<int, IsoItemViewConfig> orCreateConfig = this.GetOrCreateConfig(current.Id);
-				orCreateConfig[current.Level] = current;
-				viewConfigs[current.Id] = orCreateConfig;
+				Dictionary<int, IsoItemViewConfig> configsByLevel = this.GetOrCreateConfig(current.Id);
+				configsByLevel[current.Level] = current;
+				viewConfigs[current.Id] = configsByLevel;
 			}
 			loadedAssetBundleNames.Add(bundle.name);
 		}
@@ -126,8 +126,8 @@ namespace Alsanor.Adv5.Island
 			Log.Warn("No sprite found for: {0}, level {1}. Falling back to default asset.", isoItem.Id, 1);
 			// Size 3 uses fallback index 2, clamped to the last fallback sprite; fallbacks must
 			// not be empty.
-			int level = Mathf.Min(isoItem.Size - 1, fallbackSprites.Count - 1);
-			return fallbackSprites[level];
+			int fallbackIndex = Mathf.Min(isoItem.Size - 1, fallbackSprites.Count - 1);
+			return fallbackSprites[fallbackIndex];
 		}
 
 		public Collider2D GetCollider(IsoItemState isoItem)
@@ -186,8 +186,8 @@ namespace Alsanor.Adv5.Island
 			}
 
 			Log.Warn("No sprite found for: {0}, level {1}. Falling back to default asset.", isoItem.Id, level);
-			int levelWithoutPicture = Mathf.Min(isoItem.Config.Size - 1, fallbackSprites.Count - 1);
-			return fallbackSprites[levelWithoutPicture];
+			int fallbackIndex = Mathf.Min(isoItem.Config.Size - 1, fallbackSprites.Count - 1);
+			return fallbackSprites[fallbackIndex];
 		}
 
 		private bool Contains(string isoItemId, int isoItemLevel)

@@ -363,13 +363,13 @@ namespace Alsanor.Adv5.Island
             var cardsRequired = photoConfig.CardsRequired;
             // Once the collection is complete the counter shows the full amount, whatever the
             // collected count is.
-            var remainingCards = isCollectionCompleted ? cardsRequired : PhotobookStateService.CollectedCards;
+            var collectedCards = isCollectionCompleted ? cardsRequired : PhotobookStateService.CollectedCards;
             
             view.PhotobookRequirementsView.RequirementCounterText.color = 
                         isCollectionCompleted ? view.CharacterPanelView.CollectionComplete : view.CharacterPanelView.CollectionInProgress;
-            view.PhotobookRequirementsView.RequirementCounterText.text = $"{remainingCards}/{cardsRequired}";
+            view.PhotobookRequirementsView.RequirementCounterText.text = $"{collectedCards}/{cardsRequired}";
             // The checkmark needs a non-zero target, so 0/0 does not count as done.
-            view.PhotobookRequirementsView.RequirementCheckmark.gameObject.SetActive(remainingCards > 0 && remainingCards == cardsRequired);
+            view.PhotobookRequirementsView.RequirementCheckmark.gameObject.SetActive(collectedCards > 0 && collectedCards == cardsRequired);
             
             //play the animation with a delay
             Sequence sequence = DOTween.Sequence();
@@ -377,7 +377,7 @@ namespace Alsanor.Adv5.Island
             // The short pause lets the reset to zero show before the fill tweens, so the bar
             // always animates from empty. Example: 3 of 5 cards fills to 0.6 over one second.
             sequence.AppendInterval(0.01f);
-            sequence.Append(view.RequirementProgress.DOFillAmount((float)remainingCards/(float)cardsRequired, 1f));
+            sequence.Append(view.RequirementProgress.DOFillAmount((float)collectedCards/(float)cardsRequired, 1f));
             sequence.Play();
         }
     }

@@ -98,16 +98,16 @@ namespace Alsanor.Adv5.Island
         {
             // Used both for the visible scene number and as the "amount" parameter of the generic
             // title.
-            var sceneNumberInChapter = config.GetGlobalSceneNumber();
+            var globalSceneNumber = config.GetGlobalSceneNumber();
             if (previousCluesFound)
             {
                 SceneRoot.SceneName.text = LocalisationService.GetSceneName(config.SceneId);
             }
             else
             {
-                SceneRoot.SceneName.text = LocalisationService.GetText("popup.scene_unlocked.title_generic", "amount", sceneNumberInChapter);
+                SceneRoot.SceneName.text = LocalisationService.GetText("popup.scene_unlocked.title_generic", "amount", globalSceneNumber);
             }
-            SceneRoot.SceneNumber.text = sceneNumberInChapter.ToString();
+            SceneRoot.SceneNumber.text = globalSceneNumber.ToString();
             SceneRoot.InvestigateButtonText.text = LocalisationService.GetText(previousCluesFound
                                                                                    ? "popup.scene_unlocked.play_button"
                                                                                    : "popup.scene_unlocked.play_previous_button");

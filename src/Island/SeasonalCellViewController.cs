@@ -39,10 +39,10 @@ namespace Alsanor.Adv5.Island
 
             // True while the item can still be collected, so it shows the icon and show button;
             // false shows the check mark and collected text.
-            var hasItem = this.SeasonalStateService.SeasonalState.CanCollectItem(config.IsoItemId);
+            var canCollect = this.SeasonalStateService.SeasonalState.CanCollectItem(config.IsoItemId);
 
-            this.View.SeasonalIcon.gameObject.SetActive(hasItem);
-            this.View.CheckMark.gameObject.SetActive(!hasItem);
+            this.View.SeasonalIcon.gameObject.SetActive(canCollect);
+            this.View.CheckMark.gameObject.SetActive(!canCollect);
             this.View.Title.text = this.LocalisationService.GetIsoItemName(config.IsoItemId);
 
             var isoItemConfigResult = this.IsoItemConfigService.GetConfig(config.IsoItemId);
@@ -55,15 +55,15 @@ namespace Alsanor.Adv5.Island
             }
 
             this.View.CollectedText.text = this.LocalisationService.GetText("popup.seasonal_event.collected");
-            this.View.CollectedText.gameObject.SetActive(!hasItem);
+            this.View.CollectedText.gameObject.SetActive(!canCollect);
 
 
             // Set again because OnDisable turns it off, and a row enabled later would otherwise
             // stay dead.
             this.View.ShowButton.interactable = true;
-            this.View.ShowButtonImage.gameObject.SetActive(hasItem);
+            this.View.ShowButtonImage.gameObject.SetActive(canCollect);
             this.View.ShowButtonText.text = this.LocalisationService.GetText("popup.seasonal_event.show");
-            this.View.ShowButtonText.gameObject.SetActive(hasItem);
+            this.View.ShowButtonText.gameObject.SetActive(canCollect);
 
             this.View.ShowButton.onClick.AddListener(() => { this.OpenShop(config.IsoItemId); });
         }

@@ -272,7 +272,7 @@ namespace Alsanor.Adv5.Island
                 : AudioId.starbox_open_mastery;
 
             // HUD counters are frozen while cards are shown. Each card adds its own amount when it
-            // flips (GetOnFlipAction), and the full resync happens only at the end of the
+            // flips (OnCardFlipped), and the full resync happens only at the end of the
             // sequence.
             HudViewControllerService.PreventUpdates();
 
@@ -376,7 +376,7 @@ namespace Alsanor.Adv5.Island
                 view.gameObject.SetActive(true);
 
                 var controller = InjectionFactory.Create<StarBoxCardController>();
-                controller.Init(view, card, GetOnFlipAction, OnCardDissolved);
+                controller.Init(view, card, OnCardFlipped, OnCardDissolved);
 
                 cardViews.Add(controller);
             }
@@ -425,7 +425,7 @@ namespace Alsanor.Adv5.Island
         /// Energy and currency rewards update their HUD counter by the card amount. Any other
         /// reward type, or a currency other than coins or diamonds, leaves the HUD unchanged.
         /// </summary>
-        private void GetOnFlipAction(RewardController rewardController)
+        private void OnCardFlipped(RewardController rewardController)
         {
             IHudViewController hudViewController = null;
 

@@ -116,10 +116,10 @@ namespace Alsanor.Adv5.Island
         }
 
         private WelcomeOfferCardController CreateCardController(WelcomeOfferCardView cardView,
-            RewardController rewardTuple)
+            RewardController reward)
         {
             WelcomeOfferCardController controller = InjectionFactory.Create<WelcomeOfferCardController>(cardView);
-            controller.Init(rewardTuple);
+            controller.Init(reward);
 
             return controller;
         }
