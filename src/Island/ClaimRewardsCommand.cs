@@ -128,8 +128,7 @@ namespace Alsanor.Adv5.Island
                 int maxEnergy = EnergyStateService.EnergyState.MaxEnergy;
                 var energyRefillReward = EnergyOfferConfigService.GetConfig(config.Id);
                 var energyRefillNormalized = energyRefillReward.Refill;
-                int energyAmount = (int) (maxEnergy * energyRefillNormalized);
-                return energyAmount;
+                return (int) (maxEnergy * energyRefillNormalized);
             }
 
             return config.Amount;

@@ -71,9 +71,8 @@ namespace Alsanor.Adv5.Island
                     delegate { view.Preloader.SetActive(true); }), () => reward.GetSprite(null)),
                 delegate(Sprite sprite)
                 {
-                    Sprite retSprite = sprite;
-                    view.ItemImage.sprite = retSprite;
-                    return retSprite;
+                    view.ItemImage.sprite = sprite;
+                    return sprite;
                 }), delegate { view.Preloader.SetActive(false); }).StartAndCatch();
         }
         #endregion

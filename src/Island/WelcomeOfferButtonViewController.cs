@@ -148,17 +148,15 @@ namespace Alsanor.Adv5.Island
             var isoRewardController = GetIsoRewardController();
             return isoRewardController.GetSprite().ContinueWith(sprite =>
             {
-                var itemSprite = sprite;
-                view.Item.sprite = itemSprite;
-                return itemSprite;
+                view.Item.sprite = sprite;
+                return sprite;
             });
         }
 
         private RewardController GetIsoRewardController()
         {
             var isoRewardConfig = GetIsoRewardConfig();
-            var rewardController = RewardControllerFactory.Create(isoRewardConfig);
-            return rewardController;
+            return RewardControllerFactory.Create(isoRewardConfig);
         }
 
         /// <summary>

@@ -148,8 +148,7 @@ namespace Alsanor.Adv5.Island
         {
             // The original price is formatted in the currency of the store product, so it matches
             // the discounted price shown next to it.
-            string originalPriceText = saleConfig.GetOriginalPrice().GetLocalisedPrice(saleConfig.Product.IsoCurrencyCode());
-            view.OriginalPriceText.text = originalPriceText;
+            view.OriginalPriceText.text = saleConfig.GetOriginalPrice().GetLocalisedPrice(saleConfig.Product.IsoCurrencyCode());
         }
 
         private void InitDiscountText()

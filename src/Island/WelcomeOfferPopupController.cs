@@ -176,8 +176,7 @@ namespace Alsanor.Adv5.Island
             return base.HideAndAwait()
                 .ContinueWith(() =>
                               {
-                                  var cmd = InjectionFactory.Create<ShowIslandSideUICommand>();
-                                  cmd.Execute();
+                                  InjectionFactory.Create<ShowIslandSideUICommand>().Execute();
                               });
         }
 

@@ -140,8 +140,7 @@ namespace Alsanor.Adv5.Island
         
         private void InitOriginalPriceText()
         {
-            string originalPriceText = saleConfig.GetOriginalPrice().GetLocalisedPrice(saleConfig.Product.IsoCurrencyCode());
-            view.OriginalPriceText.text = originalPriceText;
+            view.OriginalPriceText.text = saleConfig.GetOriginalPrice().GetLocalisedPrice(saleConfig.Product.IsoCurrencyCode());
         }
 
         private void InitDiscountText()
