@@ -220,7 +220,7 @@ namespace Alsanor.Adv5.Island
             // Example: CurrencyNeeded 10 with 7 collected items shows 3. The count is the
             // collected items, not the currency amount, and it can go below zero.
             var remainingCount = this.SeasonalStateService.SeasonalState.Config.CurrencyNeeded - this.SeasonalStateService.SeasonalState.CollectedIsoItems.Count;
-            // Complete and still owed the reward: the counter is replaced by the completion text.
+            // Complete and its reward already collected: the counter is replaced by the completion text.
             var collectionComplete = this.SeasonalStateService.SeasonalState.IsComplete() &&
                                      this.SeasonalStateService.SeasonalState.HasReward();
 
@@ -298,8 +298,8 @@ namespace Alsanor.Adv5.Island
 
         private void OnShowAction()
         {
-            // Place only when the set is complete and the reward has already been moved out of the
-            // seasonal state; otherwise the button unfolds the list.
+            // Place only when the set is complete and its reward is not collected yet; otherwise the
+            // button unfolds the list.
             if (this.SeasonalStateService.SeasonalState.IsComplete() &&
                 !this.SeasonalStateService.SeasonalState.HasReward())
             {

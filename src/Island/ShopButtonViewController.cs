@@ -26,12 +26,12 @@ namespace Alsanor.Adv5.Island
             int countActiveSeasonItem = InventoryStateService.ItemsForActiveSeason().Count();
             int countIsoItem = InventoryStateService.ItemsExcludingActiveSeasonItems().Count();
 
-            // The shop is opened from the button's transform.
             notificationBadgeController.Display(countUnlockable + countActiveSeasonItem + countIsoItem, true);
         }
         
         protected override void OnButtonClicked()
         {
+            // The shop is opened from the button's transform.
             InjectionFactory.Create<ShowShopCommand>(view.ButtonTransform).Execute();
         }
     }
