@@ -89,29 +89,13 @@ namespace Adv5.Tests
         /// </summary>
         private static void WithSupportedVersions(string minVersion, string storeVersion, Action action)
         {
-            string dataRoot = Application.DataRoot;
-            string copy = Path.Combine(Path.GetTempPath(), "adv5-tests", "data-" + Guid.NewGuid().ToString("N"));
-            foreach (var file in Directory.GetFiles(dataRoot, "*", SearchOption.AllDirectories))
+            Game.WithDataCopy(copy =>
             {
-                string target = Path.Combine(copy, Path.GetRelativePath(dataRoot, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
-
-            string versions = Path.Combine(copy, "config", "supported_versions.json");
-            File.WriteAllText(versions, File.ReadAllText(versions)
-                .Replace("\"min_version\": \"1.0.0\"", "\"min_version\": \"" + minVersion + "\"")
-                .Replace("\"store_version\": \"1.0.0\"", "\"store_version\": \"" + storeVersion + "\""));
-            Application.DataRoot = copy;
-            try
-            {
-                action();
-            }
-            finally
-            {
-                Application.DataRoot = dataRoot;
-                Directory.Delete(copy, true);
-            }
+                string versions = Path.Combine(copy, "config", "supported_versions.json");
+                File.WriteAllText(versions, File.ReadAllText(versions)
+                    .Replace("\"min_version\": \"1.0.0\"", "\"min_version\": \"" + minVersion + "\"")
+                    .Replace("\"store_version\": \"1.0.0\"", "\"store_version\": \"" + storeVersion + "\""));
+            }, action);
         }
 
         [Fact]

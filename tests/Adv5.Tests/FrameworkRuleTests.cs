@@ -77,32 +77,18 @@ namespace Adv5.Tests
         [Fact]
         public void ABundleThatIsNotABundleIsCorruptAndAMissingAssetIsNotFound()
         {
-            string dataRoot = Application.DataRoot;
-            string copy = Path.Combine(Path.GetTempPath(), "adv5-tests", "data-" + Guid.NewGuid().ToString("N"));
-            foreach (var file in Directory.GetFiles(dataRoot, "*", SearchOption.AllDirectories))
+            Game.WithDataCopy(copy =>
             {
-                string target = Path.Combine(copy, Path.GetRelativePath(dataRoot, file));
-                Directory.CreateDirectory(Path.GetDirectoryName(target));
-                File.Copy(file, target);
-            }
-
-            foreach (var bundle in Directory.GetFiles(Path.Combine(copy, "cdn", "1", "Android", "locale"), "jj-funnel-locale_*"))
-            {
-                File.WriteAllText(bundle, "<html>not a bundle</html>");
-            }
-
-            Application.DataRoot = copy;
-            try
+                foreach (var bundle in Directory.GetFiles(Path.Combine(copy, "cdn", "1", "Android", "locale"), "jj-funnel-locale_*"))
+                {
+                    File.WriteAllText(bundle, "<html>not a bundle</html>");
+                }
+            }, () =>
             {
                 var corrupt = AssetBundleManagerTests.SetupService();
                 var error = Assert.Throws<CorruptAssetBundleException>(() => AssetBundleManagerTests.Run(corrupt.LoadAssetBundle(FunnelLocales)));
                 Assert.Contains("jj-funnel-locale", error.AssetBundle);
-            }
-            finally
-            {
-                Application.DataRoot = dataRoot;
-                Directory.Delete(copy, true);
-            }
+            });
 
             var service = AssetBundleManagerTests.SetupService();
             var missing = Assert.Throws<AssetNotFoundException>(() =>

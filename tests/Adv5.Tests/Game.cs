@@ -41,6 +41,34 @@ namespace Adv5.Tests
         }
 
         /// <summary>
+        /// Runs the action with the data folder a copy of data/ that edit has changed first; the copy
+        /// goes afterwards.
+        /// </summary>
+        public static void WithDataCopy(Action<string> edit, Action action)
+        {
+            string dataRoot = Application.DataRoot;
+            string copy = Path.Combine(Path.GetTempPath(), "adv5-tests", "data-" + Guid.NewGuid().ToString("N"));
+            foreach (var file in Directory.GetFiles(dataRoot, "*", SearchOption.AllDirectories))
+            {
+                string target = Path.Combine(copy, Path.GetRelativePath(dataRoot, file));
+                Directory.CreateDirectory(Path.GetDirectoryName(target));
+                File.Copy(file, target);
+            }
+
+            edit(copy);
+            Application.DataRoot = copy;
+            try
+            {
+                action();
+            }
+            finally
+            {
+                Application.DataRoot = dataRoot;
+                Directory.Delete(copy, true);
+            }
+        }
+
+        /// <summary>
         /// A new player on a fresh machine, or, with keepData, the same player starting again.
         /// </summary>
         public static void Boot(bool keepData = false)
