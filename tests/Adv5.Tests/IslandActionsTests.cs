@@ -251,10 +251,7 @@ namespace Adv5.Tests
         {
             Game.BootReturningPlayer();
             var boxes = Game.Get<StarBoxStateService>();
-            Game.Get<IGameStateService>().Save(() => boxes.Add(BoxType.StarBox));
-            Game.Click(Game.Find<IslandUIRoot>().StarBoxButton.Button);
-            var popup = Game.Await<StarboxPopupRoot>(5f);
-            Game.Until(() => popup.OpenStarboxButton.interactable, 10f, "open button");
+            var popup = OpenStarBoxPopupWithOneBox();
             Assert.Equal("1", popup.StarBoxCounterLabel.text);
             var energy = Game.Get<EnergyStateService>().EnergyState;
             int before = energy.CurrentEnergy;

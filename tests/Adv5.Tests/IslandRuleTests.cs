@@ -119,10 +119,7 @@ namespace Adv5.Tests
         {
             Game.BootReturningPlayer();
             var boxes = Game.Get<StarBoxStateService>();
-            Game.Get<IGameStateService>().Save(() => boxes.Add(BoxType.StarBox));
-            Game.Click(Game.Find<IslandUIRoot>().StarBoxButton.Button);
-            var popup = Game.Await<StarboxPopupRoot>(5f);
-            Game.Until(() => popup.OpenStarboxButton.interactable, 10f, "open button");
+            var popup = OpenStarBoxPopupWithOneBox();
             Game.Click(popup.OpenStarboxButton);
             Game.Until(() => popup.DoneButton.interactable, 10f, "cards shown");
             var coins = Game.Get<CurrencyStateService>();

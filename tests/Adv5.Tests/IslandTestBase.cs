@@ -180,6 +180,18 @@ namespace Adv5.Tests
             SceneManager.sceneLoaded += fillScenes;
         }
 
+        /// <summary>
+        /// The player gets one star box and opens its popup from the island button.
+        /// </summary>
+        protected static StarboxPopupRoot OpenStarBoxPopupWithOneBox()
+        {
+            Game.Get<IGameStateService>().Save(() => Game.Get<StarBoxStateService>().Add(BoxType.StarBox));
+            Game.Click(Game.Find<IslandUIRoot>().StarBoxButton.Button);
+            var popup = Game.Await<StarboxPopupRoot>(5f);
+            Game.Until(() => popup.OpenStarboxButton.interactable, 10f, "open button");
+            return popup;
+        }
+
         protected static GameObject Prefab<T>(GameObject parent) where T : Component
         {
             var prefab = new GameObject(typeof(T).Name);
