@@ -272,7 +272,7 @@ namespace Alsanor.Adv5.Island
         {
             this.scheduledAction.SafeDispose();
             // Runs from InitTimer before the list exists, so an event that already ended at open
-            // leaves the list to be disabled when it is created.
+            // leaves the list to the next tick of the per-second timer, still running then.
             this.scrollListController?.Disable();
         }
 
@@ -288,11 +288,6 @@ namespace Alsanor.Adv5.Island
             else
             {
                 this.scrollListController.UpdateData(data);
-            }
-
-            if (this.SeasonalStateService.GetTimeLeft().TotalSeconds < 0)
-            {
-                this.scrollListController.Disable();
             }
         }
 
