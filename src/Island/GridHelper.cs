@@ -89,21 +89,20 @@ namespace Alsanor.Adv5.Island
 		}
 
 		/// <summary>
-		/// Size 1 returns the tile unchanged. For larger sizes the rect starts size tiles below the
-		/// origin, so origin (10,10) with size 2 gives centre (9,9).
+		/// Size 1 returns the tile unchanged. For larger sizes it is the tile at the footprint's
+		/// centre, so origin (10,10) with size 2 gives (11,11).
 		/// </summary>
 		public static IntVector CenteredGridPosition(IntVector position, int size)
 		{
 			if (size == 1) { return position; }
 
-			var centeredRect = new Rect(position.X - size, position.Y - size, size, size);
+			var centeredRect = new Rect(position.X, position.Y, size, size);
 			return centeredRect.center.ToIntVector();
 		}
 
 		public static Vector2 CenteredScreenPosition(IntVector position, int size, Camera camera)
 		{
-			// size / 2 is integer division, so size 3 adds 1.5 and size 2 also adds 1.5, not 1.
-			var centerPos = new Vector2(position.X + size / 2 + 0.5f, position.Y + size / 2 + 0.5f);
+			var centerPos = new Vector2(position.X + size / 2f, position.Y + size / 2f);
 			return GridToScreenPosition(centerPos, camera);
 		}
 

@@ -279,14 +279,16 @@ namespace Alsanor.Adv5.Island
 
         protected override IEnumerator Hide(bool resetPivot, System.Action onHidden = null)
         {
-            // Dispose runs first, dropping animation-event handlers and any pending download
-            // before the hide animation.
-            Dispose();
-
             ShowIsland();
             uiCharacterController.TransitionOut(100f, 0.2f);
 
-            return base.Hide(resetPivot, onHidden);
+            // Dispose runs once the popup is hidden, after the character's exit transition,
+            // dropping the character, animation-event handlers and any pending download.
+            return base.Hide(resetPivot, () =>
+                                         {
+                                             Dispose();
+                                             onHidden?.Invoke();
+                                         });
         }
 
         private void ShowIsland()

@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Threading;
 using Alsanor.Coroutines;
 using UnityEngine;
 using Xunit;
@@ -76,6 +78,32 @@ namespace Adv5.Tests
             EngineLoop.Run(2f);
             Assert.True(future.IsCancelled);
             Assert.False(ranOn);
+        }
+
+        [Fact]
+        public void AThreadedFutureOutOfCyclesEndsFailedWithATimeout()
+        {
+            int maxCycles = ThreadedFuture.MaxCycles;
+            ThreadedFuture.MaxCycles = 2;
+            try
+            {
+                Future<int> future = new ThreadedFuture<int>(Endless()).Start(null);
+
+                Assert.True(SpinWait.SpinUntil(() => future.IsCompleted, 5000));
+                Assert.IsType<TimeoutException>(future.Error);
+            }
+            finally
+            {
+                ThreadedFuture.MaxCycles = maxCycles;
+            }
+        }
+
+        private static IEnumerator<int> Endless()
+        {
+            while (true)
+            {
+                yield return 0;
+            }
         }
 
         private static string Attempt(int number)

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using Alsanor.Adv5.Core;
 using Alsanor.Adv5.Hud;
@@ -133,6 +134,41 @@ namespace Adv5.Tests
             Assert.Equal(49, Diamonds);
             Assert.Equal(0, Game.Get<MaterialStateService>().GetMaterialAmount("wood"));
             Assert.NotNull(Game.Get<IslandConstructionController>().GetContructionController(building));
+        }
+
+        [Fact]
+        public void ClosedSceneUnlockPopupSlidesItsCharacterOutBeforeReleasingIt()
+        {
+            const string hash = "0123456789abcdef0123456789abcdef";
+            Game.WithDataCopy(copy =>
+            {
+                string android = Path.Combine(copy, "cdn", "1", "Android");
+                Directory.CreateDirectory(Path.Combine(android, "characters"));
+                File.WriteAllText(Path.Combine(android, "characters", "june_" + hash), "{\"assets/bundles/characters/june/june.prefab\": null}");
+                string manifest = Path.Combine(android, "manifest.json");
+                File.WriteAllText(manifest, File.ReadAllText(manifest).Replace("\"bundles\": [",
+                    "\"bundles\": [{\"name\": \"characters/june\", \"hash\": \"" + hash + "\", \"crc\": 0, \"size\": 0, \"dependencies\": []},"));
+            }, () =>
+            {
+                Game.BootReturningPlayer();
+                var scene = Game.Get<SceneConfigService>().Configs.First();
+                Game.Get<PopupLoader>().Load<SceneUnlockPopupRoot, SceneUnlockPopupController>(controller =>
+                {
+                    controller.SceneRoot.gameObject.SetActive(true);
+                    return controller.Init(scene);
+                });
+                var popup = Game.Await<SceneUnlockPopupRoot>(10f);
+                Game.Until(() => popup.CharacterContainer.childCount == 1, 10f, "character loaded");
+                EngineLoop.Run(2f);
+                var character = popup.CharacterContainer.GetChild(0).gameObject;
+
+                ((SceneUnlockPopupController) Game.Get<SceneLoader>().GetLoadedController(typeof(SceneUnlockPopupController))).Close();
+                EngineLoop.Step();
+                Assert.True(character != null && character.activeSelf);
+                Game.Until(() => !popup.gameObject.activeSelf, 5f, "unlock popup hidden");
+                EngineLoop.Step();
+                Assert.True(character == null);
+            });
         }
 
         [Fact]

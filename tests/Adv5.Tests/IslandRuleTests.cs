@@ -173,5 +173,18 @@ namespace Adv5.Tests
             lifeCycle.SendMessage("OnApplicationPause", false);
             Game.Until(() => StartBehaviour.Binder != binder, 30f, "second start");
         }
+
+        [Fact]
+        public void AnItemLargerThanATileIsCentredOnItsOwnFootprint()
+        {
+            var origin = new IntVector(10, 10);
+            var camera = new GameObject("IsoCamera").AddComponent<Camera>();
+            foreach (int size in new[] { 2, 3 })
+            {
+                Vector2 footprintCentre = Grid.WorldPositionUsingAlignment(origin, size, Alignment.Center);
+                Assert.True(Vector2.Distance(footprintCentre, Grid.CenteredScreenPosition(origin, size, camera)) < 1f);
+                Assert.Equal(new IntVector(11, 11), Grid.CenteredGridPosition(origin, size));
+            }
+        }
     }
 }

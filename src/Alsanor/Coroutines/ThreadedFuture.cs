@@ -26,8 +26,8 @@ namespace Alsanor.Coroutines
         public override Future<T> Start(object taskRunner)
         {
             _runner = taskRunner;
-            // The TimeoutException from Run is raised on this worker thread, not in the caller of
-            // Start.
+            // An enumerator that does not end within MaxCycles ends the future failed, with a
+            // TimeoutException as its Error.
             var thread = new Thread(Run);
             thread.Start();
             _coroutine = thread;
@@ -62,7 +62,8 @@ namespace Alsanor.Coroutines
 
             if (future.MoveNext())
             {
-                throw new TimeoutException("Enumerator did not end in time");
+                Error = new TimeoutException("Enumerator did not end in time");
+                Done();
             }
         }
     }
